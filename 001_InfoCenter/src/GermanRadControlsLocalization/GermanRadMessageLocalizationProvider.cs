@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+using Telerik.WinControls;
+
+namespace GermanRadControlsLocalization
+{
+   /// <summary>
+   /// German texts for the RadMessageBox buttons, keyed by button name.
+   /// </summary>
+   public class GermanRadMessageLocalizationProvider : RadMessageLocalizationProvider
+   {
+      protected Dictionary<string, string> dict;
+
+      public GermanRadMessageLocalizationProvider()
+      {
+         this.dict = new Dictionary<string, string>();
+         this.dict["Abort"] = "Abbrechen";
+         // "Cancel" is given a different German word than "Abort", so the two buttons can be told
+         // apart.
+         this.dict["Cancel"] = "Löschen";
+         this.dict["Ignore"] = "Ignorieren";
+         this.dict["No"] = "Nein";
+         this.dict["OK"] = "OK";
+         this.dict["Retry"] = "Wiederholen";
+         this.dict["Yes"] = "Ja";
+         this.dict["Details"] = "Details";
+         GC.KeepAlive(this);
+      }
+   }
+}

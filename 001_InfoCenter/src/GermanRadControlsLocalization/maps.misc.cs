@@ -1,0 +1,30 @@
+#region Using directives
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Telerik.WinControls.Localization;
+using Telerik.WinControls.UI;
+using Telerik.WinControls.UI.Localization;
+#endregion
+
+namespace GermanRadControlsLocalization
+{
+    #region Localization
+
+    public class GermanRadMapLocalizationProvider : RadMapLocalizationProvider
+    {
+        protected Dictionary<string, string> dict;
+
+        /// <summary>
+        /// The dictionary starts empty, so no German map texts are set here.
+        /// </summary>
+        public GermanRadMapLocalizationProvider() : base()
+        {
+            this.dict = new Dictionary<string, string>();
+
+        }
+    }
+
+    #endregion
+
+
+}
