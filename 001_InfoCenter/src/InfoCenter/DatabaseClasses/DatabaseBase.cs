@@ -278,6 +278,33 @@ namespace InfoCenter.DatabaseClasses
         {
             SetPrimaryKeyConditions(primaryKeys, strBuilderSQL, parameters, m_Connection, transaction);
         }
+
+        /// <summary>
+        /// Appends "[key] = ?" per key, or "[key] IS NULL" for a null value, joined by AND, and adds
+        /// the values as parameters in the same order.
+        /// </summary>
+        protected static void SetPrimaryKeyConditions(Dictionary<string, object> primaryKeys, StringBuilder strBuilderSQL, DbParameterCollection parameters, DbConnection connection, DbTransaction transaction)
+        {
+            bool first = true;
+            foreach (KeyValuePair<string, object> primaryKey in primaryKeys)
+            {
+                if (!first)
+                {
+                    strBuilderSQL.Append(" AND ");
+                }
+                first = false;
+                strBuilderSQL.Append(GetQuotedColumnOrTableName(primaryKey.Key, connection, transaction));
+                if (primaryKey.Value == null)
+                {
+                    strBuilderSQL.Append(" IS NULL");
+                }
+                else
+                {
+                    strBuilderSQL.Append(" = ?");
+                    parameters.Add(GetOleDbParameter(primaryKey.Key, primaryKey.Value));
+                }
+            }
+        }
         #endregion
 
         /// <summary>
