@@ -62,312 +62,315 @@ internal partial class Module1
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     internal unsafe static extern GwUDStr* GwUDStrFromGwString(GwUDStr* p0, GwString* p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     internal unsafe static extern void GwUDStrDestroy(GwUDStr* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     internal static extern void _invalid_parameter_noinfo_noreturn();
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal unsafe static extern GwString* GwStringFromChars(GwString* p0, sbyte* p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     internal unsafe static extern void GwStringDestroy(GwString* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     internal static extern short QueryShortValue();
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     internal unsafe static extern int CompareChars(sbyte* p0, sbyte* p1, uint p2, uint p3);
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", EntryPoint="SCStringConstructChars", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal unsafe static extern SCString* SCStringConstruct(SCString* p0, sbyte* p1);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", EntryPoint="SCStringConstructRepeat", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     internal unsafe static extern SCString* SCStringConstruct(SCString* p0, sbyte p1, int p2);
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", EntryPoint="SCStringConstructCopy", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal unsafe static extern SCString* SCStringConstruct(SCString* p0, SCString* p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     internal unsafe static extern SCString* SCStringConstruct(SCString* p0);
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal unsafe static extern void SCStringDestroy(SCString* p0);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention=CallingConvention.ThisCall, SetLastError=true)]
+    [DllImport("infrahost", CallingConvention=CallingConvention.ThisCall, SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal unsafe static extern int SCStringQueryLength(SCString* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [SuppressUnmanagedCodeSecurity]
     internal unsafe static extern int SCStringQueryInt(SCString* p0);
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal unsafe static extern void SCStringClear(SCString* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [SuppressUnmanagedCodeSecurity]
     internal unsafe static extern sbyte SCStringCharAt(SCString* p0, int p1);
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal unsafe static extern sbyte* SCStringChars(SCString* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [SuppressUnmanagedCodeSecurity]
     internal unsafe static extern double SCStringToDouble(SCString* p0);
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal unsafe static extern SCString* SCStringAssign(SCString* p0, sbyte* p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", EntryPoint="SCStringAssignString", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [SuppressUnmanagedCodeSecurity]
     internal unsafe static extern SCString* SCStringAssign(SCString* p0, SCString* p1);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal unsafe static extern SCString* SCStringLeft(SCString* p0, SCString* p1, int p2);
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal unsafe static extern SCString* SCStringRight(SCString* p0, SCString* p1, int p2);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [SuppressUnmanagedCodeSecurity]
     internal unsafe static extern void SCStringSetCharAt(SCString* p0, sbyte p1, int p2);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal unsafe static extern int SCStringFind(SCString* p0, sbyte* p1, int p2, int p3);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", EntryPoint="SCStringFindChar", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     internal unsafe static extern int SCStringFind(SCString* p0, sbyte p1, int p2);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     internal unsafe static extern int SCStringScan(SCString* p0, sbyte p1, sbyte p2, int p3, int p4, int p5);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal unsafe static extern int SCStringScanFrom(SCString* p0, sbyte p1, int p2, int p3, int p4);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     internal unsafe static extern sbyte* SCStringBuffer(SCString* p0);
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal unsafe static extern SCString* SCStringAppend(SCString* p0, SCString* p1);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal unsafe static extern SCString* SCStringConcat(SCString* p0, SCString* p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     internal unsafe static extern void SCStringTrim(SCString* p0);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal unsafe static extern SCString* SCStringCopy(SCString* p0, SCString* p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [SuppressUnmanagedCodeSecurity]
     internal unsafe static extern SCGlbVarSTRING* SCGlbVarStringConstruct(SCGlbVarSTRING* p0, SCString* p1, uint p2, short p3);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal unsafe static extern void SCGlbVarStringDestroy(SCGlbVarSTRING* p0);
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal unsafe static extern SCString* SCGlbVarStringValue(SCGlbVarSTRING* p0);
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal unsafe static extern SCGlbVarSTRING* SCGlbVarStringAssign(SCGlbVarSTRING* p0, SCString* p1);
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal unsafe static extern int IniValueIsTrue(SCString* p0, SCString* p1, int* p2);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal unsafe static extern int SendMessageW(HWND__* p0, uint p1, uint p2, int p3);
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern int __CxxQueryExceptionSize();
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.StdCall)]
     internal unsafe static extern void _CxxThrowException(void* p0, _s__ThrowInfo* p1);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     internal unsafe static extern int __CxxDetectRethrow(void* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     internal unsafe static extern void __CxxUnregisterExceptionObject(void* p0, int p1);
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal unsafe static extern int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
+    [DllImport("infrahost", CallingConvention=CallingConvention.Cdecl)]
     internal unsafe static extern void delete(void* p0, uint p1);
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern int isalpha(int p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     internal unsafe static extern void __std_exception_copy(__std_exception_data* p0, __std_exception_data* p1);
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern sbyte QueryCharFlag();
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", EntryPoint="SCStringAddCharsString", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     internal unsafe static extern SCString* SCStringAdd(SCString* p0, sbyte* p1, SCString* p2);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", EntryPoint="SCStringAddStringChars", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     internal unsafe static extern SCString* SCStringAdd(SCString* p0, SCString* p1, sbyte* p2);
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal unsafe static extern SCString* SCStringAdd(SCString* p0, SCString* p1, SCString* p2);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     internal unsafe static extern void FreeChars(sbyte* p0);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal unsafe static extern HWND__* SetParent(HWND__* p0, HWND__* p1);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+    [DllImport("infrahost", CallingConvention=CallingConvention.Cdecl)]
     internal unsafe static extern void* @new(uint p0);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal unsafe static extern SCString* SilDo(SCString* p0, SCString* p1, uint p2);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     internal unsafe static extern int __CxxRegisterExceptionObject(void* p0, void* p1);
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal unsafe static extern HWND__* GetParent(HWND__* p0);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+    [DllImport("infrahost", CallingConvention=CallingConvention.Cdecl)]
     internal unsafe static extern void DeleteArray(void* p0, uint p1);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     internal unsafe static extern void __std_exception_destroy(__std_exception_data* p0);
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal unsafe static extern GwCore* GwConnection(HWND__* p0);
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal unsafe static extern int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal unsafe static extern void** __current_exception_context();
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void terminate();
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal unsafe static extern void** __current_exception();
@@ -376,17 +379,17 @@ internal partial class Module1
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     internal unsafe static extern void* _getFiberPtrId();
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void _cexit();
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void Sleep(uint p0);
 
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("infrahost", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void abort();
@@ -410,7 +413,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Creates the managed grid and ties it to the native wrapper. The first 4 bytes of the wrapper
+    /// Creates the managed grid and ties it to the native wrapper. The first 8 bytes of the wrapper
     /// receive a pointer to a 4-byte cell holding a GCHandle to the grid.
     /// </summary>
     internal unsafe static void DataGridCreate(DataGridWrapper* e)
@@ -443,7 +446,7 @@ internal partial class Module1
                 delete((void*)val, 4u);
             }
         }
-        *(int*)e = (int)(nint)ptr2;
+        *(nint*)e = (nint)ptr2;
         OmaDataGrid val3 = new OmaDataGrid();
         // The grid is stored through the handle before it is registered and created. The reset
         // disposes any grid the cell held before.
@@ -470,14 +473,14 @@ internal partial class Module1
         OmaDataGridObj* ptr = *(OmaDataGridObj**)e;
         if (ptr != null)
         {
-            // Byte 8 of the wrapper is raised for the duration of the resize. Code reacting to
+            // Byte 16 of the wrapper is raised for the duration of the resize. Code reacting to
             // size changes can then tell that a host-driven resize is underway.
             if (DataGridFromRoot((x*)ptr) != null)
             {
-                *(sbyte*)((long)e + 8L) = 1;
+                *(sbyte*)((long)e + 16L) = 1;
                 DataGridFromRoot((x*)ptr).Width = nWidth;
                 DataGridFromRoot((x*)ptr).Height = nHeight;
-                *(sbyte*)((long)e + 8L) = 0;
+                *(sbyte*)((long)e + 16L) = 0;
             }
         }
     }
@@ -517,18 +520,18 @@ internal partial class Module1
         {
             if (DataGridFromRoot((x*)ptr) != null)
             {
-                *(int*)((long)e + 4L) = (int)(nint)hwndParent;
+                *(nint*)((long)e + 8L) = (nint)hwndParent;
                 DataGridFromRoot((x*)ptr).register_parent(hwndParent);
-                SetParent((HWND__*)DataGridQueryHandle(e), (HWND__*)(*(int*)((long)e + 4L)));
-                SetParent((HWND__*)DataGridQueryChildHandle(e), (HWND__*)(*(int*)((long)e + 4L)));
+                SetParent((HWND__*)DataGridQueryHandle(e), (HWND__*)(*(nint*)((long)e + 8L)));
+                SetParent((HWND__*)DataGridQueryChildHandle(e), (HWND__*)(*(nint*)((long)e + 8L)));
             }
         }
     }
 
     internal unsafe static HWND__* DataGridQueryParent(DataGridWrapper* e)
     {
-        // Returns whatever was last stored at offset 4, with no check that a grid exists.
-        return *(HWND__**)((long)e + 4L);
+        // Returns whatever was last stored at offset 8, with no check that a grid exists.
+        return *(HWND__**)((long)e + 8L);
     }
 
     internal unsafe static void DataGridSetConnectionString(DataGridWrapper* e, sbyte* pszConnectionString)
@@ -803,7 +806,7 @@ internal partial class Module1
 
     internal unsafe static void DataGridSetUserData(DataGridWrapper* e, void* A_0)
     {
-        *(void**)((long)e + 20L) = A_0;
+        *(void**)((long)e + 24L) = A_0;
     }
 
     internal unsafe static void DataGridRemoveSelection(DataGridWrapper* e, uint nISN)
@@ -947,18 +950,18 @@ internal partial class Module1
 
     /// <summary>
     /// Leaves the tree empty but reusable. All three head links point back at the head, and the
-    /// count at offset 4 of the container becomes 0.
+    /// count at offset 8 of the container becomes 0.
     /// </summary>
     internal unsafe static void TreeEraseAll(u* e)
     {
         v* ptr = *(v**)e;
-        // The root is read from offset 4 of the head and erased before the head's links are reset.
+        // The root is read from offset 8 of the head and erased before the head's links are reset.
         // Reversing that order would lose the tree and leak it.
-        TreeEraseNodes((w*)e, (y*)e, *(v**)((long)ptr + 4L));
-        *(int*)((long)ptr + 4) = (int)(nint)ptr;
-        *(int*)ptr = (int)(nint)ptr;
-        *(int*)((long)ptr + 8) = (int)(nint)ptr;
-        *(int*)((long)e + 4) = 0;
+        TreeEraseNodes((w*)e, (y*)e, *(v**)((long)ptr + 8L));
+        *(nint*)((long)ptr + 8) = (nint)ptr;
+        *(nint*)ptr = (nint)ptr;
+        *(nint*)((long)ptr + 16) = (nint)ptr;
+        *(int*)((long)e + 8) = 0;
     }
 
     [SecuritySafeCritical]
@@ -999,23 +1002,23 @@ internal partial class Module1
 
     internal unsafe static void TreeEraseNodes(w* e, y* _Al, v* _Rootnode)
     {
-        // Byte 13 of a node is the sentinel flag, and the head created by the buy-head routine has
+        // Byte 25 of a node is the sentinel flag, and the head created by the buy-head routine has
         // it set to 1. Erasing stops on reaching the sentinel, so the head itself is never deleted
         // here.
-        if (*(sbyte*)((long)_Rootnode + 13L) == 0)
+        if (*(sbyte*)((long)_Rootnode + 25L) == 0)
         {
             do
             {
-                // Recurses into the link at offset 8, then walks the link at offset 0 iteratively.
+                // Recurses into the link at offset 16, then walks the link at offset 0 iteratively.
                 // Recursion depth therefore follows only one side of the tree.
-                TreeEraseNodes(e, _Al, *(v**)((long)_Rootnode + 8L));
+                TreeEraseNodes(e, _Al, *(v**)((long)_Rootnode + 16L));
                 v* ptr = _Rootnode;
                 _Rootnode = *(v**)_Rootnode;
-                // Each node is a fixed 24-byte block. That size must match the allocation size in
+                // Each node is a fixed 40-byte block. That size must match the allocation size in
                 // the allocate-nodes routine.
-                delete((void*)ptr, 24u);
+                delete((void*)ptr, 40u);
             }
-            while (*(sbyte*)((long)_Rootnode + 13L) == 0);
+            while (*(sbyte*)((long)_Rootnode + 25L) == 0);
         }
     }
 
@@ -1026,11 +1029,11 @@ internal partial class Module1
     internal unsafe static v* TreeBuyHead(y* _Al)
     {
         v* ptr = TreeAllocateNodes(_Al, 1u);
-        *(int*)ptr = (int)(nint)ptr;
-        *(int*)((long)ptr + 4) = (int)(nint)ptr;
-        *(int*)((long)ptr + 8) = (int)(nint)ptr;
-        *(sbyte*)((long)ptr + 12) = 1;
-        *(sbyte*)((long)ptr + 13) = 1;
+        *(nint*)ptr = (nint)ptr;
+        *(nint*)((long)ptr + 8) = (nint)ptr;
+        *(nint*)((long)ptr + 16) = (nint)ptr;
+        *(sbyte*)((long)ptr + 24) = 1;
+        *(sbyte*)((long)ptr + 25) = 1;
         return ptr;
     }
 
@@ -1041,14 +1044,14 @@ internal partial class Module1
 
     internal unsafe static v* TreeAllocateNodes(y* e, uint _Count)
     {
-        // 178956970 is the largest count whose byte size, at 24 bytes per node, still fits in a
-        // uint: 178956970 * 24 = 4294967280. Any larger count would wrap the multiplication, so it
+        // 107374182 is the largest count whose byte size, at 40 bytes per node, still fits in a
+        // uint: 107374182 * 40 = 4294967280. Any larger count would wrap the multiplication, so it
         // is rejected first.
-        if (_Count > 178956970)
+        if (_Count > 107374182)
         {
             ew();
         }
-        uint num = _Count * 24;
+        uint num = _Count * 40;
         // Blocks of 4096 bytes or more go through the 32-byte aligned path, smaller ones through
         // plain new. A count of zero yields null without allocating.
         return (v*)((num >= 4096) ? AllocateAligned(num) : ((num != 0) ? @new(num) : null));
@@ -1061,33 +1064,33 @@ internal partial class Module1
 
     internal unsafe static void TreeFreeNode(ab* e)
     {
-        // Offset 4 holds the node pointer owned by this holder. Zero means nothing is owned, so
+        // Offset 8 holds the node pointer owned by this holder. Zero means nothing is owned, so
         // nothing is freed.
-        uint num = (uint)(*(int*)((long)e + 4));
+        nint num = *(nint*)((long)e + 8);
         if (num != 0)
         {
-            delete((void*)num, 24u);
+            delete((void*)num, 40u);
         }
     }
 
     internal unsafe static void* AllocateAligned(uint _Bytes)
     {
-        uint total = _Bytes + 35;
-        // Guards against wraparound. If adding the 35 padding bytes overflows a uint, the sum is
+        uint total = _Bytes + 39;
+        // Guards against wraparound. If adding the 39 padding bytes overflows a uint, the sum is
         // not larger than the request and allocation is refused.
         if (total <= _Bytes)
         {
             ew();
         }
-        uint num = (uint)@new(total);
+        nint num = (nint)@new(total);
         if (num != 0)
         {
-            // Rounds the raw block up to a 32-byte boundary and stores the raw address in the 4
-            // bytes just below the result, so the matching free can find it. The 35 extra bytes
-            // are 31 for alignment plus 4 for that stored address. Example: raw 0x1000 gives
-            // (0x1000 + 35) & ~31 = 0x1020, and the raw address sits at 0x101C.
-            void* result = (void*)((num + 35) & 4294967264u);
-            *(int*)((long)result - 4L) = (int)num;
+            // Rounds the raw block up to a 32-byte boundary and stores the raw address in the 8
+            // bytes just below the result, so the matching free can find it. The 39 extra bytes
+            // are 31 for alignment plus 8 for that stored address. Example: raw 0x1000 gives
+            // (0x1000 + 39) & ~31 = 0x1020, and the raw address sits at 0x1018.
+            void* result = (void*)((num + 39) & ~(nint)31);
+            *(nint*)((long)result - 8L) = num;
             return result;
         }
         // A null from the raw allocation is not handed back; this call does not return normally,
@@ -1135,7 +1138,7 @@ internal partial class Module1
                 delete((void*)val, 4u);
             }
         }
-        *(int*)e = (int)(nint)ptr2;
+        *(nint*)e = (nint)ptr2;
         OmaPivotGrid val3 = new OmaPivotGrid();
         PivotGridRootReset((msclr.ar*)ptr2, val3);
         PivotGridFromRoot((aw*)ptr2).register_wrapper(e);
@@ -1161,10 +1164,10 @@ internal partial class Module1
         {
             if (PivotGridFromRoot((aw*)ptr) != null)
             {
-                *(sbyte*)((long)e + 8L) = 1;
+                *(sbyte*)((long)e + 16L) = 1;
                 PivotGridFromRoot((aw*)ptr).Width = nWidth;
                 PivotGridFromRoot((aw*)ptr).Height = nHeight;
-                *(sbyte*)((long)e + 8L) = 0;
+                *(sbyte*)((long)e + 16L) = 0;
             }
         }
     }
@@ -1172,8 +1175,8 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool PivotGridIsResizing(PivotGridWrapper* e)
     {
-        // True only inside PivotGridResize, between setting and clearing byte 8.
-        return *(byte*)((long)e + 8L) != 0;
+        // True only inside PivotGridResize, between setting and clearing byte 16.
+        return *(byte*)((long)e + 16L) != 0;
     }
 
     internal unsafe static void* PivotGridQueryChildHandle(PivotGridWrapper* e)
@@ -1210,17 +1213,17 @@ internal partial class Module1
         {
             if (PivotGridFromRoot((aw*)ptr) != null)
             {
-                *(int*)((long)e + 4L) = (int)(nint)hwndParent;
+                *(nint*)((long)e + 8L) = (nint)hwndParent;
                 PivotGridFromRoot((aw*)ptr).register_parent(hwndParent);
-                SetParent((HWND__*)PivotGridQueryHandle(e), (HWND__*)(*(int*)((long)e + 4L)));
-                SetParent((HWND__*)PivotGridQueryChildHandle(e), (HWND__*)(*(int*)((long)e + 4L)));
+                SetParent((HWND__*)PivotGridQueryHandle(e), (HWND__*)(*(nint*)((long)e + 8L)));
+                SetParent((HWND__*)PivotGridQueryChildHandle(e), (HWND__*)(*(nint*)((long)e + 8L)));
             }
         }
     }
 
     internal unsafe static HWND__* PivotGridQueryParent(PivotGridWrapper* e)
     {
-        return *(HWND__**)((long)e + 4L);
+        return *(HWND__**)((long)e + 8L);
     }
 
     internal unsafe static void PivotGridSetConnectionString(PivotGridWrapper* e, sbyte* pszConnectionString)
@@ -1263,9 +1266,9 @@ internal partial class Module1
 
     internal unsafe static int PivotGridSendMessage(PivotGridWrapper* e, int nMsg, uint wParam, int lParam)
     {
-        // Sends to the stored parent handle at offset 4, not to the grid itself. Before a parent
+        // Sends to the stored parent handle at offset 8, not to the grid itself. Before a parent
         // is set, this is whatever that slot holds.
-        return SendMessageW(*(HWND__**)((long)e + 4L), (uint)nMsg, wParam, lParam);
+        return SendMessageW(*(HWND__**)((long)e + 8L), (uint)nMsg, wParam, lParam);
     }
 
     internal unsafe static string PivotGridRootToString(msclr.ar* e)
@@ -1282,11 +1285,11 @@ internal partial class Module1
         au* ptr = *(au**)e;
         // The root is read through the head before the links are reset. After this call the head
         // points to itself on all three links and the count is 0.
-        PivotTreeEraseNodes((av*)e, (ax*)e, *(au**)((long)ptr + 4L));
-        *(int*)((long)ptr + 4) = (int)(nint)ptr;
-        *(int*)ptr = (int)(nint)ptr;
-        *(int*)((long)ptr + 8) = (int)(nint)ptr;
-        *(int*)((long)e + 4) = 0;
+        PivotTreeEraseNodes((av*)e, (ax*)e, *(au**)((long)ptr + 8L));
+        *(nint*)((long)ptr + 8) = (nint)ptr;
+        *(nint*)ptr = (nint)ptr;
+        *(nint*)((long)ptr + 16) = (nint)ptr;
+        *(int*)((long)e + 8) = 0;
     }
 
     [SecuritySafeCritical]
@@ -1326,29 +1329,29 @@ internal partial class Module1
 
     internal unsafe static void PivotTreeEraseNodes(av* e, ax* _Al, au* _Rootnode)
     {
-        // Byte 13 marks the head sentinel, so only real nodes are erased and freed.
-        if (*(sbyte*)((long)_Rootnode + 13L) == 0)
+        // Byte 25 marks the head sentinel, so only real nodes are erased and freed.
+        if (*(sbyte*)((long)_Rootnode + 25L) == 0)
         {
             do
             {
-                PivotTreeEraseNodes(e, _Al, *(au**)((long)_Rootnode + 8L));
+                PivotTreeEraseNodes(e, _Al, *(au**)((long)_Rootnode + 16L));
                 au* ptr = _Rootnode;
                 _Rootnode = *(au**)_Rootnode;
-                // Pivot tree nodes are 24 bytes, matching the allocation size.
-                delete((void*)ptr, 24u);
+                // Pivot tree nodes are 40 bytes, matching the allocation size.
+                delete((void*)ptr, 40u);
             }
-            while (*(sbyte*)((long)_Rootnode + 13L) == 0);
+            while (*(sbyte*)((long)_Rootnode + 25L) == 0);
         }
     }
 
     internal unsafe static au* PivotTreeBuyHead(ax* _Al)
     {
         au* ptr = PivotTreeAllocateNodes(_Al, 1u);
-        *(int*)ptr = (int)(nint)ptr;
-        *(int*)((long)ptr + 4) = (int)(nint)ptr;
-        *(int*)((long)ptr + 8) = (int)(nint)ptr;
-        *(sbyte*)((long)ptr + 12) = 1;
-        *(sbyte*)((long)ptr + 13) = 1;
+        *(nint*)ptr = (nint)ptr;
+        *(nint*)((long)ptr + 8) = (nint)ptr;
+        *(nint*)((long)ptr + 16) = (nint)ptr;
+        *(sbyte*)((long)ptr + 24) = 1;
+        *(sbyte*)((long)ptr + 25) = 1;
         return ptr;
     }
 
@@ -1359,13 +1362,13 @@ internal partial class Module1
 
     internal unsafe static au* PivotTreeAllocateNodes(ax* e, uint _Count)
     {
-        // Same overflow bound as the data-grid tree: 178956970 nodes of 24 bytes is the most that
+        // Same overflow bound as the data-grid tree: 107374182 nodes of 40 bytes is the most that
         // fits in a uint.
-        if (_Count > 178956970)
+        if (_Count > 107374182)
         {
             ew();
         }
-        uint num = _Count * 24;
+        uint num = _Count * 40;
         // Blocks of 4096 bytes or more take the aligned path; a zero count returns null.
         return (au*)((num >= 4096) ? AllocateAligned(num) : ((num != 0) ? @new(num) : null));
     }
@@ -1377,11 +1380,11 @@ internal partial class Module1
 
     internal unsafe static void PivotTreeFreeNode(ba* e)
     {
-        // Frees only a non-zero node pointer at offset 4, so an empty holder is a no-op.
-        uint num = (uint)(*(int*)((long)e + 4));
+        // Frees only a non-zero node pointer at offset 8, so an empty holder is a no-op.
+        nint num = *(nint*)((long)e + 8);
         if (num != 0)
         {
-            delete((void*)num, 24u);
+            delete((void*)num, 40u);
         }
     }
 
@@ -1398,7 +1401,7 @@ internal partial class Module1
             return 0;
         }
         *(EHExceptionRecord**)__current_exception() = ptr;
-        CONTEXT* ptr2 = *(CONTEXT**)((long)pExPtrs + 4L);
+        CONTEXT* ptr2 = *(CONTEXT**)((long)pExPtrs + 8L);
         *(CONTEXT**)__current_exception_context() = ptr2;
         // The record and context are published as the current exception before termination, so the
         // terminate path can inspect them. The return after it only satisfies the signature.

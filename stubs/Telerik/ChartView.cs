@@ -14,7 +14,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 
-namespace Telerik.Charting { }
 
 namespace Telerik.WinControls.UI
 {

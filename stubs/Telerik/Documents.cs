@@ -328,7 +328,3 @@ namespace Telerik.WinForms.Documents.FormatProviders.Rtf
     }
 }
 
-namespace Telerik.WinForms.Documents.FormatProviders.Txt { }
-namespace Telerik.WinForms.Documents.FormatProviders.Docx { }
-namespace Telerik.WinForms.Documents.FormatProviders.Pdf { }
-namespace Telerik.WinForms.Documents.UI.Extensibility { }

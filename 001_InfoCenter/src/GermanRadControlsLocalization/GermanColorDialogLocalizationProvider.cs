@@ -218,5 +218,16 @@ namespace GermanRadControlsLocalization
 			// collected while the table is still being filled.
 			GC.KeepAlive(this);
 		}
+
+		/// <summary>
+		/// The German text for the id; otherwise the base text, or the id itself.
+		/// </summary>
+		public override string GetLocalizedString(string id)
+		{
+			string str;
+			if (!dict.TryGetValue(id, out str))
+				str = base.GetLocalizedString(id);
+			return string.IsNullOrEmpty(str) ? id : str;
+		}
 	}
 }

@@ -54,5 +54,16 @@ namespace GermanRadControlsLocalization
             dict["FilterFunctionNotIsEmpty"] = "Ist nicht leer";
             dict["ValueElementNullText"] = "Wert eingeben";
         }
+
+        /// <summary>
+        /// The German text for the id; otherwise the base text, or the id itself.
+        /// </summary>
+        public override string GetLocalizedString(string id)
+        {
+            string str;
+            if (!dict.TryGetValue(id, out str))
+                str = base.GetLocalizedString(id);
+            return string.IsNullOrEmpty(str) ? id : str;
+        }
     }
 }

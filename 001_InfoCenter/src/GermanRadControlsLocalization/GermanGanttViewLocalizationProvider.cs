@@ -23,5 +23,16 @@ using Telerik.WinControls.UI;
             dict["Year"] = "Jahr";
         }
 
+
+        /// <summary>
+        /// The German text for the id; otherwise the base text, or the id itself.
+        /// </summary>
+        public override string GetLocalizedString(string id)
+        {
+            string str;
+            if (!dict.TryGetValue(id, out str))
+                str = base.GetLocalizedString(id);
+            return string.IsNullOrEmpty(str) ? id : str;
+        }
     }
 }

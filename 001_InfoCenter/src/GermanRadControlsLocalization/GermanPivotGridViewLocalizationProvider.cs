@@ -260,5 +260,16 @@ namespace GermanRadControlsLocalization
                 {"Excel was not found or is not installed correctly!", "Excel wurde nicht gefunden oder ist nicht korrekt installiert!"}
             };
         }
+
+        /// <summary>
+        /// The German text for the id; otherwise the base text, or the id itself.
+        /// </summary>
+        public override string GetLocalizedString(string id)
+        {
+            string str;
+            if (!dict.TryGetValue(id, out str))
+                str = base.GetLocalizedString(id);
+            return string.IsNullOrEmpty(str) ? id : str;
+        }
     }
 }

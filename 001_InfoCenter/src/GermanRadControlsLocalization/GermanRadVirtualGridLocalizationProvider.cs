@@ -246,5 +246,16 @@ namespace GermanRadControlsLocalization
             this.dict["PagingPanelOfPagesLabel"] = "von";
             this.dict["ColumnChooserFilterTextBoxNullText"] = "Filter";
         }
+
+        /// <summary>
+        /// The German text for the id; otherwise the base text, or the id itself.
+        /// </summary>
+        public override string GetLocalizedString(string id)
+        {
+            string str;
+            if (!dict.TryGetValue(id, out str))
+                str = base.GetLocalizedString(id);
+            return string.IsNullOrEmpty(str) ? id : str;
+        }
     }
 }

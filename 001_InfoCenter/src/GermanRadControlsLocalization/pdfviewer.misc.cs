@@ -70,6 +70,17 @@ namespace GermanRadControlsLocalization
             this.dict["RotateCounterclockwiseButton"] = "Drehen gegen den Uhrzeigersinn";
             this.dict["SaveButton"] = "Speichern unter";
     }
+
+        /// <summary>
+        /// The German text for the id; otherwise the base text, or the id itself.
+        /// </summary>
+        public override string GetLocalizedString(string id)
+        {
+            string str;
+            if (!dict.TryGetValue(id, out str))
+                str = base.GetLocalizedString(id);
+            return string.IsNullOrEmpty(str) ? id : str;
+        }
     }
 
     #endregion

@@ -230,9 +230,11 @@ namespace InfoCenter
         public int add_series(string strSeries, string strType, string strCommand)
         {
             ChartSeries series;
+            // Upper-cased like the keys bind_element, get_SQLCommand and set_property use.
+            strSeries = strSeries.ToUpper();
             string strTypes = strType.ToUpper();
             // The key format is "<SERIES>::CHARTTYPE", with the type stored upper-cased.
-            Properties.Add(strSeries + "::CHARTTYPE", strTypes); // this series is of type CHARTTYPE no matter what toplevel choice was made
+            Properties[strSeries + "::CHARTTYPE"] = strTypes; // this series is of type CHARTTYPE no matter what toplevel choice was made
 
             if (strTypes == "POINT")
             {
@@ -643,9 +645,8 @@ namespace InfoCenter
 
         public override int bind_element(string SeriesID)
         {
-            // Series are matched on the upper-cased ID with an exact string compare, so a series
-            // is found here only if it was added under an upper-case name. add_element upper-cases
-            // before adding.
+            // Series are matched on the upper-cased ID with an exact string compare; add_series
+            // stores the names upper-cased.
             SeriesID = SeriesID.ToUpper();
             m_strErrorMsg = "";
             // Recorded before the lookup, so it holds the ID even when no such series exists.
@@ -716,6 +717,8 @@ namespace InfoCenter
             {
                 var command = new OleDbCommand(get_SQLCommandPrepared(SeriesID), objConnection);
                 command.CommandTimeout = CommandTimeout;
+                if (m_SubSeriesValues.ContainsKey(SeriesID))
+                    command.Parameters.Add(new OleDbParameter("?", m_SubSeriesValues[SeriesID]));
                 // CloseConnection ties the connection to the reader, so closing the reader also
                 // closes the connection. The explicit Close after it has no further effect on a
                 // closed connection.

@@ -186,7 +186,7 @@ namespace InfoCenter
             }
         }
 
-        protected override bool TryGetSelection_xmlRootName(out string strSelection_xmlRootName)
+        protected override bool TryGetSelection_xmlRootName(ref string strSelection_xmlRootName)
         {
             strSelection_xmlRootName = "GridSelection";
 

@@ -230,6 +230,7 @@ namespace InfoCenter
 			try
 			{
 				InitializeComponent();
+				DataControl = textEditorRuler1;
 
 				{
 					// The dialogs can only be replaced after InitializeComponent has created
@@ -355,8 +356,6 @@ namespace InfoCenter
 
 		/// <summary>
 		/// Drops this control's entry, keyed by the parent window handle, from the class-wide list.
-		/// C_ControlList here hides the base member, so it is this class's own dictionary that
-		/// changes, not the base one.
 		/// </summary>
 		protected override void OnHandleDestroyed(EventArgs e)
 		{
@@ -396,14 +395,14 @@ namespace InfoCenter
 		/// Reads a null-terminated byte string and decodes it with the system default ANSI code
 		/// page. The name goes to the inner editor, not to the panel itself.
 		/// </summary>
-		public new unsafe void set_name(sbyte* pszText)
+		public unsafe void set_name(sbyte* pszText)
 		{
 			this.textEditor1.Name = new string(pszText);
 
 			GC.KeepAlive(this);
 		}
 
-		public new void set_focus()
+		public void set_focus()
 		{
 			this.textEditor1.Focus();
 
@@ -492,6 +491,6 @@ namespace InfoCenter
 		/// Maps a parent window handle to a handle and is shared by all instances. Each entry is
 		/// removed when the panel's handle is destroyed.
 		/// </summary>
-		protected new static Dictionary<IntPtr, IntPtr> C_ControlList = new Dictionary<IntPtr, IntPtr>();
+		protected static Dictionary<IntPtr, IntPtr> C_ControlList = new Dictionary<IntPtr, IntPtr>();
 	}
 }

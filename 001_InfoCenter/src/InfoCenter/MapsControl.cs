@@ -397,8 +397,12 @@ namespace InfoCenter
 
 			m_strErrorMsg = "";
 
-			// Google Place-API validiert die Suche
-			string request = @"https://maps.googleapis.com/maps/api/place/textsearch/json?";
+			// Google Place-API validiert die Suche; ini INFOCENTER/Maps.PlacesTextSearchUrl may point
+			// the request elsewhere (e.g. a local service).
+			string request = string.Empty;
+			infoCenterBase.IniQueryValue("INFOCENTER", "Maps.PlacesTextSearchUrl", ref request);
+			if (string.IsNullOrEmpty(request))
+				request = @"https://maps.googleapis.com/maps/api/place/textsearch/json?";
 			request += @"query=" + HttpUtility.UrlEncode(strSearch);
 			request += "&key=YOUR_GOOGLE_API_KEY"; // Dies ist der InfoCenter Browser Key..
 

@@ -133,16 +133,16 @@ namespace InfoCenter
             this.Items.Add(seperator2);
 
             RadMenuItem settingsItem = new RadMenuItem();
-            settingsItem.Text = PivotGridLocalizationProvider.CurrentProvider.GetLocalizedString("Ein&stellungen");
+            settingsItem.Text = PivotGridLocalizationProvider.CurrentProvider.GetLocalizedString("Se&ttings");
             this.Items.Add(settingsItem);
 
             RadMenuItem menuSettingsSave = new RadMenuItem();
-            menuSettingsSave.Text = PivotGridLocalizationProvider.CurrentProvider.GetLocalizedString("&speichern...");
+            menuSettingsSave.Text = PivotGridLocalizationProvider.CurrentProvider.GetLocalizedString("&save...");
             menuSettingsSave.Click += this.menuSettingsSave;
             settingsItem.Items.Add(menuSettingsSave);
 
             RadMenuItem menuSettingsLoad = new RadMenuItem();
-            menuSettingsLoad.Text = PivotGridLocalizationProvider.CurrentProvider.GetLocalizedString("&laden...");
+            menuSettingsLoad.Text = PivotGridLocalizationProvider.CurrentProvider.GetLocalizedString("&load...");
             menuSettingsLoad.Click += this.menuSettingsLoad;
             settingsItem.Items.Add(menuSettingsLoad);
 
@@ -155,10 +155,10 @@ namespace InfoCenter
                 // Built-in items carry no handler reachable here, so the entry is found by its
                 // localized caption. If the provider returns a different string for this key,
                 // nothing matches and the base item stays as it is.
-                if (((RadMenuItem)item).Text == PivotGridLocalizationProvider.CurrentProvider.GetLocalizedString("Daten aktualisieren"))
+                if (((RadMenuItem)item).Text == PivotGridLocalizationProvider.CurrentProvider.GetLocalizedString("Reload Data"))
                 {
                     RadMenuItem menuRefreshData = new RadMenuItem();
-                    menuRefreshData.Text = PivotGridLocalizationProvider.CurrentProvider.GetLocalizedString("Daten &aktualisieren");
+                    menuRefreshData.Text = PivotGridLocalizationProvider.CurrentProvider.GetLocalizedString("&Refresh data");
                     menuRefreshData.Click += this.menuRefreshData;
                     // Replace in place: the index is read before removal so the new item takes the
                     // same slot. The loop breaks right after, because the collection being

@@ -35,9 +35,9 @@ namespace InfoCenter
 		/// Selections from this control are written under a "MultiView" root element.
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
-		protected unsafe override bool TryGetSelection_xmlRootName(string* strSelection_xmlRootName)
+		protected override bool TryGetSelection_xmlRootName(ref string strSelection_xmlRootName)
 		{
-			*strSelection_xmlRootName = "MultiView";
+			strSelection_xmlRootName = "MultiView";
 			return true;
 		}
 
@@ -298,35 +298,35 @@ namespace InfoCenter
 		/// <summary>
 		/// Panel IDs are matched case-insensitively. Unknown IDs fall back to the base lookup.
 		/// </summary>
-		public override unsafe int query_control_id(string actionID, string* strResult)
+		public override int query_control_id(string actionID, ref string strResult)
 		{
 			InfoCenterControlBase value = null;
-			*strResult = string.Empty;
+			strResult = string.Empty;
 			value = null;
 			if (m_PanelsDictionary.TryGetValue(actionID.ToUpper(), out value))
 			{
-				*strResult = value.Name;
+				strResult = value.Name;
 				GC.KeepAlive(this);
 				return 0;
 			}
-			return base.query_control_id(actionID, strResult);
+			return base.query_control_id(actionID, ref strResult);
 		}
 
-		protected unsafe override int query_selection_values__custom(string[] aFields, XmlDocument* xmlDoc, XmlElement xmlRoot)
+		protected override int query_selection_values__custom(string[] aFields, ref XmlDocument xmlDoc, XmlElement xmlRoot)
 		{
 			foreach (InfoCenterControlBase value in m_PanelsDictionary.Values)
 			{
-				value.query_selection_values(aFields, xmlDoc, xmlRoot);
+				value.query_selection_values(aFields, ref xmlDoc, xmlRoot);
 			}
 			GC.KeepAlive(this);
 			return 0;
 		}
 
-		protected unsafe override int query_selection_values__custom(XmlDocument* xmlDoc, XmlElement xmlRoot)
+		protected override int query_selection_values__custom(ref XmlDocument xmlDoc, XmlElement xmlRoot)
 		{
 			foreach (InfoCenterControlBase value in m_PanelsDictionary.Values)
 			{
-				value.query_selection_values(xmlDoc, xmlRoot);
+				value.query_selection_values(ref xmlDoc, xmlRoot);
 			}
 			GC.KeepAlive(this);
 			return 0;

@@ -450,7 +450,7 @@ namespace InfoCenter
             } catch (Exception pEx) {
                 m_strErrorMsg = pEx.GetType() + ": " + pEx.Message;
                 m_nErrorCode = 0x10000002;
-                infoCenterBase.SysLog(m_strErrorMsg, "PIVOTGRID", 0x10000002, 3);
+                infoCenterBase?.SysLog(m_strErrorMsg, "PIVOTGRID", 0x10000002, 3);
                 PivotGridView1.PivotGridElement.Text = CustomLocalization.CommonLocalizationProvider.CurrentProvider.GetLocalizedString("Error occured on request!");
                 return m_nErrorCode;
             }

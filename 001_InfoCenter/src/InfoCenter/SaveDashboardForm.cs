@@ -125,7 +125,7 @@ namespace InfoCenter
 
             // A null user and null station map to Global; any non-null value, even an empty
             // string, counts as set.
-            switch (this.GetSaveForType(dto.UserOrGroup, dto.Station))
+            switch (GetSaveForType(dto.UserOrGroup, dto.Station))
             {
                 case SaveForEnum.Global:
                     radRadioButtonForGlobal.CheckState = CheckState.Checked;

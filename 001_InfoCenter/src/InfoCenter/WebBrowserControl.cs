@@ -43,6 +43,7 @@ namespace InfoCenter
             }
 
             this.InitializeComponent();
+            DataControl = viewer1;
 
             //Control für das Füllen des Containers vorbereiten
             this.Dock = DockStyle.Fill;

@@ -37,7 +37,7 @@ namespace InfoCenter
 		protected String m_strErrorMsg;
 		protected int m_nErrorCode;
 		protected IntPtr m_hwndParent;
-		protected RadControl m_DataControl;
+		protected System.Windows.Forms.Control m_DataControl;
 		protected HelpAction m_HelpAction;
 		protected Dictionary<String, iActionControl> m_ActionControls;
 		protected FlowLayoutPanel m_ControlsFlowLayoutPanel;
@@ -130,7 +130,7 @@ namespace InfoCenter
 			}
 		}
 
-		public RadControl DataControl
+		public System.Windows.Forms.Control DataControl
 		{
 			get { return m_DataControl; }
 			set { m_DataControl = value; }
@@ -469,7 +469,7 @@ namespace InfoCenter
 				if (!String.IsNullOrEmpty(strValue))
 					SQLConnections[strElementKey] = strValue;
 			if (strKey == "SQL")
-				SQLCommands.Add(strElementKey, strValue);
+				SQLCommands[strElementKey] = strValue;
 			if (strKey.StartsWith("LINKACTION"))
 				AddLinkAction(strKey, strValue);
 			if (strKey.StartsWith("LINKCONTROL"))

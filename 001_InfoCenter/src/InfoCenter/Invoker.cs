@@ -1,0 +1,9 @@
+namespace InfoCenter
+{
+   /// <summary>
+   /// The invoker that MyDragDropService keeps; nothing calls a member of it.
+   /// </summary>
+   public class Invoker
+   {
+   }
+}
