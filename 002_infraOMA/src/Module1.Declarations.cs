@@ -1,6 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
+using b;
 using infraOMA;
+using std;
 
 // The declarations Module1.cs uses and does not hold: the C++ runtime's start-up helpers, the
 // decompiler's names for native views, and the opaque native types that only appear as pointers.

@@ -388,8 +388,12 @@ namespace Telerik.WinControls.UI
     }
 
     /// <summary>Form base; SetClientSizeCore is re-declared public, as Gantt.cs calls it through a cast.</summary>
-    public class RadFormControlBase : Form
+    public class RadFormControlBase : Form, System.ComponentModel.ISupportInitialize
     {
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
         public RadFormControlBase()
         {
             RootElement = new RootRadElement();

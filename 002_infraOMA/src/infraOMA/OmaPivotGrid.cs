@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using InfoCenter;
 
 namespace infraOMA
@@ -20,14 +21,21 @@ namespace infraOMA
         {
         }
 
+        /// <summary>
+        /// The wrapper of the grid in this host window; a new, empty one the first time, for
+        /// Create to fill.
+        /// </summary>
         public static unsafe PivotGridWrapper* query_control_wrapper(HWND__* hwndParent)
         {
             IntPtr pWrapper;
-            if (s_Wrappers.TryGetValue((IntPtr)hwndParent, out pWrapper))
+            if (!s_Wrappers.TryGetValue((IntPtr)hwndParent, out pWrapper))
             {
-                return (PivotGridWrapper*)pWrapper;
+                pWrapper = Marshal.AllocHGlobal(sizeof(PivotGridWrapper));
+                *(PivotGridWrapper*)pWrapper = default(PivotGridWrapper);
+                ((PivotGridWrapper*)pWrapper)->hwndParent = hwndParent;
+                s_Wrappers[(IntPtr)hwndParent] = pWrapper;
             }
-            return null;
+            return (PivotGridWrapper*)pWrapper;
         }
 
         public unsafe void register_wrapper(PivotGridWrapper* pWrapper)
@@ -66,15 +74,6 @@ namespace infraOMA
         {
             ControlDestroyed = true;
             base.OnHandleDestroyed(e);
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && m_hwndParent != IntPtr.Zero)
-            {
-                s_Wrappers.Remove(m_hwndParent);
-            }
-            base.Dispose(disposing);
         }
     }
 }
