@@ -173,17 +173,47 @@ namespace Telerik.WinControls
     }
 
     /// <summary>Shows a WinForms MessageBox.</summary>
+    /// <summary>
+    /// Lets a run without a person answer the dialogs: when Scripted is set, file dialogs take the next of FileNames
+    /// (none left: cancelled) and message boxes are written to standard output and kept in Messages, answered with
+    /// their first button.
+    /// </summary>
+    public static class ScriptedDialogs
+    {
+        public static bool Scripted { get; set; }
+        public static readonly System.Collections.Generic.Queue<string> FileNames = new System.Collections.Generic.Queue<string>();
+        public static readonly System.Collections.Generic.List<string> Messages = new System.Collections.Generic.List<string>();
+
+        /// <summary>The next scripted file name; null when the dialog is cancelled.</summary>
+        public static string NextFileName() => FileNames.Count > 0 ? FileNames.Dequeue() : null;
+
+        internal static DialogResult Message(string text, string caption, MessageBoxButtons buttons)
+        {
+            Console.WriteLine("MESSAGE " + caption + ": " + text);
+            Messages.Add(text);
+            switch (buttons)
+            {
+                case MessageBoxButtons.YesNo:
+                case MessageBoxButtons.YesNoCancel: return DialogResult.Yes;
+                case MessageBoxButtons.AbortRetryIgnore: return DialogResult.Abort;
+                case MessageBoxButtons.RetryCancel: return DialogResult.Retry;
+                default: return DialogResult.OK;
+            }
+        }
+    }
+
     public static class RadMessageBox
     {
-        public static DialogResult Show(string text) => MessageBox.Show(text);
+        public static DialogResult Show(string text) => Show(text, "");
 
-        public static DialogResult Show(string text, string caption) => MessageBox.Show(text, caption);
+        public static DialogResult Show(string text, string caption)
+            => ScriptedDialogs.Scripted ? ScriptedDialogs.Message(text, caption, MessageBoxButtons.OK) : MessageBox.Show(text, caption);
 
         public static DialogResult Show(IWin32Window parent, string text, string caption, MessageBoxButtons buttons, RadMessageIcon icon)
-            => MessageBox.Show(parent, text, caption, buttons, ToIcon(icon));
+            => ScriptedDialogs.Scripted ? ScriptedDialogs.Message(text, caption, buttons) : MessageBox.Show(parent, text, caption, buttons, ToIcon(icon));
 
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, RadMessageIcon icon)
-            => MessageBox.Show(text, caption, buttons, ToIcon(icon));
+            => ScriptedDialogs.Scripted ? ScriptedDialogs.Message(text, caption, buttons) : MessageBox.Show(text, caption, buttons, ToIcon(icon));
 
         private static MessageBoxIcon ToIcon(RadMessageIcon icon)
         {

@@ -48,6 +48,13 @@ namespace Telerik.WinControls.RichTextEditor.UI
 
         public bool ShowDialog()
         {
+            if (Telerik.WinControls.ScriptedDialogs.Scripted)
+            {
+                string strAnswer = Telerik.WinControls.ScriptedDialogs.NextFileName();
+                if (strAnswer != null)
+                    SafeFileName = strAnswer;
+                return strAnswer != null;
+            }
             using (var dialog = new System.Windows.Forms.SaveFileDialog { Filter = Filter, FileName = SafeFileName })
             {
                 if (dialog.ShowDialog() != DialogResult.OK)
@@ -67,6 +74,13 @@ namespace Telerik.WinControls.RichTextEditor.UI
 
         public bool ShowDialog()
         {
+            if (Telerik.WinControls.ScriptedDialogs.Scripted)
+            {
+                string strAnswer = Telerik.WinControls.ScriptedDialogs.NextFileName();
+                if (strAnswer != null)
+                    FileName = strAnswer;
+                return strAnswer != null;
+            }
             using (var dialog = new System.Windows.Forms.OpenFileDialog { Filter = Filter, FileName = FileName })
             {
                 if (dialog.ShowDialog() != DialogResult.OK)
