@@ -5,4 +5,4 @@ cd "$(dirname "$0")/.."
 dotnet build InfoCenter.sln -c Release -nologo -v q || exit 1
 RUNNER=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 cd tests/InfoCenter.Tests/bin/Release/net48
-MONO_IOMAP=all xvfb-run -a mono "$RUNNER" InfoCenter.Tests.dll -nologo -xml ../../../../results.xml
+MONO_IOMAP=all xvfb-run -a mono "$RUNNER" InfoCenter.Tests.dll -nologo -noshadow -xml ../../../../results.xml
