@@ -41,6 +41,9 @@ namespace Host
                 return 2;
             }
 
+            // Without --keep nobody is at the screen: message boxes are printed, and a file dialog takes the next
+            // name given by a line `@file "path"` (none given: the dialog is cancelled).
+            Telerik.WinControls.ScriptedDialogs.Scripted = !keep;
             form = new Form { Text = "Host", ClientSize = new Size(FormWidth, FormHeight) };
             form.Show();
             Application.DoEvents();
@@ -63,6 +66,15 @@ namespace Host
                     continue;
                 try
                 {
+                    if (line.StartsWith("@file "))
+                    {
+                        List<string> tokens;
+                        List<bool> quoted;
+                        Tokenize(line.Substring(6), out tokens, out quoted);
+                        Telerik.WinControls.ScriptedDialogs.FileNames.Enqueue(tokens[0]);
+                        Console.WriteLine("host: the next file dialog answers " + Quote(tokens[0]));
+                        continue;
+                    }
                     RunLine(line);
                 }
                 catch (Exception ex)
