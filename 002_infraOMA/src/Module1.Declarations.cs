@@ -4,6 +4,9 @@ using b;
 using infraOMA;
 using std;
 
+// The tests call the host functions as the native host does.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("InfoCenter.Tests")]
+
 // The declarations Module1.cs uses and does not hold: the C++ runtime's start-up helpers, the
 // decompiler's names for native views, and the opaque native types that only appear as pointers.
 internal partial class Module1

@@ -354,6 +354,12 @@ namespace Telerik.WinControls.UI
         public object Value => RowInfo?.GetValue(ColumnInfo);
     }
 
+    /// <summary>The shown header cell of a column (RowInfo is null); ViewCellFormatting hands it out.</summary>
+    public class GridHeaderCellElement : GridCellElement
+    {
+        internal GridHeaderCellElement(GridViewColumn column) : base(null, column) { }
+    }
+
     public class CellFormattingEventArgs : EventArgs
     {
         public CellFormattingEventArgs(GridCellElement cellElement) { CellElement = cellElement; }
@@ -656,6 +662,8 @@ namespace Telerik.WinControls.UI
 
         public event GridViewCellEventHandler CellDoubleClick;
         public event CellFormattingEventHandler CellFormatting;
+        /// <summary>Raised here for the header cells (data cells raise CellFormatting).</summary>
+        public event CellFormattingEventHandler ViewCellFormatting;
         public event GridViewCellEventHandler CellClick;
         public event CurrentRowChangedEventHandler CurrentRowChanged;
         public event EventHandler SelectionChanged;
@@ -715,6 +723,13 @@ namespace Telerik.WinControls.UI
                         AutoSizeMode = MasterTemplate.AutoSizeColumnsMode == GridViewAutoSizeColumnsMode.Fill ? DataGridViewAutoSizeColumnMode.Fill : DataGridViewAutoSizeColumnMode.NotSet,
                     };
                     if (!string.IsNullOrEmpty(column.FormatString)) viewColumn.DefaultCellStyle.Format = column.FormatString.Replace("{0:", "").TrimEnd('}');
+                    if (ViewCellFormatting != null)
+                    {
+                        var header = new GridHeaderCellElement(column);
+                        ViewCellFormatting(this, new CellFormattingEventArgs(header));
+                        if (header.DrawFill && !header.BackColor.IsEmpty) { view.EnableHeadersVisualStyles = false; viewColumn.HeaderCell.Style.BackColor = header.BackColor; }
+                        if (!header.ForeColor.IsEmpty) viewColumn.HeaderCell.Style.ForeColor = header.ForeColor;
+                    }
                     view.Columns.Add(viewColumn);
                 }
                 if (view.Columns.Count > 0)

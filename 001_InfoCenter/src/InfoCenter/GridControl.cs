@@ -130,7 +130,7 @@ namespace InfoCenter
             {
                 m_strErrorMsg = pEx.GetType() + ": " + pEx.Message;
                 m_nErrorCode = 0x10000001;
-                infoCenterBase.SysLog(m_strErrorMsg, ControlName, m_nErrorCode, 3);
+                infoCenterBase?.SysLog(m_strErrorMsg, ControlName, m_nErrorCode, 3);
                 return m_nErrorCode;
             }
 
@@ -155,7 +155,7 @@ namespace InfoCenter
             {
                 m_strErrorMsg = pEx.GetType() + ": " + pEx.Message;
                 m_nErrorCode = 0x10000002;
-                infoCenterBase.SysLog(m_strErrorMsg, ControlName, m_nErrorCode, 3);
+                infoCenterBase?.SysLog(m_strErrorMsg, ControlName, m_nErrorCode, 3);
                 try
                 {
                     pConnection.Close();

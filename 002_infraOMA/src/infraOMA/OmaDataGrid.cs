@@ -38,9 +38,13 @@ namespace infraOMA
             m_nLastVisibleColumn = -1;
             m_nSortColumn = -1;
             m_nSortDirection = 0;
+            // The host places and sizes the grid itself (Resize); the panel's docking would tie it to
+            // the host window.
+            Dock = DockStyle.None;
             GridView.MultiSelect = true;
             GridView.DataBindingComplete += GridView_DataBindingComplete;
             GridView.CellFormatting += GridView_CellFormatting;
+            GridView.ViewCellFormatting += GridView_ViewCellFormatting;
         }
 
         /// <summary>
@@ -104,16 +108,7 @@ namespace infraOMA
 
         public override int fill()
         {
-            int nResult;
-            try
-            {
-                nResult = base.fill();
-            }
-            catch (NullReferenceException) when (infoCenterBase == null && m_nErrorCode != 0)
-            {
-                // GridControl reports a failed query to the InfoCenter's SysLog, and there is none.
-                return m_nErrorCode;
-            }
+            int nResult = base.fill();
             if (nResult == 0)
             {
                 apply_sorting();
@@ -162,6 +157,7 @@ namespace infraOMA
         public void set_header_color(int lBackRGB)
         {
             m_colHeader = FromRGB(lBackRGB);
+            GridView.RefreshView();
         }
 
         public unsafe void add_header_text(sbyte* pszText)
@@ -284,7 +280,7 @@ namespace infraOMA
 
         /// <summary>
         /// Writes the grid (visible columns, rows as shown) to a new .xlsx file in the temporary
-        /// folder, the one GridControlBase.OpenXLSX hands to Excel. Returns 0, or -1 on failure.
+        /// folder and opens it in Excel, as GridControlBase.OpenXLSX does. Returns 0, or -1 on failure.
         /// </summary>
         public int excel_export()
         {
@@ -298,7 +294,9 @@ namespace infraOMA
                 return -1;
             }
             ExportFileName = strFileName;
-            Console.WriteLine("EXCEL " + strFileName);
+            var xlApp = new Microsoft.Office.Interop.Excel.Application();
+            xlApp.Visible = true;
+            xlApp.Workbooks.Add(strFileName);
             return 0;
         }
 
@@ -580,6 +578,16 @@ namespace infraOMA
                     e.CellElement.ForeColor = map._colorFore;
                 }
                 return;
+            }
+        }
+
+        // The header cells take the host's header colour.
+        private void GridView_ViewCellFormatting(object sender, CellFormattingEventArgs e)
+        {
+            if (e.CellElement is GridHeaderCellElement && !m_colHeader.IsEmpty)
+            {
+                e.CellElement.DrawFill = true;
+                e.CellElement.BackColor = m_colHeader;
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using System.Windows.Forms;
 using InfoCenter;
 
 namespace infraOMA
@@ -19,6 +20,9 @@ namespace infraOMA
 
         public OmaPivotGrid() : base(null)
         {
+            // The host places and sizes the grid itself (Resize); the panel's docking would tie it to
+            // the host window.
+            Dock = DockStyle.None;
         }
 
         /// <summary>
