@@ -201,7 +201,7 @@ namespace InfoCenter
 				// With CloseConnection, closing the reader also closes the connection. The
 				// explicit Close after it then finds it already closed.
 				OleDbDataReader MyOleDbReader = test.ExecuteReader(CommandBehavior.CloseConnection);
-				// Each row's "Filename" is queued on the current thread's dispatcher rather than
+				// Each row's "Filename" is posted to the control's message loop rather than
 				// loaded here, so loads run later in row order. Because each load unloads the
 				// previous document, the last row's file is the one left showing.
 				while (MyOleDbReader.HasRows && MyOleDbReader.Read())
@@ -209,7 +209,7 @@ namespace InfoCenter
 					string text3 = Helpers.GetSaveColumnString(MyOleDbReader, "Filename");
 					LoadDocumentEventHandler handler = DoLoadDocument;
 					object[] obj3 = new object[2] { this, text3 };
-					Dispatcher.CurrentDispatcher.BeginInvoke(handler, obj3);
+					BeginInvoke(handler, obj3);
 				}
 				MyOleDbReader.Close();
 				MyOleDbConnectionLitteBase.Close();

@@ -229,9 +229,9 @@ namespace InfoCenter
             {
                string strFile = Helpers.GetSaveColumnString(dr, "Url");
                LoadDocumentEventHandler ee = new LoadDocumentEventHandler(DoLoadDocument);
-               // Loading is posted to the current thread's dispatcher rather than run inside the
+               // Loading is posted to the control's message loop rather than run inside the
                // open reader, so each load happens after bind_element returns.
-               System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(ee, new object[] { this, strFile });
+               BeginInvoke(ee, new object[] { this, strFile });
             }
 
             dr.Close();
