@@ -75,6 +75,23 @@ namespace Host
                         Console.WriteLine("host: the next file dialog answers " + Quote(tokens[0]));
                         continue;
                     }
+                    // `@image "path.png"`: the form as it is on the screen now, for panels whose result is only shown.
+                    if (line.StartsWith("@image "))
+                    {
+                        List<string> tokens;
+                        List<bool> quoted;
+                        Tokenize(line.Substring(7), out tokens, out quoted);
+                        form.Refresh();
+                        Application.DoEvents();
+                        using (var image = new Bitmap(form.ClientSize.Width, form.ClientSize.Height))
+                        {
+                            using (var g = Graphics.FromImage(image))
+                                g.CopyFromScreen(form.PointToScreen(Point.Empty), Point.Empty, form.ClientSize);
+                            image.Save(tokens[0], System.Drawing.Imaging.ImageFormat.Png);
+                        }
+                        Console.WriteLine("host: the form drawn into " + Quote(tokens[0]));
+                        continue;
+                    }
                     RunLine(line);
                 }
                 catch (Exception ex)

@@ -1,4 +1,4 @@
-// Stand-in for CefSharp (a browser engine, not rebuilt): Cef.Initialize does nothing; ChromiumWebBrowser keeps the address it is asked to load.
+// Stand-in for CefSharp (a browser engine, not rebuilt): Cef.Initialize does nothing; ChromiumWebBrowser keeps (and shows) the address it is asked to load.
 using System.Collections.Generic;
 using System.Windows.Forms;
 
@@ -22,11 +22,18 @@ namespace CefSharp
 
 namespace CefSharp.WinForms
 {
-    /// <summary>Shows no page; keeps the address LoadUrl was given.</summary>
+    /// <summary>Shows no page, only the address LoadUrl was given, which it keeps.</summary>
     public class ChromiumWebBrowser : Control
     {
         public string Address { get; private set; }
 
-        public void LoadUrl(string url) => Address = url;
+        public void LoadUrl(string url) { Address = url; Invalidate(); }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            if (Address != null)
+                e.Graphics.DrawString(Address, Font, System.Drawing.Brushes.Black, 10, 10);
+        }
     }
 }
