@@ -12,7 +12,10 @@ using Xunit;
 
 namespace InfoCenter.Tests
 {
-    /// <summary>The Places service of Host.ini (Maps.PlacesTextSearchUrl) on this machine, from a file of two places.</summary>
+    /// <summary>
+    /// The Places service of Host.ini (Maps.PlacesTextSearchUrl) on this machine, from the places of
+    /// examples/Host/places.txt; one that the sample's Geocoder.exe already runs there answers the same.
+    /// </summary>
     public sealed class PlacesFixture : IDisposable
     {
         private readonly Geocoder.PlacesService m_Service;
@@ -21,10 +24,19 @@ namespace InfoCenter.Tests
         {
             string file = TempFile.Named(".txt");
             File.WriteAllLines(file, new[] {
-                "Marienplatz;Marienplatz, 80331 München, Germany;48.137154;11.576124",
-                "Brandenburger Tor;Pariser Platz, 10117 Berlin, Germany;52.516275;13.377704" });
+                "Brandenburger Tor;Pariser Platz, 10117 Berlin, Germany;52.516275;13.377704",
+                "Marienplatz;Marienplatz, 80331 München, Germany;48.137154;11.576124" });
             m_Service = new Geocoder.PlacesService(file, "http://127.0.0.1:8089/");
-            m_Service.Start();
+            try
+            {
+                m_Service.Start();
+            }
+            catch (System.Net.HttpListenerException)
+            {
+            }
+            catch (System.Net.Sockets.SocketException)
+            {
+            }
         }
 
         public void Dispose() => m_Service.Stop();
