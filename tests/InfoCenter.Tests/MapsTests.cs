@@ -12,10 +12,7 @@ using Xunit;
 
 namespace InfoCenter.Tests
 {
-    /// <summary>
-    /// The Places service of Host.ini (Maps.PlacesTextSearchUrl) on this machine, from the places of
-    /// examples/Host/places.txt; one that the sample's Geocoder.exe already runs there answers the same.
-    /// </summary>
+    /// <summary>The Places service of Host.ini's Maps.PlacesTextSearchUrl (or the sample's, with the same places).</summary>
     public sealed class PlacesFixture : IDisposable
     {
         private readonly Geocoder.PlacesService m_Service;
@@ -27,16 +24,9 @@ namespace InfoCenter.Tests
                 "Brandenburger Tor;Pariser Platz, 10117 Berlin, Germany;52.516275;13.377704",
                 "Marienplatz;Marienplatz, 80331 München, Germany;48.137154;11.576124" });
             m_Service = new Geocoder.PlacesService(file, "http://127.0.0.1:8089/");
-            try
-            {
-                m_Service.Start();
-            }
-            catch (System.Net.HttpListenerException)
-            {
-            }
-            catch (System.Net.Sockets.SocketException)
-            {
-            }
+            try { m_Service.Start(); }
+            catch (System.Net.HttpListenerException) { }
+            catch (System.Net.Sockets.SocketException) { }
         }
 
         public void Dispose() => m_Service.Stop();

@@ -44,17 +44,9 @@ namespace InfoCenter.Tests
             return multi;
         }
 
-        private static Dictionary<string, InfoCenterControlBase> Children(Control root)
-        {
-            var result = new Dictionary<string, InfoCenterControlBase>();
-            foreach (Control c in root.Controls)
-                if (c is InfoCenterControlBase panel)
-                    result[panel.InfoCenterActionID] = panel;
-                else
-                    foreach (var child in Children(c))
-                        result[child.Key] = child.Value;
-            return result;
-        }
+        private static Dictionary<string, InfoCenterControlBase> Children(Control root) =>
+            root.Controls.Cast<Control>().SelectMany(c => c is InfoCenterControlBase p ? new[] { p } : Children(c).Values.AsEnumerable())
+                .ToDictionary(p => p.InfoCenterActionID);
 
         [Fact]
         public void ChildPanelsAreLaidOutByOrientationAndFilled()

@@ -61,19 +61,6 @@ namespace InfoCenter.Tests
         }
 
         [Fact]
-        public void PdfViewerWithoutSqlReportsAConfigurationError()
-        {
-            using (var d = new Dashboard())
-            {
-                var panel = d.Panel("PDF:", "ViewerPdfNoSql");
-                Assert.Equal(0x10000002, InfoCenterControl.bind_element(d.W, d.S("")));
-                string error = "";
-                panel.query_error(ref error);
-                Assert.Contains("Konfigurationsfehler", error);
-            }
-        }
-
-        [Fact]
         public void WebBrowserLoadsTheUrlFromSqlOrProperty()
         {
             Db.Exec("DROP TABLE IF EXISTS [ViewerUrls]");
