@@ -88,6 +88,8 @@ namespace Telerik.WinControls.UI
 
         public void Remove(MapVisualElement element) { elements.Remove(element); Owner?.Invalidate(); }
 
+        public void Clear() { elements.Clear(); Owner?.Invalidate(); }
+
         /// <summary>The last added element whose pin (its tip at the location, drawn above it) covers the location at the map's zoom level.</summary>
         public MapVisualElement HitTest(PointG location)
         {

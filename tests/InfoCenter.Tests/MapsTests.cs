@@ -63,6 +63,9 @@ namespace InfoCenter.Tests
                 var depot = Assert.Single(Map(panel).Layers["DEPOTS"].Overlays);
                 Assert.Equal(Color.Red, depot.BackColor);
                 Assert.Empty(Map(panel).Layers["Pins"].Overlays);
+
+                InfoCenterControl.refresh_current_panel(d.W);
+                Assert.Equal(2, Map(panel).Layers["STORES"].Overlays.Count);
             }
         }
 

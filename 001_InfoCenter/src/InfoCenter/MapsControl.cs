@@ -205,6 +205,7 @@ namespace InfoCenter
 			{
 				return 0;
 			}
+			pLayer.Clear();
 
             // Verbindung zur DB aufbauen
             conn = null;
@@ -353,7 +354,8 @@ namespace InfoCenter
 
         public void clear()
 		{
-
+			foreach (MapLayer layer in map1.Layers)
+				layer.Clear();
 		}
 
 		public unsafe void set_name(sbyte* pszText)
