@@ -76,5 +76,63 @@ namespace InfoCenter.Tests
                 Assert.Equal(5, grid.GridView.Rows.Count);
             }
         }
+
+        /// <summary>Answers the dialog of type TForm as a person would, once it is open.</summary>
+        private static void WhenOpen<TForm>(Action<TForm> answer) where TForm : Form
+        {
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                var form = Application.OpenForms.OfType<TForm>().FirstOrDefault();
+                if (form == null || !form.Visible)
+                    return;
+                timer.Stop();
+                timer.Dispose();
+                answer(form);
+            };
+            timer.Start();
+        }
+
+        private static T Find<T>(Form form, string strName) where T : Control => (T)form.Controls.Find(strName, true).Single();
+
+        private static RadMenuItem SettingsItem(Dashboard d, int nItem, int nSubItem = -1)
+        {
+            var dashboard = (RadMenuItem)Field<RadContextMenu>(d.Control, "m_SettingsMenu").Items[0];
+            var item = (RadMenuItem)dashboard.Items[nItem];
+            return nSubItem < 0 ? item : (RadMenuItem)item.Items[nSubItem];
+        }
+
+        [Fact]
+        public void TheSettingsMenuSavesTheOpenLayoutAndOpensAChosenOne()
+        {
+            Db.Exec("DELETE FROM [IC_Templates] WHERE [Name] = 'DashTpl'");
+            using (var d = new Dashboard())
+            {
+                d.Panel("GRID:", "DashTplGrid");
+                d.Panel("CHART:", "DashTplChart");
+                WhenOpen<SaveDashboardForm>(f =>
+                {
+                    Find<RadTextBoxControl>(f, "radTextBox_Name").Text = "DashTpl";
+                    Find<RadTextBoxControl>(f, "radTextBox_Text").Text = "Dash template";
+                    Find<RadRadioButton>(f, "radRadioButtonForUser").IsChecked = true;
+                    Find<RadButton>(f, "radButtonSave").PerformClick();
+                });
+                SettingsItem(d, 1, 0).PerformClick();
+                string strTemplate = (string)Db.Scalar("SELECT [Template] FROM [IC_Templates] WHERE [Name] = 'DashTpl' AND [UserOrGroup] = ? AND [Station] IS NULL", Environment.UserName);
+                Assert.Contains("DashTplChart", strTemplate);
+
+                InfoCenterControl.reset(d.W);
+                Assert.Null(d.Control.query_data_control("DashTplGrid"));
+                WhenOpen<SelectSavedDashboardForm>(f =>
+                {
+                    var grid = Find<RadGridView>(f, "radGridViewDashboardList");
+                    grid.Rows.Single(r => (string)r.Cells["Name"].Value == "DashTpl").IsSelected = true;
+                    Find<RadButton>(f, "radButtonSelect").PerformClick();
+                });
+                SettingsItem(d, 0).PerformClick();
+                Assert.IsType<GridControl>(d.Control.query_data_control("DashTplGrid"));
+                Assert.IsType<ChartControl>(d.Control.query_data_control("DashTplChart"));
+            }
+        }
     }
 }
