@@ -134,5 +134,121 @@ namespace InfoCenter.Tests
                 Assert.IsType<ChartControl>(d.Control.query_data_control("DashTplChart"));
             }
         }
+
+        [Theory]
+        [InlineData("CHART:", typeof(ChartControl))]
+        [InlineData("GRID:", typeof(GridControl))]
+        [InlineData("PIVOT:", typeof(PivotControl))]
+        [InlineData("GAUGE:", typeof(GaugeControl))]
+        [InlineData("MAPS:", typeof(MapsControl))]
+        [InlineData("PDF:", typeof(PDFViewerControl))]
+        [InlineData("WEB:", typeof(WebBrowserControl))]
+        [InlineData("TEXTEDITOR:", typeof(TextEditorControl))]
+        [InlineData("PANEL:", typeof(PanelControl))]
+        [InlineData("GANTT:", typeof(GanttControl))]
+        public void AddDataControlHostsThePanelClassOfTheTypeUntilItIsRemoved(string strType, Type panelType)
+        {
+            using (var d = new Dashboard())
+            {
+                var panel = d.Panel(strType, "DashType");
+                Assert.IsType(panelType, panel);
+                Assert.Same(panel, d.CurrentPanel);
+                Assert.True(d.Control.is_window_existing("DashType"));
+                d.Control.remove_data_control(panel);
+                Assert.Null(d.Control.query_data_control("DashType"));
+                Assert.Null(d.CurrentPanel);
+            }
+        }
+
+        [Fact]
+        public void AnUnknownPanelTypeOpensNothingAndIsLogged()
+        {
+            using (var d = new Dashboard())
+            {
+                var log = DashData.HostLog(() => InfoCenterControl.add_data_control(d.W, d.S("NOSUCH:"), d.S("DashNone")));
+                Assert.Null(d.CurrentPanel);
+                Assert.Contains(log, l => l.StartsWith("SYSLOG INFOCENTER") && l.Contains("NOSUCH:"));
+            }
+        }
+
+        [Fact]
+        public void FillAndOutputCallsReachTheCurrentPanel()
+        {
+            Db.Sales("DashSales");
+            using (var d = new Dashboard())
+            {
+                var grid = (GridControl)d.Panel("GRID:", "DashRoute");
+                InfoCenterControl.set_connection_string(d.W, d.S(Db.OleDbConnectionString));
+                InfoCenterControl.set_sqlcommand(d.W, d.S("SELECT [Region], [Amount] FROM [DashSales]"));
+                Assert.Equal(0, InfoCenterControl.fill(d.W));
+                Assert.Equal(5, grid.GridView.Rows.Count);
+                Assert.Equal(0, InfoCenterControl.grid_query_selected_row(d.W));
+
+                InfoCenterControl.set_element_property(d.W, d.S("SQL"), d.S("SELECT [Region] FROM [DashSales] WHERE [Region] = 'North'"));
+                InfoCenterControl.bind_element(d.W, d.S(""));
+                Assert.Equal(2, grid.GridView.Rows.Count);
+
+                string strFile = TempFile.Named(".xml");
+                Telerik.WinControls.ScriptedDialogs.FileNames.Enqueue(strFile);
+                InfoCenterControl.current_panel_settings_save(d.W);
+                Assert.Contains("Region", File.ReadAllText(strFile));
+
+                // A panel without the output says so.
+                d.Panel("WEB:", "DashRouteWeb");
+                Telerik.WinControls.ScriptedDialogs.Messages.Clear();
+                InfoCenterControl.current_panel_export_xml(d.W);
+                Assert.NotEmpty(Telerik.WinControls.ScriptedDialogs.Messages);
+            }
+        }
+
+        [Fact]
+        public void ThePanelMenuRunsTheBaseHandlersAndThePanelsOwnItems()
+        {
+            Db.Sales("DashSales");
+            DashData.Action("DashSrc", "GRID:", "Dash Source", "SQL=SELECT [Region], [Amount] FROM [DashSales]\nLINKACTION=DashDst", "DashHelpTopic");
+            DashData.Action("DashDst", "GRID:", "Dash Target", "SQL=SELECT [Product] FROM [DashSales] WHERE [Region] = '%Region%'");
+            using (var d = new Dashboard())
+            {
+                InfoCenterControl.load_settings(d.W);
+                InfoCenterControl.add_action_button(d.W, d.S(""), d.S(""), d.S("Src"), d.S(""), d.S("GRID:"), d.S("DashSrc"));
+                InfoCenterControl.load_from_server(d.W);
+                var root = Field<ICActionPage>(d.Control, "actionPageRoot");
+                root.Elements.OfType<ICActionButton>().Single().Button.PerformClick();
+                var source = (GridControl)d.CurrentPanel;
+                Assert.Equal(5, source.GridView.Rows.Count);
+
+                var menu = Menu(d, source);
+                var log = DashData.HostLog(() => Item(menu, "Help").PerformClick());
+                Assert.Contains("HELP GRID: DashHelpTopic", log);
+
+                Db.Exec("INSERT INTO [DashSales] VALUES ('East','C',3,60)");
+                Item(menu, "Refresh data").PerformClick();
+                Assert.Equal(6, source.GridView.Rows.Count);
+
+                Item(menu, "Dash Target").PerformClick();
+                var target = (GridControl)d.CurrentPanel;
+                Assert.Equal("DASHDST", target.InfoCenterActionID);
+                Assert.Same(source, target.InfoCenterLinkParent);
+
+                var chart = d.Panel("CHART:", "DashMenuChart");
+                // The chart adds its palettes at the end.
+                Assert.NotEmpty(((RadMenuItem)Menu(d, chart).Items.Last()).Items);
+            }
+        }
+
+        private static RadContextMenu Menu(Dashboard d, InfoCenterControlBase panel) =>
+            (RadContextMenu)typeof(infoCenterControl).GetMethod("create_context_menue", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(d.Control, new object[] { panel });
+
+        /// <summary>The menu item whose text, without its access key, is the given one, at any depth.</summary>
+        private static RadMenuItem Item(RadContextMenu menu, string strText) =>
+            AllItems(menu).FirstOrDefault(m => m.Text.Replace("&", "") == strText);
+
+        private static System.Collections.Generic.List<RadMenuItem> AllItems(RadContextMenu menu)
+        {
+            var items = new System.Collections.Generic.List<RadMenuItem>(menu.Items.OfType<RadMenuItem>());
+            for (int i = 0; i < items.Count; i++)
+                items.AddRange(items[i].Items.OfType<RadMenuItem>());
+            return items;
+        }
     }
 }
