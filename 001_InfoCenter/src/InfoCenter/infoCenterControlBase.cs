@@ -1470,6 +1470,7 @@ namespace InfoCenter
 				Selections[strElement] = new InfoCenterSelection();
 				Selections[strElement].Type = strType;
 				Selections[strElement].Name = strElement;
+				Selections[strElement].Format = "";
 				String replacer = "_";
 				String pattern = " ";
 				Selections[strElement].SQLPlaceholder = strElement.Replace(pattern, replacer);
