@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using InfoCenter;
 using Telerik.WinControls.UI;
@@ -205,7 +206,7 @@ namespace InfoCenter.Tests
         public void ThePanelMenuRunsTheBaseHandlersAndThePanelsOwnItems()
         {
             Db.Sales("DashSales");
-            DashData.Action("DashSrc", "GRID:", "Dash Source", "SQL=SELECT [Region], [Amount] FROM [DashSales]\nLINKACTION=DashDst", "DashHelpTopic");
+            DashData.Action("DashSrc", "GRID:", "Dash Source", "SQL=SELECT [Region], [Amount] FROM [DashSales]\nLINKACTION=DashDst\nLINKACTION2=DashMissing", "DashHelpTopic");
             DashData.Action("DashDst", "GRID:", "Dash Target", "SQL=SELECT [Product] FROM [DashSales] WHERE [Region] = '%Region%'");
             using (var d = new Dashboard())
             {
@@ -216,6 +217,8 @@ namespace InfoCenter.Tests
                 root.Elements.OfType<ICActionButton>().Single().Button.PerformClick();
                 var source = (GridControl)d.CurrentPanel;
                 Assert.Equal(5, source.GridView.Rows.Count);
+                // A link to an action the server does not know is left out.
+                Assert.Equal("ACTION::DASHDST", source.LinkActions.Keys.Single());
 
                 var menu = Menu(d, source);
                 var log = DashData.HostLog(() => Item(menu, "Help").PerformClick());
@@ -229,6 +232,10 @@ namespace InfoCenter.Tests
                 var target = (GridControl)d.CurrentPanel;
                 Assert.Equal("DASHDST", target.InfoCenterActionID);
                 Assert.Same(source, target.InfoCenterLinkParent);
+                // The open target follows the source's current row.
+                log = DashData.HostLog(() => source.GridView.Rows[3].IsCurrent = true);
+                Assert.Contains(log, l => l.Contains("SELECT [Product]"));
+                Assert.Equal("South", target.ParentLinkValue("Region"));
 
                 var chart = d.Panel("CHART:", "DashMenuChart");
                 // The chart adds its palettes at the end.
@@ -249,6 +256,49 @@ namespace InfoCenter.Tests
             for (int i = 0; i < items.Count; i++)
                 items.AddRange(items[i].Items.OfType<RadMenuItem>());
             return items;
+        }
+
+        [DllImport("infrahost")]
+        private static extern SCString* SCStringConstructChars(SCString* self, sbyte* psz);
+
+        [Fact]
+        public void GridRowsDragDropIndexesAndAlertsAnswerTheHost()
+        {
+            Db.Sales("DashSales");
+            using (var d = new Dashboard())
+            {
+                var grid = (GridControl)d.Panel("GRID:", "DashRows");
+                InfoCenterControl.set_sqlcommand(d.W, d.S("SELECT [Region] FROM [DashSales]"));
+                InfoCenterControl.fill(d.W);
+                d.Panel("CHART:", "DashRowsChart");
+                grid.GridView.Rows[2].IsCurrent = true;
+                SCString id, title, text, type;
+                SCStringConstructChars(&id, d.S("DashRows"));
+                Assert.Equal(2, InfoCenterControl.grid_query_selected_row(d.W, &id));
+                Assert.Equal(-1, InfoCenterControl.grid_query_selected_row(d.W));
+
+                grid.CurrentDragRow = 4;
+                InfoCenterControlBase.CurrentDragSource = "DashRows";
+                InfoCenterControlBase.CurrentDropTarget = "DashNoPanel";
+                Assert.Equal(4, InfoCenterControl.query_drag_source_row_index(d.W));
+                Assert.Equal(-1, InfoCenterControl.query_drop_target_row_index(d.W));
+
+                var output = new StringWriter();
+                var stdout = Console.Out;
+                Console.SetOut(output);
+                try
+                {
+                    SCStringConstructChars(&title, d.S("Dash"));
+                    SCStringConstructChars(&text, d.S("alert text"));
+                    SCStringConstructChars(&type, d.S("info"));
+                    InfoCenterControl.show_alert(d.W, &title, &text, &type);
+                }
+                finally
+                {
+                    Console.SetOut(stdout);
+                }
+                Assert.Contains("ALERT Dash: alert text", output.ToString());
+            }
         }
     }
 }
