@@ -31,18 +31,6 @@ namespace InfoCenter.Tests
             else ((PropertyInfo)m).SetValue(null, value);
         }
 
-        private static string[] MenuTexts(Dashboard d, InfoCenterControlBase panel)
-        {
-            var menu = (RadContextMenu)typeof(infoCenterControl).GetMethod("create_context_menue", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(d.Control, new object[] { panel });
-            return menu.Items.Select(i => i.Text).ToArray();
-        }
-
-        private static string SettingsText(Dashboard d)
-        {
-            var menu = (RadContextMenu)typeof(infoCenterControl).GetField("m_SettingsMenu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(d.Control);
-            return ((RadMenuItem)menu.Items[0]).Items[0].Text;
-        }
-
         [Fact]
         public void LanguageGermanGivesGermanTextsAndAnyOtherTheEnglishControlTexts()
         {
@@ -53,15 +41,15 @@ namespace InfoCenter.Tests
                 Localizer.Localizer.SetLaguage("049");
                 using (var d = new Dashboard())
                 {
-                    Assert.Equal("Einstellungen laden", SettingsText(d));
-                    var texts = MenuTexts(d, d.Panel("GRID:", "DashLang"));
-                    Assert.Contains("Drucken", texts);
-                    Assert.Contains("Daten &aktualisieren", texts);
+                    Assert.Equal("Einstellungen laden", Dash.Settings(d, 0).Text);
+                    var menu = Dash.Menu(d, d.Panel("GRID:", "DashLang"));
+                    Assert.Contains(menu, m => m.Text == "Drucken");
+                    Assert.Contains(menu, m => m.Text == "Daten &aktualisieren");
                 }
 
                 Localizer.Localizer.SetLaguage("001");
                 using (var d = new Dashboard())
-                    Assert.Contains("&Refresh data", MenuTexts(d, d.Panel("GRID:", "DashLang")));
+                    Assert.Contains(Dash.Menu(d, d.Panel("GRID:", "DashLang")), m => m.Text == "&Refresh data");
             }
             finally
             {

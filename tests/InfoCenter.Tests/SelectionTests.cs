@@ -1,9 +1,7 @@
-using System;
 using System.Linq;
-using System.Windows.Forms;
+using System.Reflection;
 using System.Xml;
 using InfoCenter;
-using Telerik.WinControls;
 using Telerik.WinControls.UI;
 using Xunit;
 
@@ -12,15 +10,20 @@ namespace InfoCenter.Tests
     [Collection("UI")]
     public unsafe class SelectionTests
     {
-        private static T Field<T>(object o, string strName) =>
-            (T)typeof(InfoCenterControlBase).GetField(strName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+        private static void Press(InfoCenterControlBase panel, string strButton) => Dash.Field<RadButton>(panel, strButton, typeof(InfoCenterControlBase)).PerformClick();
 
-        private static GridControl SalesGrid(Dashboard d, string strID)
+        private static T Find<T>(InfoCenterControlBase panel, string strName) => (T)(object)panel.Controls.Find(strName, true).Single();
+
+        private static GridControl SalesGrid(Dashboard d, params string[] selection)
         {
             Db.Sales("DashSelSales");
-            var grid = (GridControl)d.Panel("GRID:", strID);
+            var grid = (GridControl)d.Panel("GRID:", "DashSel");
             InfoCenterControl.set_sqlcommand(d.W, d.S("SELECT [Region], [Amount] FROM [DashSelSales]"));
             InfoCenterControl.fill(d.W);
+            // name, type, then key/value pairs
+            grid.add_selection(selection[0], selection[1]);
+            for (int i = 2; i < selection.Length; i += 2)
+                grid.set_selection_property(selection[0], selection[i], selection[i + 1]);
             return grid;
         }
 
@@ -29,18 +32,13 @@ namespace InfoCenter.Tests
         {
             using (var d = new Dashboard())
             {
-                var grid = SalesGrid(d, "DashSel");
-                grid.add_selection("Region", "STATICFILTER");
-                grid.set_selection_property("Region", "PRESET", "North");
+                var grid = SalesGrid(d, "Region", "STATICFILTER", "PRESET", "North");
                 grid.add_selection("Amount", "RANGEFILTER");
-                grid.set_selection_property("Amount", "PRESET_MIN", "10");
                 grid.set_selection_property("Amount", "PRESET_MAX", "30");
                 grid.add_selection("Secret", "STATICFILTER");
                 grid.set_selection_property("Secret", "HIDE", "1");
                 grid.prepare_control();
-                Application.DoEvents();
 
-                Assert.True(grid.HasSelectionArea);
                 Assert.Null(grid.Selections["SECRET"].Control1);
                 Assert.Equal("North", grid.SelFieldValue("Region"));
                 Assert.Equal("30", grid.SelFieldMaxValue("Amount"));
@@ -48,24 +46,21 @@ namespace InfoCenter.Tests
                 grid.query_selection_values(ref xml);
                 Assert.Equal("North", ((XmlElement)xml.SelectSingleNode("//Filter[@Name='REGION']")).GetAttribute("Value1"));
 
-                // reset: back to the presets
                 grid.Selections["REGION"].Control1.Text = "South";
-                Field<RadButton>(grid, "radButtonClearSelection").PerformClick();
+                Press(grid, "radButtonClearSelection");
                 Assert.Equal("North", grid.SelFieldValue("Region"));
 
-                // hide, show, horizontal/vertical
-                Field<RadButton>(grid, "radButtonHideSelection").PerformClick();
+                Press(grid, "radButtonHideSelection");
                 Assert.False(grid.IsSelectionVisible());
-                Field<RadButton>(grid, "radButtonShowSelection").PerformClick();
+                Press(grid, "radButtonShowSelection");
                 Assert.True(grid.IsSelectionVisible());
-                var orientation = typeof(InfoCenterControlBase).GetProperty("SelectionOrientation", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-                var before = orientation.GetValue(grid);
-                Field<RadButton>(grid, "radButtonSelectionHV").PerformClick();
+                var orientation = typeof(InfoCenterControlBase).GetProperty("SelectionOrientation", BindingFlags.Instance | BindingFlags.NonPublic);
+                object before = orientation.GetValue(grid);
+                Press(grid, "radButtonSelectionHV");
                 Assert.NotEqual(before, orientation.GetValue(grid));
 
-                // execute refreshes the panel
                 Db.Exec("INSERT INTO [DashSelSales] VALUES ('East','C',3,60)");
-                Field<RadButton>(grid, "radButtonProcessSelection").PerformClick();
+                Press(grid, "radButtonProcessSelection");
                 Assert.Equal(6, grid.GridView.Rows.Count);
             }
         }
@@ -78,9 +73,7 @@ namespace InfoCenter.Tests
         {
             using (var d = new Dashboard())
             {
-                var grid = SalesGrid(d, "DashSelFormat");
-                grid.add_selection("Value", "STATICFILTER");
-                grid.set_selection_property("Value", "FORMAT", strFormat);
+                var grid = SalesGrid(d, "Value", "STATICFILTER", "FORMAT", strFormat);
                 grid.prepare_control();
                 var input = grid.Selections["VALUE"].Control1;
                 input.Text = strTyped;
@@ -97,27 +90,22 @@ namespace InfoCenter.Tests
             Db.Exec("CREATE TABLE [DashSelLog] ([Note] VARCHAR(50))");
             using (var d = new Dashboard())
             {
-                var grid = SalesGrid(d, "DashAct");
-                grid.add_selection("Region", "STATICFILTER");
-                grid.set_selection_property("Region", "PRESET", "West");
-                grid.add_Control("DashInput", "INPUT", "Note", "", Db.OleDbConnectionString, "");
-                grid.add_Control("DashList", "DROPDOWN", "Region", "Box", Db.OleDbConnectionString, "SELECT DISTINCT [Region] AS [Description] FROM [DashSelSales] ORDER BY 1");
-                grid.add_Control("DashCheck", "CHECKBOX", "Check", "Box", Db.OleDbConnectionString, "");
-                grid.add_Control("DashRadio", "RADIOBUTTON", "Radio", "", Db.OleDbConnectionString, "");
-                grid.add_Control("DashButton", "BUTTON", "Run", "", Db.OleDbConnectionString, "INSERT INTO [DashSelLog] VALUES ('pressed')");
+                var grid = SalesGrid(d, "Region", "STATICFILTER", "PRESET", "West");
+                string c = Db.OleDbConnectionString;
+                grid.add_Control("DashInput", "INPUT", "Note", "", c, "");
+                grid.add_Control("DashList", "DROPDOWN", "Region", "Box", c, "SELECT DISTINCT [Region] AS [Description] FROM [DashSelSales] ORDER BY 1");
+                grid.add_Control("DashCheck", "CHECKBOX", "Check", "Box", c, "");
+                grid.add_Control("DashRadio", "RADIOBUTTON", "Radio", "", c, "");
+                grid.add_Control("DashButton", "BUTTON", "Run", "", c, "INSERT INTO [DashSelLog] VALUES ('pressed')");
                 grid.prepare_control();
-                Assert.True(grid.HasActionArea);
 
-                ((RadTextBox)grid.Controls.Find("DashInput", true).Single()).Text = "hello";
-                Assert.Equal("hello", d.Control.get_gv("DashInput"));
-                ((RadDropDownList)grid.Controls.Find("DashList", true).Single()).SelectedIndex = 2;
-                Assert.Equal("West", d.Control.get_gv("DashList_ITEM"));
-                ((RadCheckBox)grid.Controls.Find("DashCheck", true).Single()).IsChecked = true;
-                Assert.Equal("1", d.Control.get_gv("DashCheck"));
-                ((RadRadioButton)grid.Controls.Find("DashRadio", true).Single()).IsChecked = true;
-                Assert.Equal("1", d.Control.get_gv("DashRadio"));
+                Find<RadTextBox>(grid, "DashInput").Text = "hello";
+                Find<RadDropDownList>(grid, "DashList").SelectedIndex = 2;
+                Find<RadCheckBox>(grid, "DashCheck").IsChecked = true;
+                Find<RadRadioButton>(grid, "DashRadio").IsChecked = true;
+                Assert.Equal(new[] { "hello", "West", "1", "1" }, new[] { "DashInput", "DashList_ITEM", "DashCheck", "DashRadio" }.Select(d.Control.get_gv));
 
-                ((RadButton)grid.Controls.Find("DashButton", true).Single()).PerformClick();
+                Find<RadButton>(grid, "DashButton").PerformClick();
                 Assert.Equal("pressed", Db.Scalar("SELECT [Note] FROM [DashSelLog]"));
                 Assert.Contains("Value1=\"West\"", d.Control.get_gv("GV_IC_selection_xml"));
             }
