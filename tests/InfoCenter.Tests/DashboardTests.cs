@@ -240,5 +240,19 @@ namespace InfoCenter.Tests
                 Assert.True(Dash.Menu(d, d.Panel("CHART:", "DashMenuChart")).Count > menu.Count);
             }
         }
+
+        [Fact]
+        public void LoadSettingsReadsThePanelLayoutsKeptAtClosing()
+        {
+            using (var d = new Dashboard())
+            {
+                InfoCenterControl.set_name(d.W, d.S("DashCache"));
+                d.Panel("GRID:", "DashCached");
+                InfoCenterControl.app_closing(d.W);
+                InfoCenterControlBase.Settings.Clear();
+                InfoCenterControl.load_settings(d.W);
+                Assert.True(InfoCenterControlBase.Settings.ContainsKey("DashCached"));
+            }
+        }
     }
 }

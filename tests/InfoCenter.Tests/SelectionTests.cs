@@ -105,6 +105,13 @@ namespace InfoCenter.Tests
                 Find<RadRadioButton>(grid, "DashRadio").IsChecked = true;
                 Assert.Equal(new[] { "hello", "West", "1", "1" }, new[] { "DashInput", "DashList_ITEM", "DashCheck", "DashRadio" }.Select(d.Control.get_gv));
 
+                // drop-down presets by index, by text; one that matches nothing changes nothing
+                grid.set_actioncontrol_property("DashList", "PRESET_INDEX", "0");
+                Assert.Equal("North", d.Control.get_gv("DashList_ITEM"));
+                grid.set_actioncontrol_property("DashList", "PRESET", "South");
+                grid.set_actioncontrol_property("DashList", "PRESET_VALUE", "Nowhere");
+                Assert.Equal("South", d.Control.get_gv("DashList_ITEM"));
+
                 Find<RadButton>(grid, "DashButton").PerformClick();
                 Assert.Equal("pressed", Db.Scalar("SELECT [Note] FROM [DashSelLog]"));
                 Assert.Contains("Value1=\"West\"", d.Control.get_gv("GV_IC_selection_xml"));
