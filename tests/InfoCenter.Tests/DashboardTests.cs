@@ -95,9 +95,28 @@ namespace InfoCenter.Tests
                 if (form == null)
                     return;
                 timer.Dispose();
-                answer(form);
+                try
+                {
+                    answer(form);
+                }
+                catch (Exception x)
+                {
+                    s_Failure = x;
+                    form.Close();
+                }
             };
             timer.Start();
+        }
+
+        private static Exception s_Failure;
+
+        /// <summary>Clicks the menu item; a failure while answering its dialog fails the test.</summary>
+        private static void Click(RadMenuItem item)
+        {
+            s_Failure = null;
+            item.PerformClick();
+            if (s_Failure != null)
+                throw new Exception("answering the dialog failed", s_Failure);
         }
 
         private static T Find<T>(Form form, string strName) where T : Control => (T)form.Controls.Find(strName, true).Single();
@@ -110,14 +129,21 @@ namespace InfoCenter.Tests
             {
                 d.Panel("GRID:", "DashTplGrid");
                 d.Panel("CHART:", "DashTplChart");
+                string strRefused = null;
                 WhenOpen<SaveDashboardForm>(f =>
                 {
+                    // Nothing filled in: all missing fields are named and the form stays open.
+                    ScriptedDialogs.Messages.Clear();
+                    Find<RadButton>(f, "radButtonSave").PerformClick();
+                    strRefused = ScriptedDialogs.Messages.Single();
                     Find<RadTextBoxControl>(f, "radTextBox_Name").Text = "DashTpl";
                     Find<RadTextBoxControl>(f, "radTextBox_Text").Text = "Dash template";
                     Find<RadRadioButton>(f, "radRadioButtonForUser").IsChecked = true;
                     Find<RadButton>(f, "radButtonSave").PerformClick();
                 });
-                Dash.Settings(d, 1, 0).PerformClick();
+                Click(Dash.Settings(d, 1, 0));
+                Assert.Contains("Name must contain a value", strRefused);
+                Assert.Contains("Save dashboard for", strRefused);
                 Assert.Contains("DashTplChart", (string)Db.Scalar("SELECT [Template] FROM [IC_Templates] WHERE [Name] = 'DashTpl' AND [UserOrGroup] = ? AND [Station] IS NULL", Environment.UserName));
 
                 InfoCenterControl.reset(d.W);
@@ -126,9 +152,23 @@ namespace InfoCenter.Tests
                     Find<RadGridView>(f, "radGridViewDashboardList").Rows.Single(r => (string)r.Cells["Name"].Value == "DashTpl").IsSelected = true;
                     Find<RadButton>(f, "radButtonSelect").PerformClick();
                 });
-                Dash.Settings(d, 0).PerformClick();
+                Click(Dash.Settings(d, 0));
                 Assert.IsType<GridControl>(d.Control.query_data_control("DashTplGrid"));
                 Assert.IsType<ChartControl>(d.Control.query_data_control("DashTplChart"));
+
+                // "Update existing": choose it, then save it with a new text
+                WhenOpen<SelectSavedDashboardForm>(f =>
+                {
+                    Find<RadGridView>(f, "radGridViewDashboardList").Rows.Single(r => (string)r.Cells["Name"].Value == "DashTpl").IsSelected = true;
+                    WhenOpen<SaveDashboardForm>(g =>
+                    {
+                        Find<RadTextBoxControl>(g, "radTextBox_Text").Text = "Dash updated";
+                        Find<RadButton>(g, "radButtonSave").PerformClick();
+                    });
+                    Find<RadButton>(f, "radButtonSelect").PerformClick();
+                });
+                Click(Dash.Settings(d, 1, 1));
+                Assert.Equal("Dash updated", Db.Scalar("SELECT [Text] FROM [IC_Templates] WHERE [Name] = 'DashTpl'"));
             }
         }
 
@@ -204,6 +244,7 @@ namespace InfoCenter.Tests
                 InfoCenterControlBase.CurrentDropTarget = "DashNoPanel";
                 Assert.Equal(4, InfoCenterControl.query_drag_source_row_index(d.W));
                 Assert.Equal(-1, InfoCenterControl.query_drop_target_row_index(d.W));
+                InfoCenterControlBase.CurrentDragSource = InfoCenterControlBase.CurrentDropTarget = null;
             }
         }
 
@@ -249,7 +290,7 @@ namespace InfoCenter.Tests
                 InfoCenterControl.set_name(d.W, d.S("DashCache"));
                 d.Panel("GRID:", "DashCached");
                 InfoCenterControl.app_closing(d.W);
-                InfoCenterControlBase.Settings.Clear();
+                InfoCenterControlBase.Settings.Remove("DashCached");
                 InfoCenterControl.load_settings(d.W);
                 Assert.True(InfoCenterControlBase.Settings.ContainsKey("DashCached"));
             }
