@@ -45,6 +45,8 @@ namespace InfoCenter.Tests
                     var menu = Dash.Menu(d, d.Panel("GRID:", "DashLang"));
                     Assert.Contains(menu, m => m.Text == "Drucken");
                     Assert.Contains(menu, m => m.Text == "Daten &aktualisieren");
+                    using (var form = new SaveDashboardForm(null, "", "u", "s"))
+                        Assert.Equal("Dashboard speichern", form.Text);
                 }
 
                 Localizer.Localizer.SetLaguage("001");
