@@ -1,0 +1,121 @@
+using System.Linq;
+using System.Reflection;
+using System.Xml;
+using InfoCenter;
+using Telerik.WinControls.UI;
+using Xunit;
+
+namespace InfoCenter.Tests
+{
+    [Collection("UI")]
+    public unsafe class SelectionTests
+    {
+        private static void Press(InfoCenterControlBase panel, string strButton) => Dash.Field<RadButton>(panel, strButton, typeof(InfoCenterControlBase)).PerformClick();
+
+        private static T Find<T>(InfoCenterControlBase panel, string strName) => (T)(object)panel.Controls.Find(strName, true).Single();
+
+        private static GridControl SalesGrid(Dashboard d, params string[] selection)
+        {
+            Db.Sales("DashSelSales");
+            var grid = (GridControl)d.Panel("GRID:", "DashSel");
+            InfoCenterControl.set_sqlcommand(d.W, d.S("SELECT [Region], [Amount] FROM [DashSelSales]"));
+            InfoCenterControl.fill(d.W);
+            // name, type, then key/value pairs
+            grid.add_selection(selection[0], selection[1]);
+            for (int i = 2; i < selection.Length; i += 2)
+                grid.set_selection_property(selection[0], selection[i], selection[i + 1]);
+            return grid;
+        }
+
+        [Fact]
+        public void TheSelectionAreaShowsFiltersWithPresetsAndItsButtonsWork()
+        {
+            using (var d = new Dashboard())
+            {
+                var grid = SalesGrid(d, "Region", "STATICFILTER", "PRESET", "North");
+                grid.add_selection("Amount", "RANGEFILTER");
+                grid.set_selection_property("Amount", "PRESET_MAX", "30");
+                grid.add_selection("Secret", "STATICFILTER");
+                grid.set_selection_property("Secret", "HIDE", "1");
+                grid.prepare_control();
+
+                Assert.Null(grid.Selections["SECRET"].Control1);
+                Assert.Equal("North", grid.SelFieldValue("Region"));
+                Assert.Equal("30", grid.SelFieldMaxValue("Amount"));
+                var xml = new XmlDocument();
+                grid.query_selection_values(ref xml);
+                Assert.Equal("North", ((XmlElement)xml.SelectSingleNode("//Filter[@Name='REGION']")).GetAttribute("Value1"));
+
+                grid.Selections["REGION"].Control1.Text = "South";
+                Press(grid, "radButtonClearSelection");
+                Assert.Equal("North", grid.SelFieldValue("Region"));
+
+                Press(grid, "radButtonHideSelection");
+                Assert.False(grid.IsSelectionVisible());
+                Press(grid, "radButtonShowSelection");
+                Assert.True(grid.IsSelectionVisible());
+                var orientation = typeof(InfoCenterControlBase).GetProperty("SelectionOrientation", BindingFlags.Instance | BindingFlags.NonPublic);
+                object before = orientation.GetValue(grid);
+                Press(grid, "radButtonSelectionHV");
+                Assert.NotEqual(before, orientation.GetValue(grid));
+
+                Db.Exec("INSERT INTO [DashSelSales] VALUES ('East','C',3,60)");
+                Press(grid, "radButtonProcessSelection");
+                Assert.Equal(6, grid.GridView.Rows.Count);
+            }
+        }
+
+        [Theory]
+        [InlineData("D", "1.2.24", "01.02.2024", "20240201")]
+        [InlineData("N2", "3.5", "3,50", "3.50")]
+        [InlineData("", " x ", "x", "x")]
+        public void EnteredFilterValuesAreNormalisedToTheirFormat(string strFormat, string strTyped, string strShown, string strValue)
+        {
+            using (var d = new Dashboard())
+            {
+                var grid = SalesGrid(d, "Value", "STATICFILTER", "FORMAT", strFormat);
+                grid.prepare_control();
+                var input = grid.Selections["VALUE"].Control1;
+                input.Text = strTyped;
+                grid.CheckSelection(input);
+                Assert.Equal(strShown, input.Text);
+                Assert.Equal(strValue, grid.SelFieldValue("Value"));
+            }
+        }
+
+        [Fact]
+        public void TheActionAreaControlsSetGlobalVariablesAndAButtonRunsItsScriptWithTheSelection()
+        {
+            Db.Exec("DROP TABLE IF EXISTS [DashSelLog]");
+            Db.Exec("CREATE TABLE [DashSelLog] ([Note] VARCHAR(50))");
+            using (var d = new Dashboard())
+            {
+                var grid = SalesGrid(d, "Region", "STATICFILTER", "PRESET", "West");
+                string c = Db.OleDbConnectionString;
+                grid.add_Control("DashInput", "INPUT", "Note", "", c, "");
+                grid.add_Control("DashList", "DROPDOWN", "Region", "Box", c, "SELECT DISTINCT [Region] AS [Description] FROM [DashSelSales] ORDER BY 1");
+                grid.add_Control("DashCheck", "CHECKBOX", "Check", "Box", c, "");
+                grid.add_Control("DashRadio", "RADIOBUTTON", "Radio", "", c, "");
+                grid.add_Control("DashButton", "BUTTON", "Run", "", c, "INSERT INTO [DashSelLog] VALUES ('pressed')");
+                grid.prepare_control();
+
+                Find<RadTextBox>(grid, "DashInput").Text = "hello";
+                Find<RadDropDownList>(grid, "DashList").SelectedIndex = 2;
+                Find<RadCheckBox>(grid, "DashCheck").IsChecked = true;
+                Find<RadRadioButton>(grid, "DashRadio").IsChecked = true;
+                Assert.Equal(new[] { "hello", "West", "1", "1" }, new[] { "DashInput", "DashList_ITEM", "DashCheck", "DashRadio" }.Select(d.Control.get_gv));
+
+                // drop-down presets by index, by text; one that matches nothing changes nothing
+                grid.set_actioncontrol_property("DashList", "PRESET_INDEX", "0");
+                Assert.Equal("North", d.Control.get_gv("DashList_ITEM"));
+                grid.set_actioncontrol_property("DashList", "PRESET", "South");
+                grid.set_actioncontrol_property("DashList", "PRESET_VALUE", "Nowhere");
+                Assert.Equal("South", d.Control.get_gv("DashList_ITEM"));
+
+                Find<RadButton>(grid, "DashButton").PerformClick();
+                Assert.Equal("pressed", Db.Scalar("SELECT [Note] FROM [DashSelLog]"));
+                Assert.Contains("Value1=\"West\"", d.Control.get_gv("GV_IC_selection_xml"));
+            }
+        }
+    }
+}
