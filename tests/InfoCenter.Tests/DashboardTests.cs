@@ -85,6 +85,24 @@ namespace InfoCenter.Tests
             }
         }
 
+        [Fact]
+        public void AnActionsSubActionsGiveItsPanelFiltersAndActionControls()
+        {
+            Db.Sales("DashAreaSales");
+            Dash.Action("DashArea", "GRID:", "Dash Area", "SQL=SELECT [Region], [Amount] FROM [DashAreaSales]");
+            Db.Exec("INSERT INTO [IC_SubActions] ([Name],[ActionName],[SubActionType],[Title],[Properties]) VALUES ('Region','DashArea','SELECTION',NULL,?),('DashAreaRun','DashArea','BUTTON','Run',?)",
+                "TYPE=STATICFILTER\nPRESET=North", "SQL=SELECT 1");
+            using (var d = new Dashboard())
+            {
+                InfoCenterControl.load_settings(d.W);
+                InfoCenterControl.add_action_button(d.W, d.S(""), d.S(""), d.S("Dash Area"), d.S(""), d.S("GRID:"), d.S("DashArea"));
+                InfoCenterControl.load_from_server(d.W);
+                var grid = (GridControl)d.Panel("GRID:", "DashArea");
+                Assert.Equal("North", grid.SelFieldValue("Region"));
+                Assert.Single(grid.Controls.Find("DashAreaRun", true));
+            }
+        }
+
         /// <summary>Answers the dialog of type TForm as a person would, once it is open.</summary>
         private static void WhenOpen<TForm>(Action<TForm> answer) where TForm : Form
         {

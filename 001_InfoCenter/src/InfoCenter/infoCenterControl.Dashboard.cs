@@ -974,6 +974,8 @@ namespace InfoCenter
                 var properties = resolve_properties(sub.Properties);
                 if (multiView == null)
                 {
+                    if (configure_area(panel, sub, properties))
+                        continue;
                     panel.add_element(sub.Name, sub.SubActionType);
                     foreach (var property in properties)
                         panel.set_property(sub.Name, property.Key, property.Value);
@@ -999,6 +1001,34 @@ namespace InfoCenter
                 }
                 multiView.AddDataControl(child);
             }
+        }
+
+        /// <summary>
+        /// A sub-action of type SELECTION is a filter of the panel's selection area (property TYPE, default
+        /// STATICFILTER; the others are its selection properties); one of an action-control type is a control of its
+        /// action area (properties GROUPBOX and SQL). Returns false for the panel's own elements.
+        /// </summary>
+        private bool configure_area(InfoCenterControlBase panel, DatabaseClasses.IC_SUBACTIONS.Dto sub, Dictionary<string, string> properties)
+        {
+            string strType = (sub.SubActionType ?? "").ToUpper();
+            string strValue;
+            if (strType == "SELECTION")
+            {
+                panel.add_selection(sub.Name, properties.TryGetValue("TYPE", out strValue) ? strValue : "STATICFILTER");
+                foreach (var property in properties)
+                    if (property.Key.ToUpper() != "TYPE")
+                        panel.set_selection_property(sub.Name, property.Key, property.Value);
+                return true;
+            }
+            if (strType == "INPUT" || strType == "DROPDOWN" || strType == "CHECKBOX" || strType == "RADIOBUTTON" || strType == "BUTTON")
+            {
+                string strGroupBox, strScript;
+                properties.TryGetValue("GROUPBOX", out strGroupBox);
+                properties.TryGetValue("SQL", out strScript);
+                panel.add_Control(sub.Name, strType, string.IsNullOrEmpty(sub.Title) ? sub.Name : sub.Title, strGroupBox ?? "", m_strConnectionString, strScript ?? "");
+                return true;
+            }
+            return false;
         }
 
         private void open_action(string strActionID)
