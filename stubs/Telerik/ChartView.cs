@@ -542,6 +542,8 @@ namespace Telerik.WinControls.UI
         {
             using (var document = PrintDocument())
             {
+                if (ScriptedPrint.Run(document))
+                    return;
                 if (showPrintDialog)
                 {
                     using (var dialog = new PrintDialog { Document = document })
@@ -556,12 +558,13 @@ namespace Telerik.WinControls.UI
         {
             using (var document = PrintDocument())
             using (var dialog = new PrintPreviewDialog { Document = document })
-                dialog.ShowDialog(this);
+                if (!ScriptedPrint.Run(document))
+                    dialog.ShowDialog(this);
         }
 
         private PrintDocument PrintDocument()
         {
-            var document = new PrintDocument();
+            var document = new PrintDocument { DocumentName = Name ?? "Chart" };
             document.PrintPage += (s, e) => Draw(e.Graphics, e.MarginBounds);
             return document;
         }

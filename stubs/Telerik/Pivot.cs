@@ -950,7 +950,7 @@ namespace Telerik.WinControls.UI
                 e.HasMorePages = next < lines.Count;
                 if (!e.HasMorePages) next = 0;
             };
-            using (var dialog = new PrintPreviewDialog { Document = document }) dialog.ShowDialog();
+            using (var dialog = new PrintPreviewDialog { Document = document }) if (!ScriptedPrint.Run(document)) dialog.ShowDialog();
         }
     }
 

@@ -151,6 +151,8 @@ namespace Telerik.WinControls.UI
             using (var printDocument = new PrintDocument())
             {
                 printDocument.PrintPage += (s, e) => e.Graphics.DrawString(document.ToString(), Font, Brushes.Black, e.MarginBounds);
+                if (ScriptedPrint.Run(printDocument))
+                    return;
                 if (showPrintDialog)
                 {
                     using (var dialog = new PrintDialog { Document = printDocument })
