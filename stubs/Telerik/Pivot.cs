@@ -628,13 +628,17 @@ namespace Telerik.WinControls.UI
             set { chartView = value; UpdateChart(); }
         }
 
-        public bool SelectionOnly { get; set; }
+        // A change of what the chart shows updates the chart at once.
+        private bool selectionOnly, includeColumnSubTotals, includeRowSubTotals, includeColumnGrandTotals, includeRowGrandTotals;
+        private void Set(ref bool field, bool value) { field = value; UpdateChart(); }
+
+        public bool SelectionOnly { get => selectionOnly; set => Set(ref selectionOnly, value); }
         public bool DelayUpdate { get; set; }
         public int DelayAmount { get; set; }
-        public bool IncludeColumnSubTotals { get; set; }
-        public bool IncludeRowSubTotals { get; set; }
-        public bool IncludeColumnGrandTotals { get; set; }
-        public bool IncludeRowGrandTotals { get; set; }
+        public bool IncludeColumnSubTotals { get => includeColumnSubTotals; set => Set(ref includeColumnSubTotals, value); }
+        public bool IncludeRowSubTotals { get => includeRowSubTotals; set => Set(ref includeRowSubTotals, value); }
+        public bool IncludeColumnGrandTotals { get => includeColumnGrandTotals; set => Set(ref includeColumnGrandTotals, value); }
+        public bool IncludeRowGrandTotals { get => includeRowGrandTotals; set => Set(ref includeRowGrandTotals, value); }
 
         private bool Included(PivotGroupNode node, bool column)
         {

@@ -1,0 +1,214 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml;
+using InfoCenter;
+using Telerik.WinControls;
+using Telerik.WinControls.UI;
+using Xunit;
+
+namespace InfoCenter.Tests
+{
+    [Collection("UI")]
+    public unsafe class PivotTests
+    {
+        private const string Sql = "SELECT [Region], [Product], [Month], [Amount] FROM [PivotSales]";
+        private const string Layout = "<RadPivotGrid><RowGroupDescriptions><Field Name=\"Region\"/></RowGroupDescriptions>" +
+            "<ColumnGroupDescriptions><Field Name=\"Month\"/></ColumnGroupDescriptions><AggregateDescriptions><Field Name=\"Amount\" Function=\"Sum\"/></AggregateDescriptions></RadPivotGrid>";
+        private static readonly string[] ByRegionAndMonth = { "Region,1,2,Grand Total", "North,30,,30", "South,30,40,70", "West,,50,50", "Grand Total,60,90,150" };
+
+        static PivotTests()
+        {
+            Db.Sales("PivotSales");
+        }
+
+        /// <summary>
+        /// A pivot panel the host opens and fills; its layout comes from the dashboard's saved settings of that action
+        /// (as load_settings reads them from the settings file), with the DataControl node's extra attributes.
+        /// </summary>
+        private static PivotControl Pivot(Dashboard d, string strID, string strAttributes = "")
+        {
+            var xml = new XmlDocument();
+            xml.LoadXml("<InfoCenter><DataControls><DataControl InfoCenterActionID=\"" + strID + "\" " + strAttributes + ">" + Layout + "</DataControl></DataControls></InfoCenter>");
+            InfoCenterControlBase.load_datacontrol_settings(xml.DocumentElement);
+            d.Panel("PIVOT:", strID);
+            var pivot = (PivotControl)d.CurrentPanel;
+            InfoCenterControl.set_sqlcommand(d.W, d.S(Sql));
+            Assert.Equal(0, InfoCenterControl.fill(d.W));
+            return pivot;
+        }
+
+        private static string Export(Dashboard d, string strExtension, Action<IntPtr> export)
+        {
+            string strFile = TempFile.Named(strExtension);
+            ScriptedDialogs.FileNames.Enqueue(strFile);
+            export((IntPtr)d.W);
+            return strFile;
+        }
+
+        private static string[] Csv(Dashboard d) =>
+            File.ReadAllLines(Export(d, ".csv", w => InfoCenterControl.current_panel_export_csv((InfoCenterControlWrapper*)w)))
+                .Select(l => l.Trim('\uFEFF')).ToArray();
+
+        private static T Find<T>(Control parent) where T : Control =>
+            parent.Controls.OfType<T>().FirstOrDefault() ?? parent.Controls.Cast<Control>().Select(Find<T>).FirstOrDefault(c => c != null);
+
+        [Fact]
+        public void FillAggregatesTheSqlByTheSavedLayoutUnlessItsVersionDiffers()
+        {
+            using (var d = new Dashboard())
+            {
+                Pivot(d, "PivotFill");
+                Assert.Equal(ByRegionAndMonth, Csv(d));
+                Pivot(d, "PivotOtherVersion", "VersionHash=\"12345\"");
+                Assert.DoesNotContain("North,30,,30", Csv(d));
+            }
+        }
+
+        [Theory]
+        [InlineData(".pdf", "%PDF")]
+        [InlineData(".xlsx", "PK")]
+        [InlineData(".xml", "<?xml")]
+        [InlineData(".html", "<")]
+        public void ExportsWriteTheFileInItsFormat(string strExtension, string strStart)
+        {
+            using (var d = new Dashboard())
+            {
+                Pivot(d, "PivotExport");
+                string strFile = Export(d, strExtension, w =>
+                {
+                    var wrapper = (InfoCenterControlWrapper*)w;
+                    if (strExtension == ".pdf") InfoCenterControl.current_panel_export_pdf(wrapper);
+                    else if (strExtension == ".xlsx") InfoCenterControl.current_panel_export_xlsx(wrapper);
+                    else if (strExtension == ".xml") InfoCenterControl.current_panel_export_xml(wrapper);
+                    else InfoCenterControl.current_panel_export_html(wrapper);
+                });
+                Assert.StartsWith(strStart, File.ReadAllText(strFile).TrimStart('\uFEFF'));
+                if (strExtension == ".html")
+                    Assert.Contains("PivotExport", File.ReadAllText(strFile));
+            }
+        }
+
+        [Fact]
+        public void CopyPutsTheTableAsTextAndRtf()
+        {
+            using (var d = new Dashboard())
+            {
+                Pivot(d, "PivotCopy");
+                InfoCenterControl.current_panel_clipboard(d.W);
+                Assert.Contains("South", System.Windows.Forms.Clipboard.GetText());
+                Assert.StartsWith("{\\rtf", (string)System.Windows.Forms.Clipboard.GetData(DataFormats.Rtf));
+            }
+        }
+
+        [Fact]
+        public void CreateDocOpensATextEditorWithTheTableThatPrints()
+        {
+            using (var d = new Dashboard())
+            {
+                Pivot(d, "PivotDoc");
+                InfoCenterControl.current_panel_create_doc(d.W);
+                var editor = Assert.IsType<TextEditorControl>(d.CurrentPanel);
+                Assert.Equal("[TEXTEDITOR]", editor.InfoCenterActionID);
+                var rich = Find<RadRichTextEditor>(editor);
+                Assert.Contains("150", rich.Document.ToString());
+                int nPrinted = ScriptedPrint.Printed.Count;
+                InfoCenterControl.current_panel_print(d.W);
+                Assert.Equal(nPrinted + 1, ScriptedPrint.Printed.Count);
+            }
+        }
+
+        [Fact]
+        public void MailSendsTheTableAsBodyAndClearsIt()
+        {
+            using (var d = new Dashboard())
+            {
+                Pivot(d, "PivotMail");
+                InfoCenterControl.current_panel_mail_doc(d.W);
+                string strLine = ChartTests.HostLog().Split('\n').Last(l => l.Contains("MAIL SendMailEx(,??,,\"PivotMail\")"));
+                Assert.DoesNotContain("body=0 bytes", strLine);
+                Assert.Equal("", d.Control.get_gv("GV_MAIL_BODY"));
+            }
+        }
+
+        [Fact]
+        public void LayoutSavedIsLoadedAgainAndABrokenFileIsReported()
+        {
+            using (var d = new Dashboard())
+            {
+                Pivot(d, "PivotLayout");
+                string strLayout = Export(d, ".xml", w => InfoCenterControl.current_panel_settings_save((InfoCenterControlWrapper*)w));
+                Assert.Contains("Region", File.ReadAllText(strLayout));
+                string strByProduct = TempFile.Named(".xml");
+                File.WriteAllText(strByProduct, Layout.Replace("Region", "Product"));
+                ScriptedDialogs.FileNames.Enqueue(strByProduct);
+                InfoCenterControl.current_panel_settings_load(d.W);
+                Assert.Contains("A,40,50,90", Csv(d));
+                ScriptedDialogs.FileNames.Enqueue(strLayout);
+                InfoCenterControl.current_panel_settings_load(d.W);
+                Assert.Equal(ByRegionAndMonth, Csv(d));
+
+                File.WriteAllText(strByProduct, "<RadPivotGrid>");
+                int nMessages = ScriptedDialogs.Messages.Count;
+                ScriptedDialogs.FileNames.Enqueue(strByProduct);
+                InfoCenterControl.current_panel_settings_load(d.W);
+                Assert.Equal(nMessages + 1, ScriptedDialogs.Messages.Count);
+            }
+        }
+
+        [Fact]
+        public void ContextMenuOnACellShowsTheFieldListAndTheChartOfThePivot()
+        {
+            var previous = PivotGridLocalizationProvider.CurrentProvider;
+            PivotGridLocalizationProvider.CurrentProvider = new EnglishRadControlsLocalization.EnglishPivotGridViewLocalizationProvider();
+            using (var d = new Dashboard())
+            try
+            {
+                var pivot = Pivot(d, "PivotMenu");
+                var grid = Find<RadPivotGrid>(pivot);
+                var view = Find<DataGridView>(grid);
+                var cell = view.GetCellDisplayRectangle(1, 1, false);
+                // A right click on a data cell; the menu is built anew each time it opens.
+                RadMenuItem Item(string strText)
+                {
+                    typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(view, new object[] { new MouseEventArgs(MouseButtons.Right, 1, cell.X + 2, cell.Y + 2, 0) });
+                    var menu = (MyPivotGridContextMenu)grid.PivotGridElement.ContextMenu;
+                    return menu.Items.OfType<RadMenuItem>().First(i => i.Text == strText);
+                }
+
+                Item("Fields and Aggregates").PerformClick();
+                Assert.True(pivot.FieldListVisible);
+                var diagram = Item("Diagram");
+                Assert.True(((RadMenuItem)diagram.Items[0]).IsChecked);
+                ((RadMenuItem)diagram.Items[2]).PerformClick();
+                Assert.True(pivot.HasChart());
+                Assert.False(pivot.ChartSelectionOnly);
+                var chart = Assert.IsType<ChartControl>(d.CurrentPanel);
+                var series = ChartTests.View(chart).Series;
+                Assert.Equal(new[] { 2, 2 }, series.Select(s => s.DataPoints.Count));
+                ((RadMenuItem)Item("Diagram").Items[0]).PerformClick();
+                Assert.False(pivot.HasChart());
+            }
+            finally
+            {
+                PivotGridLocalizationProvider.CurrentProvider = previous;
+            }
+        }
+
+        [Fact]
+        public void SavedSettingsWithAPivotChartOpenItBoundToThePivot()
+        {
+            using (var d = new Dashboard())
+            {
+                var pivot = Pivot(d, "PivotSavedChart", "PivotChart=\"1\" PivotChartSelectionOnly=\"0\"");
+                Assert.True(pivot.HasChart());
+                Assert.False(pivot.ChartSelectionOnly);
+                var chart = InfoCenterControlBase.Instances.OfType<ChartControl>().Last(c => c.InfoCenterActionID == "[PIVOTCHART]");
+                Assert.Equal(new[] { "1", "2" }, ChartTests.View(chart).Series.Select(s => s.Name));
+            }
+        }
+    }
+}
