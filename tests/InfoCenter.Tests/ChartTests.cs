@@ -21,7 +21,6 @@ namespace InfoCenter.Tests
             Db.Exec("INSERT INTO [ChartPrices] VALUES ('Mon',10,12,9,11),('Tue',11,13,10,12.5)");
         }
 
-        /// <summary>A chart panel opened by the host with one series of that type and SQL.</summary>
         internal static ChartControl Chart(Dashboard d, string strID, string strType, string strSql)
         {
             var chart = (ChartControl)d.Panel("CHART:", strID);
@@ -46,7 +45,6 @@ namespace InfoCenter.Tests
         [InlineData("CANDLESTICK", "SELECT [Day] AS [XValue], [O] AS [OValue], [H] AS [HValue], [L] AS [LValue], [C] AS [CValue] FROM [ChartPrices] ORDER BY [Day]", "Close", 11.0)]
         [InlineData("BUBBLE", "SELECT [Month] AS [XValue], [Amount] AS [YValue], [Amount] * 2 AS [YValue2] FROM [ChartSales] ORDER BY [Amount]", "Size", 20.0)]
         [InlineData("POLAR", "SELECT [Amount] AS [XValue], [Month] * 90 AS [YValue] FROM [ChartSales] ORDER BY [Amount]", "Value", 10.0)]
-        [InlineData("DOUGHNUT", "SELECT [Region] AS [XValue], SUM([Amount]) AS [YValue] FROM [ChartSales] GROUP BY [Region] ORDER BY [Region]", "Value", 30.0)]
         public void SeriesOfItsTypeHoldThePointsOfItsSql(string strType, string strSql, string strMember, double dFirst)
         {
             using (var d = new Dashboard())

@@ -40,17 +40,17 @@ namespace InfoCenter.Tests
             return pivot;
         }
 
-        private static string Export(Dashboard d, string strExtension, Action<IntPtr> export)
+        /// <summary>The file the job writes when its save dialog answers a new file of that extension.</summary>
+        private static string Export(string strExtension, Action job)
         {
             string strFile = TempFile.Named(strExtension);
             ScriptedDialogs.FileNames.Enqueue(strFile);
-            export((IntPtr)d.W);
+            job();
             return strFile;
         }
 
         private static string[] Csv(Dashboard d) =>
-            File.ReadAllLines(Export(d, ".csv", w => InfoCenterControl.current_panel_export_csv((InfoCenterControlWrapper*)w)))
-                .Select(l => l.Trim('\uFEFF')).ToArray();
+            File.ReadAllLines(Export(".csv", () => InfoCenterControl.current_panel_export_csv(d.W))).Select(l => l.Trim('\uFEFF')).ToArray();
 
         private static T Find<T>(Control parent) where T : Control =>
             parent.Controls.OfType<T>().FirstOrDefault() ?? parent.Controls.Cast<Control>().Select(Find<T>).FirstOrDefault(c => c != null);
@@ -67,27 +67,16 @@ namespace InfoCenter.Tests
             }
         }
 
-        [Theory]
-        [InlineData(".pdf", "%PDF")]
-        [InlineData(".xlsx", "PK")]
-        [InlineData(".xml", "<?xml")]
-        [InlineData(".html", "<")]
-        public void ExportsWriteTheFileInItsFormat(string strExtension, string strStart)
+        [Fact]
+        public void ExportsWriteTheFileInItsFormat()
         {
             using (var d = new Dashboard())
             {
                 Pivot(d, "PivotExport");
-                string strFile = Export(d, strExtension, w =>
-                {
-                    var wrapper = (InfoCenterControlWrapper*)w;
-                    if (strExtension == ".pdf") InfoCenterControl.current_panel_export_pdf(wrapper);
-                    else if (strExtension == ".xlsx") InfoCenterControl.current_panel_export_xlsx(wrapper);
-                    else if (strExtension == ".xml") InfoCenterControl.current_panel_export_xml(wrapper);
-                    else InfoCenterControl.current_panel_export_html(wrapper);
-                });
-                Assert.StartsWith(strStart, File.ReadAllText(strFile).TrimStart('\uFEFF'));
-                if (strExtension == ".html")
-                    Assert.Contains("PivotExport", File.ReadAllText(strFile));
+                Assert.StartsWith("%PDF", File.ReadAllText(Export(".pdf", () => InfoCenterControl.current_panel_export_pdf(d.W))));
+                Assert.StartsWith("PK", File.ReadAllText(Export(".xlsx", () => InfoCenterControl.current_panel_export_xlsx(d.W))));
+                Assert.Contains("Workbook", File.ReadAllText(Export(".xml", () => InfoCenterControl.current_panel_export_xml(d.W))));
+                Assert.Contains("<p style=\"text-align:center\">PivotExport</p>", File.ReadAllText(Export(".html", () => InfoCenterControl.current_panel_export_html(d.W))));
             }
         }
 
@@ -139,7 +128,7 @@ namespace InfoCenter.Tests
             using (var d = new Dashboard())
             {
                 Pivot(d, "PivotLayout");
-                string strLayout = Export(d, ".xml", w => InfoCenterControl.current_panel_settings_save((InfoCenterControlWrapper*)w));
+                string strLayout = Export(".xml", () => InfoCenterControl.current_panel_settings_save(d.W));
                 Assert.Contains("Region", File.ReadAllText(strLayout));
                 string strByProduct = TempFile.Named(".xml");
                 File.WriteAllText(strByProduct, Layout.Replace("Region", "Product"));
