@@ -275,6 +275,10 @@ namespace InfoCenter
                     if (group.Trim() != "")
                         m_UserGroups.Add(group.Trim());
             is_debug = IniValueIsTrue("INFOCENTER", "Debug");
+            // The host's language id: "049" gives German texts, any other English.
+            strValue = "";
+            IniQueryValue("INFOCENTER", "Language", ref strValue);
+            Localizer.Localizer.SetLaguage(strValue);
 
             string strFile = query_settings_file();
             if (!File.Exists(strFile))
