@@ -719,12 +719,13 @@ namespace Telerik.WinControls.UI
                 }
                 if (view.Columns.Count > 0)
                 {
+                    var viewRows = new List<DataGridViewRow>();
                     foreach (var row in Rows)
                     {
-                        var values = row.Cells.Select(c => c.Value).ToArray();
-                        int index = view.Rows.Add(values);
-                        var viewRow = view.Rows[index];
+                        var viewRow = new DataGridViewRow();
+                        viewRow.CreateCells(view, row.Cells.Select(c => c.Value).ToArray());
                         viewRow.Tag = row;
+                        viewRows.Add(viewRow);
                         if (CellFormatting != null)
                         {
                             for (int c = 0; c < Columns.Count; c++)
@@ -736,6 +737,7 @@ namespace Telerik.WinControls.UI
                             }
                         }
                     }
+                    view.Rows.AddRange(viewRows.ToArray());
                 }
                 view.ClearSelection();
                 var current = CurrentRow;

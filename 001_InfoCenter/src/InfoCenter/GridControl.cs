@@ -570,7 +570,10 @@ namespace InfoCenter
                                 }
                             }
                         }
-                        asyncExport.ReportProgress(i * 100 / nCount);
+                        // Only a new percentage is reported, so a long export does not flood the
+                        // UI thread and Cancel stays responsive.
+                        if ((i + 1) * 100 / nCount != i * 100 / nCount)
+                            asyncExport.ReportProgress((i + 1) * 100 / nCount);
                     }
                 }
                 if (asyncExport.CancellationPending)
