@@ -17,10 +17,10 @@ namespace InfoCenter.Tests
     {
         private const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 
-        internal static GridControl Grid(Dashboard d, string strID, string strTable)
+        internal static GridControl Grid(Dashboard d, string strID, string strTable, string strColumns = "[Region], [Product], [Amount]")
         {
             var grid = (GridControl)d.Panel("GRID:", strID);
-            InfoCenterControl.set_sqlcommand(d.W, d.S("SELECT [Region], [Product], [Amount] FROM [" + strTable + "] ORDER BY [Amount]"));
+            InfoCenterControl.set_sqlcommand(d.W, d.S("SELECT " + strColumns + " FROM [" + strTable + "] ORDER BY 1"));
             Assert.Equal(0, InfoCenterControl.fill(d.W));
             return grid;
         }
@@ -41,6 +41,7 @@ namespace InfoCenter.Tests
                 var grid = Grid(d, "GridFill", "GridSales");
                 Assert.Equal(5, grid.GridView.Rows.Count);
                 Assert.Equal("West", grid.GridView.Rows[4].Cells[0].Value);
+                Assert.Equal(50m, grid.GridView.Rows[4].Cells[2].Value);
                 grid.GridView.CurrentRow = grid.GridView.Rows[3];
                 Assert.Equal(3, InfoCenterControl.grid_query_selected_row(d.W));
                 Assert.Equal("South", grid.CurrentLinkValue("region"));

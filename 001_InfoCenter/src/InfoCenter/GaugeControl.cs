@@ -55,6 +55,8 @@ namespace InfoCenter
                 }
 
                 gauge1.MouseClick += gauge1_MouseClick;
+                gauge1.DragOver += gauge1_DragOver;
+                gauge1.DragDrop += gauge1_DragDrop;
 
 
                 GC.KeepAlive(this);
@@ -1187,6 +1189,23 @@ namespace InfoCenter
 
             GC.KeepAlive(this);
 
+        }
+
+        // A grid row dragged onto the gauge: can_drop and do_drop decide on its DataRowView.
+        private static DataRowView DraggedRow(DragEventArgs e)
+        {
+            var row = e.Data?.GetData(typeof(GridViewDataRowInfo)) as GridViewRowInfo;
+            return row?.DataBoundItem as DataRowView;
+        }
+
+        private void gauge1_DragOver(object sender, DragEventArgs e)
+        {
+            e.Effect = can_drop(DraggedRow(e)) ? DragDropEffects.Copy : DragDropEffects.None;
+        }
+
+        private void gauge1_DragDrop(object sender, DragEventArgs e)
+        {
+            do_drop(DraggedRow(e));
         }
 
         #endregion
