@@ -1,5 +1,4 @@
 using System;
-using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -49,6 +48,8 @@ namespace InfoCenter.Tests
                 d.Panel("GRID:", "GridOther");
                 Assert.Equal(3, SelectedRow(d, "GridFill"));
                 Assert.Equal(-1, InfoCenterControl.grid_query_selected_row(d.W));
+                InfoCenterControl.set_sqlcommand(d.W, d.S("SELECT * FROM [GridNoSuchTable]"));
+                Assert.Equal(0x10000002, InfoCenterControl.fill(d.W));
             }
         }
 
@@ -56,17 +57,6 @@ namespace InfoCenter.Tests
         {
             var scs = new SCString { pszData = d.S(strID) };
             return InfoCenterControl.grid_query_selected_row(d.W, &scs);
-        }
-
-        [Fact]
-        public void FillOfABadQueryReportsTheError()
-        {
-            using (var d = new Dashboard())
-            {
-                d.Panel("GRID:", "GridBad");
-                InfoCenterControl.set_sqlcommand(d.W, d.S("SELECT * FROM [GridNoSuchTable]"));
-                Assert.Equal(0x10000002, InfoCenterControl.fill(d.W));
-            }
         }
 
         [Fact]
@@ -87,22 +77,15 @@ namespace InfoCenter.Tests
                 var e = new PreviewDragStartEventArgs(new GridDataRowElement(source.GridView.Rows[2]));
                 start(service, e);
                 Assert.True(e.CanStart);
-                Application.DoEvents();
-                Point over = target.GridView.PointToScreen(RowPoint(target.GridView, 1));
                 var view = target.GridView.Controls.OfType<DataGridView>().First();
+                Rectangle row = view.GetRowDisplayRectangle(1, false);
+                Point over = view.PointToScreen(new Point(row.Left + 30, row.Top + row.Height / 2));
                 typeof(Control).GetMethod("OnDragDrop", Any).Invoke(view, new object[] { new DragEventArgs(null, 0, over.X, over.Y, DragDropEffects.Move, DragDropEffects.None) });
 
                 Assert.Equal(2, InfoCenterControl.query_drag_source_row_index(d.W));
                 Assert.Equal(1, InfoCenterControl.query_drop_target_row_index(d.W));
                 Assert.Equal(6, target.GridView.Rows.Count);
             }
-        }
-
-        private static Point RowPoint(RadGridView grid, int nRow)
-        {
-            var view = grid.Controls.OfType<DataGridView>().First();
-            Rectangle r = view.GetRowDisplayRectangle(nRow, false);
-            return new Point(r.Left + 30, r.Top + r.Height / 2);
         }
 
         [Fact]
