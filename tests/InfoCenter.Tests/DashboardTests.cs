@@ -90,8 +90,9 @@ namespace InfoCenter.Tests
         {
             Db.Sales("DashAreaSales");
             Dash.Action("DashArea", "GRID:", "Dash Area", "SQL=SELECT [Region], [Amount] FROM [DashAreaSales]");
-            Db.Exec("INSERT INTO [IC_SubActions] ([Name],[ActionName],[SubActionType],[Title],[Properties]) VALUES ('Region','DashArea','SELECTION',NULL,?),('DashAreaRun','DashArea','BUTTON','Run',?)",
-                "TYPE=STATICFILTER\nPRESET=North", "SQL=SELECT 1");
+            Db.Exec("INSERT INTO [IC_SubActions] ([Name],[ActionName],[SubActionType],[Title],[Properties]) VALUES ('Region','DashArea','SELECTION',NULL,?),('DashAreaRun','DashArea','BUTTON','Run',?)," +
+                    "('DashAreaList','DashArea','EXPORT','List',?),('DashAreaDrop','DashArea','DROPSCRIPT',NULL,?)",
+                "TYPE=STATICFILTER\nPRESET=North", "SQL=SELECT 1", "EXPORTSTRING={Region}", "SQL=SELECT 1");
             using (var d = new Dashboard())
             {
                 InfoCenterControl.load_settings(d.W);
@@ -100,6 +101,8 @@ namespace InfoCenter.Tests
                 var grid = (GridControl)d.Panel("GRID:", "DashArea");
                 Assert.Equal("North", grid.SelFieldValue("Region"));
                 Assert.Single(grid.Controls.Find("DashAreaRun", true));
+                Assert.Equal("{Region}", grid.Exports["::DASHAREALIST"].ExportString);
+                Assert.NotNull(Dash.Field<object>(grid, "m_DropScript", typeof(InfoCenterControlBase)));
             }
         }
 

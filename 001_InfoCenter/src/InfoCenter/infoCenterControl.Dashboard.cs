@@ -1010,7 +1010,9 @@ namespace InfoCenter
         /// <summary>
         /// A sub-action of type SELECTION is a filter of the panel's selection area (property TYPE, default
         /// STATICFILTER; the others are its selection properties); one of an action-control type is a control of its
-        /// action area (properties GROUPBOX and SQL). Returns false for the panel's own elements.
+        /// action area (properties GROUPBOX and SQL); CANDRAGSCRIPT, CANDROPSCRIPT and DROPSCRIPT give the panel's
+        /// drag-and-drop scripts (property SQL); EXPORT is an export template (properties EXPORTSTRING,
+        /// ROWDELIMITER, HEADER, FOOTER, FORMAT, FILENAME, SCRIPTNAME). Returns false for the panel's own elements.
         /// </summary>
         private bool configure_area(InfoCenterControlBase panel, DatabaseClasses.IC_SUBACTIONS.Dto sub, Dictionary<string, string> properties)
         {
@@ -1032,7 +1034,19 @@ namespace InfoCenter
                 panel.add_Control(sub.Name, strType, string.IsNullOrEmpty(sub.Title) ? sub.Name : sub.Title, strGroupBox ?? "", m_strConnectionString, strScript ?? "");
                 return true;
             }
-            return false;
+            Func<string, string> get = strKey => properties.TryGetValue(strKey, out strValue) ? strValue : "";
+            if (strType == "CANDRAGSCRIPT")
+                panel.set_CanDragScript(sub.Name, m_strConnectionString, get("SQL"));
+            else if (strType == "CANDROPSCRIPT")
+                panel.set_CanDropScript(sub.Name, m_strConnectionString, get("SQL"));
+            else if (strType == "DROPSCRIPT")
+                panel.set_DropScript(sub.Name, m_strConnectionString, get("SQL"));
+            else if (strType == "EXPORT")
+                panel.add_export(sub.Name, string.IsNullOrEmpty(sub.Title) ? sub.Name : sub.Title, get("EXPORTSTRING"), get("ROWDELIMITER"), get("HEADER"),
+                                 get("FOOTER"), get("FORMAT"), get("FILENAME"), sub.Properties, get("SCRIPTNAME"));
+            else
+                return false;
+            return true;
         }
 
         private void open_action(string strActionID)
