@@ -39,7 +39,6 @@ namespace InfoCenter
         private BindingSource m_pBindingSource;
         private DataTable m_pTable;
         private bool m_blFilling;
-        private readonly List<DataGridColorMap> m_ColorMaps = new List<DataGridColorMap>();
 
         // Row being dragged out of this grid, and the drop check last made on this grid.
         private static GridControl s_DragSourceControl;
@@ -69,7 +68,6 @@ namespace InfoCenter
                 grid1.DragDrop += Grid1_DragDrop;
                 grid1.CurrentRowChanged += Grid1_CurrentRowChanged;
                 grid1.CellDoubleClick += Grid1_CellDoubleClick;
-                grid1.CellFormatting += Grid1_CellFormatting;
                 blConstructed = true;
             }
             finally
@@ -239,78 +237,6 @@ namespace InfoCenter
             if (e.Row == null || e.RowIndex < 0)
                 return;
             default_link_action();
-        }
-
-        // ---------------------------------------------------------------- colour map
-
-        public void reset_color_map()
-        {
-            foreach (DataGridColorMap map in m_ColorMaps)
-                map.Dispose();
-            m_ColorMaps.Clear();
-        }
-
-        /// <summary>
-        /// Cells of column nColumn whose value lies between strLow and strHigh (an empty bound is
-        /// open; numbers compare as numbers, other values as text) get the given colours.
-        /// </summary>
-        public void add_color_map_entry(int nColumn, string strLow, string strHigh, Color colorFore, Color colorBack)
-        {
-            var map = new DataGridColorMap();
-            map._nColumn = nColumn;
-            map._strLow = strLow;
-            map._strHigh = strHigh;
-            map._colorFore = colorFore;
-            map._colorBack = colorBack;
-            m_ColorMaps.Add(map);
-        }
-
-        private void Grid1_CellFormatting(object sender, CellFormattingEventArgs e)
-        {
-            if (e.Column == null || e.Row == null)
-                return;
-            int nColumn = grid1.Columns.IndexOf(e.Column);
-            foreach (DataGridColorMap map in m_ColorMaps)
-            {
-                if (map._nColumn != nColumn)
-                    continue;
-                if (!InRange(e.Row.Cells[nColumn].Value, map._strLow, map._strHigh))
-                    continue;
-                e.CellElement.DrawFill = true;
-                e.CellElement.ForeColor = map._colorFore;
-                e.CellElement.BackColor = map._colorBack;
-                return;
-            }
-        }
-
-        private static bool InRange(object value, string strLow, string strHigh)
-        {
-            if (value == null || value == DBNull.Value)
-                return false;
-            string strValue = Convert.ToString(value, CultureInfo.InvariantCulture);
-            double dValue, dBound;
-            bool blNumber = double.TryParse(strValue, NumberStyles.Float, CultureInfo.InvariantCulture, out dValue);
-            if (!string.IsNullOrEmpty(strLow))
-            {
-                if (blNumber && double.TryParse(strLow, NumberStyles.Float, CultureInfo.InvariantCulture, out dBound))
-                {
-                    if (dValue < dBound)
-                        return false;
-                }
-                else if (string.CompareOrdinal(strValue, strLow) < 0)
-                    return false;
-            }
-            if (!string.IsNullOrEmpty(strHigh))
-            {
-                if (blNumber && double.TryParse(strHigh, NumberStyles.Float, CultureInfo.InvariantCulture, out dBound))
-                {
-                    if (dValue > dBound)
-                        return false;
-                }
-                else if (string.CompareOrdinal(strValue, strHigh) > 0)
-                    return false;
-            }
-            return true;
         }
 
         // ---------------------------------------------------------------- drag and drop

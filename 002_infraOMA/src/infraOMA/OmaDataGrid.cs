@@ -358,7 +358,7 @@ namespace infraOMA
             return 0;
         }
 
-        public new void reset_color_map()
+        public void reset_color_map()
         {
             foreach (DataGridColorMap map in m_ColorMaps)
             {
