@@ -1,4 +1,5 @@
 -- Stand-in for the native host's site data: a little sales data for the sample panels (MariaDB, --sql-mode=MSSQL, database dbo).
+DROP TABLE IF EXISTS [Sales];
 CREATE TABLE [Sales] (
     [Region] VARCHAR(50) NOT NULL,
     [Product] VARCHAR(50) NOT NULL,
