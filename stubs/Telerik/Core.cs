@@ -317,11 +317,7 @@ namespace Telerik.WinControls.Paint
 
 namespace Telerik.WinControls.Localization
 {
-    /// <summary>
-    /// One current provider per provider type. GetLocalizedString answers from the provider's string table
-    /// (a Dictionary&lt;string,string&gt; field that the derived provider fills), else with an empty string,
-    /// so the project's English providers fall back to the id.
-    /// </summary>
+    /// <summary>One current provider per provider type.</summary>
     public class LocalizationProvider<T> where T : LocalizationProvider<T>
     {
         private static T currentProvider;
@@ -332,26 +328,8 @@ namespace Telerik.WinControls.Localization
             set => currentProvider = value;
         }
 
-        public virtual string GetLocalizedString(string id)
-        {
-            var table = FindTable(this);
-            if (table != null && id != null && table.TryGetValue(id, out var text))
-                return text;
-            return string.Empty;
-        }
-
-        internal static IDictionary<string, string> FindTable(object provider)
-        {
-            for (var type = provider.GetType(); type != null; type = type.BaseType)
-            {
-                foreach (var field in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
-                {
-                    if (typeof(IDictionary<string, string>).IsAssignableFrom(field.FieldType))
-                        return field.GetValue(provider) as IDictionary<string, string>;
-                }
-            }
-            return null;
-        }
+        /// <summary>The stand-in holds no built-in texts: the project's providers give them, the English ones falling back to the id.</summary>
+        public virtual string GetLocalizedString(string id) => string.Empty;
     }
 }
 
