@@ -68,6 +68,21 @@ namespace InfoCenter.Tests
         }
 
         [Fact]
+        public void ThePanelKeepsItsLayoutInTheDashboardsSettings()
+        {
+            using (var d = new Dashboard())
+            {
+                var pivot = Pivot(d, "PivotKeep");
+                InfoCenterControlBase.Settings.Remove("PivotKeep");
+                pivot.save_local_settings();
+                d.Panel("PIVOT:", "PivotKeep");
+                InfoCenterControl.set_sqlcommand(d.W, d.S(Sql));
+                InfoCenterControl.fill(d.W);
+                Assert.Equal(ByRegionAndMonth, Csv(d));
+            }
+        }
+
+        [Fact]
         public void ExportsWriteTheFileInItsFormat()
         {
             using (var d = new Dashboard())

@@ -324,6 +324,30 @@ namespace InfoCenter
             }
         }
 
+        /// <summary>
+        /// Writes what LoadSettings reads: the grid layout with the hash of its SQL, and the window
+        /// of the pivot's chart with its selection-only mode.
+        /// </summary>
+        public override bool SaveSettings(XmlElement xmlNode)
+        {
+            if (PivotGridView1 == null) {
+                return false;
+            }
+            xmlNode.SetAttribute("VersionHash", this[""].ToString());
+            if (m_ChartControl != null && m_ChartControl.Parent != null) {
+                xmlNode.SetAttribute("PivotChart", m_ChartControl.Parent.Name);
+                xmlNode.SetAttribute("PivotChartSelectionOnly", ChartSelectionOnly ? "1" : "0");
+            }
+            var sbLayout = new StringBuilder();
+            using (var xmlWriter = XmlWriter.Create(sbLayout, new XmlWriterSettings { OmitXmlDeclaration = true })) {
+                PivotGridView1.SaveLayout(xmlWriter);
+            }
+            var xmlLayout = new XmlDocument();
+            xmlLayout.LoadXml(sbLayout.ToString());
+            xmlNode.AppendChild(xmlNode.OwnerDocument.ImportNode(xmlLayout.DocumentElement, true));
+            return true;
+        }
+
         public override void SettingsSave()
         {
             var pDlg = new Telerik.WinControls.RichTextEditor.UI.SaveFileDialog();
