@@ -30,16 +30,32 @@ namespace Telerik.WinControls.UI
         public FillPrimitive ButtonFillElement { get; } = new FillPrimitive();
     }
 
-    /// <summary>A push button; a WinForms Button inside shows the text and image and raises Click.</summary>
-    public class RadButton : RadControl
+    /// <summary>Common base of buttons, check boxes and radio buttons: a WinForms button inside shows the text and image.</summary>
+    public class RadButtonBase : RadControl
     {
-        private readonly Button button = new Button { Dock = DockStyle.Fill, FlatStyle = FlatStyle.Flat };
+        protected readonly ButtonBase inner;
 
-        public RadButton()
+        protected RadButtonBase(ButtonBase inner)
         {
-            button.FlatAppearance.BorderSize = 0;
-            button.Click += (s, e) => OnClick(e);
-            Controls.Add(button);
+            this.inner = inner;
+            inner.Dock = DockStyle.Fill;
+            Controls.Add(inner);
+        }
+
+        public Image Image { get => inner.Image; set => inner.Image = value; }
+
+        public TextImageRelation TextImageRelation { get => inner.TextImageRelation; set => inner.TextImageRelation = value; }
+
+        public override string Text { get => base.Text; set { base.Text = value; inner.Text = value; } }
+    }
+
+    /// <summary>A push button; raises Click.</summary>
+    public class RadButton : RadButtonBase
+    {
+        public RadButton() : base(new Button { FlatStyle = FlatStyle.Flat })
+        {
+            ((Button)inner).FlatAppearance.BorderSize = 0;
+            inner.Click += (s, e) => OnClick(e);
         }
 
         public RadButtonElement ButtonElement { get; } = new RadButtonElement();
@@ -48,18 +64,14 @@ namespace Telerik.WinControls.UI
 
         public bool Focusable { get; set; } = true;
 
-        public Image Image { get => button.Image; set => button.Image = value; }
+        public ContentAlignment ImageAlignment { get => inner.ImageAlign; set => inner.ImageAlign = value; }
 
-        public ContentAlignment ImageAlignment { get => button.ImageAlign; set => button.ImageAlign = value; }
-
-        public ContentAlignment TextAlignment { get => button.TextAlign; set => button.TextAlign = value; }
-
-        public TextImageRelation TextImageRelation { get => button.TextImageRelation; set => button.TextImageRelation = value; }
+        public ContentAlignment TextAlignment { get => inner.TextAlign; set => inner.TextAlign = value; }
 
         public override string Text
         {
             get => base.Text;
-            set { base.Text = value; button.Text = DisplayStyle == DisplayStyle.Image ? "" : value; }
+            set { base.Text = value; if (DisplayStyle == DisplayStyle.Image) inner.Text = ""; }
         }
 
         public void PerformClick() => OnClick(EventArgs.Empty);
@@ -127,15 +139,15 @@ namespace Telerik.WinControls.UI
     }
 
     /// <summary>A check box; ToggleState/IsChecked/CheckState are one state and raise the change events.</summary>
-    public class RadCheckBox : RadControl
+    public class RadCheckBox : RadButtonBase
     {
-        private readonly CheckBox box = new CheckBox { Dock = DockStyle.Fill };
+        private readonly CheckBox box;
         private ToggleState toggleState;
 
-        public RadCheckBox()
+        public RadCheckBox() : base(new CheckBox())
         {
+            box = (CheckBox)inner;
             box.CheckedChanged += (s, e) => ToggleState = box.Checked ? ToggleState.On : ToggleState.Off;
-            Controls.Add(box);
         }
 
         public event EventHandler CheckStateChanged;
@@ -162,23 +174,18 @@ namespace Telerik.WinControls.UI
             set => ToggleState = value == CheckState.Checked ? ToggleState.On : value == CheckState.Unchecked ? ToggleState.Off : ToggleState.Indeterminate;
         }
 
-        public Image Image { get => box.Image; set => box.Image = value; }
-
-        public TextImageRelation TextImageRelation { get => box.TextImageRelation; set => box.TextImageRelation = value; }
-
-        public override string Text { get => base.Text; set { base.Text = value; box.Text = value; } }
     }
 
     /// <summary>A radio button; checking it unchecks the other radio buttons of the same parent.</summary>
-    public class RadRadioButton : RadControl
+    public class RadRadioButton : RadButtonBase
     {
-        private readonly RadioButton radio = new RadioButton { Dock = DockStyle.Fill, AutoCheck = false };
+        private readonly RadioButton radio;
         private ToggleState toggleState;
 
-        public RadRadioButton()
+        public RadRadioButton() : base(new RadioButton { AutoCheck = false })
         {
+            radio = (RadioButton)inner;
             radio.Click += (s, e) => IsChecked = true;
-            Controls.Add(radio);
         }
 
         public event EventHandler CheckStateChanged;
@@ -211,11 +218,6 @@ namespace Telerik.WinControls.UI
             set => ToggleState = value == CheckState.Checked ? ToggleState.On : ToggleState.Off;
         }
 
-        public Image Image { get => radio.Image; set => radio.Image = value; }
-
-        public TextImageRelation TextImageRelation { get => radio.TextImageRelation; set => radio.TextImageRelation = value; }
-
-        public override string Text { get => base.Text; set { base.Text = value; radio.Text = value; } }
     }
 
     /// <summary>A text box; the inner WinForms TextBox and Text are kept in step.</summary>

@@ -38,29 +38,7 @@ namespace InfoCenter
 			/// <summary>
 			/// Check boxes, radio buttons and buttons carry their label themselves.
 			/// </summary>
-			static int SetLabel(RadCheckBox control, String text, Image image, TextImageRelation relation)
-			{
-				control.Text = text;
-				if (image != null)
-				{
-					control.Image = image;
-					control.TextImageRelation = relation;
-				}
-				return 0;
-			}
-
-			static int SetLabel(RadRadioButton control, String text, Image image, TextImageRelation relation)
-			{
-				control.Text = text;
-				if (image != null)
-				{
-					control.Image = image;
-					control.TextImageRelation = relation;
-				}
-				return 0;
-			}
-
-			static int SetLabel(RadButton control, String text, Image image, TextImageRelation relation)
+			static int SetLabel(RadButtonBase control, String text, Image image, TextImageRelation relation)
 			{
 				control.Text = text;
 				if (image != null)
