@@ -644,15 +644,14 @@ namespace InfoCenter
         }
 
         /// <summary>
-        /// Chart series only. The name is upper-cased as add_element does, so bind_element finds
-        /// the series; area and legend have no place in the chart panel and are not used.
+        /// Chart series only; area and legend have no place in the chart panel and are not used.
         /// </summary>
         public int add_series(sbyte* pszSeries, sbyte* pszType, sbyte* pszCommand, sbyte* pszArea, sbyte* pszLegend)
         {
             var chart = m_CurrentPanel as ChartControl;
             if (chart == null)
                 return 0;
-            return chart.add_series(new string(pszSeries).ToUpper(), new string(pszType), new string(pszCommand));
+            return chart.add_series(new string(pszSeries), new string(pszType), new string(pszCommand));
         }
 
         public int set_series_property(sbyte* pszSeries, sbyte* pszKey, sbyte* pszValue)
