@@ -354,10 +354,7 @@ namespace Telerik.WinControls.UI
         {
             if (dataSource == null) return;
             Items.Clear();
-            IEnumerable rows = dataSource as IEnumerable;
-            if (dataSource is DataTable table) rows = table.DefaultView;
-            else if (dataSource is DataSet set && set.Tables.Count > 0) rows = set.Tables[0].DefaultView;
-            else if (dataSource is IListSource source) rows = source.GetList();
+            IEnumerable rows = GridViewTemplate.ResolveList(dataSource, null);
             if (rows != null)
             {
                 foreach (var row in rows)
