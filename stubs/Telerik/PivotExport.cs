@@ -142,45 +142,6 @@ namespace Telerik.WinControls.Export
         {
             Telerik.Documents.SpreadsheetStreaming.XlsxWriter.Write(stream, sheetName, table.Select(line => line.Select(cell => !cell.IsHeader && IsNumber(cell.Value) ? (object)Convert.ToDouble(cell.Value, CultureInfo.InvariantCulture) : CellText(cell))));
         }
-
-        /// <summary>The pivot's table as a rich-text document: one table, each cell a paragraph aligned as formatted.</summary>
-        public Telerik.WinForms.Documents.Model.RadDocument GenerateRadDocument()
-        {
-            var document = new Telerik.WinForms.Documents.Model.RadDocument();
-            var table = new Telerik.WinForms.Documents.Model.Table();
-            foreach (var line in FormattedTable())
-            {
-                var row = new Telerik.WinForms.Documents.Model.TableRow();
-                foreach (var cell in line)
-                {
-                    var paragraph = new Telerik.WinForms.Documents.Model.Paragraph(CellText(cell)) { TextAlignment = ToTextAlignment(cell.TextAlignment) };
-                    if (cell.IsHeader) foreach (var span in paragraph.Inlines) span.FontBold = true;
-                    var tableCell = new Telerik.WinForms.Documents.Model.TableCell { VerticalAlignment = Telerik.WinForms.Documents.Layout.RadVerticalAlignment.Center };
-                    tableCell.Blocks.Add(paragraph);
-                    row.Cells.Add(tableCell);
-                }
-                table.Rows.Add(row);
-            }
-            document.Blocks.Add(table);
-            return document;
-        }
-
-        private static Telerik.WinForms.Documents.Layout.RadTextAlignment ToTextAlignment(ContentAlignment alignment)
-        {
-            switch (alignment)
-            {
-                case ContentAlignment.TopRight:
-                case ContentAlignment.MiddleRight:
-                case ContentAlignment.BottomRight:
-                    return Telerik.WinForms.Documents.Layout.RadTextAlignment.Right;
-                case ContentAlignment.TopCenter:
-                case ContentAlignment.MiddleCenter:
-                case ContentAlignment.BottomCenter:
-                    return Telerik.WinForms.Documents.Layout.RadTextAlignment.Center;
-                default:
-                    return Telerik.WinForms.Documents.Layout.RadTextAlignment.Left;
-            }
-        }
     }
 
     /// <summary>Exports the pivot's table to a PDF file: a grid of text cells in Helvetica, over as many pages as needed.</summary>
