@@ -41,12 +41,30 @@ internal partial class Module1
 
     private static object s_lock;
 
+    // Releases the wrapper's grid before a new one is made: the control is disposed, its
+    // GCHandle freed and its cell deleted.
     internal unsafe static void fk(DataGridWrapper* e)
     {
+        OmaDataGridObj* ptr = *(OmaDataGridObj**)e;
+        if (ptr != null)
+        {
+            DataGridRootReset((msclr.s*)ptr, null);
+            ((GCHandle)ptr->hGrid).Free();
+            delete((void*)ptr, (uint)sizeof(OmaDataGridObj));
+            *(nint*)e = 0;
+        }
     }
 
     internal unsafe static void ir(PivotGridWrapper* e)
     {
+        OmaPivotGridObj* ptr = *(OmaPivotGridObj**)e;
+        if (ptr != null)
+        {
+            PivotGridRootReset((msclr.ar*)ptr, null);
+            ((GCHandle)ptr->hGrid).Free();
+            delete((void*)ptr, (uint)sizeof(OmaPivotGridObj));
+            *(nint*)e = 0;
+        }
     }
 
     // Releases a tree: erases its nodes and frees its head.
@@ -173,7 +191,7 @@ internal struct LanguageSupport { }
 
 namespace b
 {
-    // A 4-byte cell holding a GCHandle value (msclr::gcroot): to the data grid, to the pivot grid,
+    // A pointer-sized cell holding a GCHandle value (msclr::gcroot): to the data grid, to the pivot grid,
     // to the start-up message.
     internal struct x { }
     internal struct aw { }

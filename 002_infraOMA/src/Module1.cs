@@ -414,21 +414,20 @@ internal partial class Module1
 
     /// <summary>
     /// Creates the managed grid and ties it to the native wrapper. The first 8 bytes of the wrapper
-    /// receive a pointer to a 4-byte cell holding a GCHandle to the grid.
+    /// receive a pointer to a cell holding a GCHandle to the grid.
     /// </summary>
     internal unsafe static void DataGridCreate(DataGridWrapper* e)
     {
         fk(e);
-        // The cell is exactly one GCHandle value wide. Every accessor reads the first 4 bytes of
-        // it.
-        OmaDataGridObj* val = (OmaDataGridObj*)@new(4u);
+        // The cell is exactly one GCHandle value wide.
+        OmaDataGridObj* val = (OmaDataGridObj*)@new((uint)sizeof(OmaDataGridObj));
         OmaDataGridObj* ptr2;
         bool constructed = false;
         try
         {
             if (val != null)
             {
-                *(int*)val = ((IntPtr)GCHandle.Alloc(null)).ToInt32();
+                *(IntPtr*)val = (IntPtr)GCHandle.Alloc(null);
                 ptr2 = val;
             }
             else
@@ -443,7 +442,7 @@ internal partial class Module1
             // wrapper takes ownership.
             if (!constructed)
             {
-                delete((void*)val, 4u);
+                delete((void*)val, (uint)sizeof(OmaDataGridObj));
             }
         }
         *(nint*)e = (nint)ptr2;
@@ -967,9 +966,9 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal unsafe static OmaDataGrid DataGridFromRoot(x* e)
     {
-        // The cell's first 4 bytes are the GCHandle value, and a null target yields null. The
-        // callers check for that.
-        IntPtr value = new IntPtr(*(int*)e);
+        // The cell holds the GCHandle value, and a null target yields null. The callers check for
+        // that.
+        IntPtr value = *(IntPtr*)e;
         GCHandle handle = (GCHandle)value;
         return (OmaDataGrid)handle.Target;
     }
@@ -994,7 +993,7 @@ internal partial class Module1
     internal unsafe static x* DataGridRootAssign(x* e, OmaDataGrid t)
     {
         // Retargets the existing handle in place, so the cell value itself never changes.
-        IntPtr value = new IntPtr(*(int*)e);
+        IntPtr value = *(IntPtr*)e;
         GCHandle handle = (GCHandle)value;
         handle.Target = t;
         return e;
@@ -1114,14 +1113,14 @@ internal partial class Module1
         // Same construction sequence as the data grid: the handle cell first, then the reset, the
         // registration and the control creation, in that order.
         ir(e);
-        OmaPivotGridObj* val = (OmaPivotGridObj*)@new(4u);
+        OmaPivotGridObj* val = (OmaPivotGridObj*)@new((uint)sizeof(OmaPivotGridObj));
         OmaPivotGridObj* ptr2;
         bool constructed = false;
         try
         {
             if (val != null)
             {
-                *(int*)val = ((IntPtr)GCHandle.Alloc(null)).ToInt32();
+                *(IntPtr*)val = (IntPtr)GCHandle.Alloc(null);
                 ptr2 = val;
             }
             else
@@ -1135,7 +1134,7 @@ internal partial class Module1
             if (!constructed)
             {
                 // The cell is freed only when filling it threw.
-                delete((void*)val, 4u);
+                delete((void*)val, (uint)sizeof(OmaPivotGridObj));
             }
         }
         *(nint*)e = (nint)ptr2;
@@ -1295,9 +1294,8 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal unsafe static OmaPivotGrid PivotGridFromRoot(aw* e)
     {
-        // Reads the GCHandle from the cell's first 4 bytes and returns its target, which may be
-        // null.
-        IntPtr value = new IntPtr(*(int*)e);
+        // Reads the GCHandle from the cell and returns its target, which may be null.
+        IntPtr value = *(IntPtr*)e;
         GCHandle handle = (GCHandle)value;
         return (OmaPivotGrid)handle.Target;
     }
@@ -1321,7 +1319,7 @@ internal partial class Module1
     [SecurityCritical]
     internal unsafe static aw* PivotGridRootAssign(aw* e, OmaPivotGrid t)
     {
-        IntPtr value = new IntPtr(*(int*)e);
+        IntPtr value = *(IntPtr*)e;
         GCHandle handle = (GCHandle)value;
         handle.Target = t;
         return e;
@@ -1664,8 +1662,8 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal unsafe static string QueryMessage(be* e)
     {
-        // The first 4 bytes of the cell hold the GCHandle value that owns the message string.
-        IntPtr value = new IntPtr(*(int*)e);
+        // The cell holds the GCHandle value that owns the message string.
+        IntPtr value = *(IntPtr*)e;
         GCHandle handle = (GCHandle)value;
         return (string)handle.Target;
     }
@@ -1674,7 +1672,7 @@ internal partial class Module1
     [SecurityCritical]
     internal unsafe static be* SetMessage(be* A_0, string A_1)
     {
-        IntPtr value = new IntPtr(*(int*)A_0);
+        IntPtr value = *(IntPtr*)A_0;
         GCHandle handle = (GCHandle)value;
         handle.Target = A_1;
         return A_0;
@@ -1684,19 +1682,19 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static void FreeMessageHandle(be* A_0)
     {
-        IntPtr value = new IntPtr(*(int*)A_0);
+        IntPtr value = *(IntPtr*)A_0;
         GCHandle handle = (GCHandle)value;
         // The slot is zeroed after the handle is freed, so the cell never holds a handle that has
         // already been freed.
         handle.Free();
-        *(int*)A_0 = 0;
+        *(IntPtr*)A_0 = IntPtr.Zero;
     }
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
     internal unsafe static be* AllocMessageHandle(be* A_0)
     {
-        *(int*)A_0 = ((IntPtr)GCHandle.Alloc(null)).ToInt32();
+        *(IntPtr*)A_0 = (IntPtr)GCHandle.Alloc(null);
         return A_0;
     }
 

@@ -208,6 +208,13 @@ namespace Host
             tokens.RemoveAt(0);
             quoted.RemoveAt(0);
             string shown = name + "(" + string.Join(", ", tokens.Select((t, i) => quoted[i] ? Quote(t) : t)) + ")";
+            // A create line makes the grid again on the host's wrapper and embeds it, as on the first call.
+            if ((name == "DataGridCreate" || name == "PivotGridCreate") && tokens.Count == 0)
+            {
+                wrappers.Remove(name.Replace("Create", "Wrapper"));
+                EnsureWrapper(name.Replace("Create", "Wrapper"));
+                return;
+            }
 
             List<MethodInfo> candidates = Functions(infoCenterType, name).Concat(Functions(module1Type, name)).ToList();
             if (candidates.Count == 0)

@@ -243,6 +243,25 @@ namespace InfoCenter.Tests
         }
 
         [Fact]
+        public void CreatingAgainReplacesTheWrappersGrid()
+        {
+            PivotGridWrapper* p = Module1.PivotGridQueryControlWrapper(Hwnd);
+            Module1.PivotGridCreate(p);
+            Control pivot = Control.FromHandle((IntPtr)Module1.PivotGridQueryHandle(p));
+            m_Form.Controls.Add(pivot);
+            Module1.DataGridCreate(W);
+            Module1.PivotGridCreate(p);
+            Assert.True(m_Grid.IsDisposed && pivot.IsDisposed);
+            Assert.Empty(m_Form.Controls);
+            m_Form.Controls.Add(Control.FromHandle((IntPtr)Module1.DataGridQueryHandle(W)));
+            Fill(Orders);
+            Assert.Equal(4, Module1.DataGridQueryRowCount(W));
+            Module1.PivotGridSetConnectionString(p, S(Db.OleDbConnectionString));
+            Module1.PivotGridSetSqlCommand(p, S("SELECT [City], [Amount] FROM [OmaTestOrders]"));
+            Assert.Equal(0, Module1.PivotGridFill(p));
+        }
+
+        [Fact]
         public void PivotGridFillsFromSqlAndMessagesTheHostWindow()
         {
             PivotGridWrapper* p = Module1.PivotGridQueryControlWrapper(Hwnd);

@@ -11,17 +11,16 @@ namespace infraOMA
     }
 
     /// <summary>
-    /// The cell holding the GCHandle value of the grid (4 bytes; GCHandle values fit in an int
-    /// under Mono).
+    /// The cell holding the GCHandle value of the grid.
     /// </summary>
     public struct OmaDataGridObj
     {
-        public int hGrid;
+        public IntPtr hGrid;
     }
 
     public struct OmaPivotGridObj
     {
-        public int hGrid;
+        public IntPtr hGrid;
     }
 
     /// <summary>
