@@ -1,5 +1,6 @@
 -- Data for sample-mapspanel.txt (MariaDB, --sql-mode=MSSQL, database dbo): places for the map, a document for the
--- PDF viewer, addresses for the web browser, and a multi-view action whose panels are a grid, a browser and a viewer.
+-- PDF viewer, addresses for the web browser, a multi-view action whose panels are a grid, a browser and a viewer, and
+-- a multi-view whose panels are actions of their own (a map, a web page, a PDF and a gauge).
 DROP TABLE IF EXISTS [MapspanelStores];
 CREATE TABLE [MapspanelStores] (
     [Name] VARCHAR(50) NOT NULL,
@@ -29,3 +30,16 @@ INSERT INTO [IC_SubActions] ([Name], [ActionName], [Prio], [SubActionType], [Tit
 ('MapspanelList', 'MapspanelMulti', 1, 'GRID:', 'Addresses', CONCAT('SQL=SELECT [No], [Url] FROM [MapspanelUrls] ORDER BY [No]', CHAR(10), 'LINKACTION1=MapspanelPage')),
 ('MapspanelPage', 'MapspanelMulti', 2, 'WEB:', 'Page', CONCAT('SQL=SELECT [Url] FROM [MapspanelUrls] WHERE [Chosen] = 1', CHAR(10), 'ORIENTATION=Horizontal')),
 ('MapspanelDoc', 'MapspanelMulti', 3, 'PDF:', 'Document', 'SQL=SELECT [Filename] FROM [MapspanelDocs]');
+INSERT INTO [IC_Actions] ([Name], [ActionType], [ButtonText], [Title]) VALUES ('MapspanelViews', 'PANEL:', 'Views', 'Four views'),
+('MapspanelViewMap', 'MAPS:', 'Map', 'Stores'), ('MapspanelViewWeb', 'WEB:', 'Web', 'Start page'),
+('MapspanelViewPdf', 'PDF:', 'PDF', 'Document'), ('MapspanelViewGauge', 'GAUGE:', 'Gauge', 'Stores listed');
+INSERT INTO [IC_SubActions] ([Name], [ActionName], [Prio], [SubActionType], [Title], [Properties]) VALUES
+('MapspanelViewMap', 'MapspanelViews', 1, 'MAPS:', NULL, 'ORIENTATION=Horizontal'),
+('MapspanelViewWeb', 'MapspanelViews', 2, 'WEB:', NULL, 'ORIENTATION=Vertical'),
+('MapspanelViewPdf', 'MapspanelViews', 3, 'PDF:', NULL, ''),
+('MapspanelViewGauge', 'MapspanelViews', 4, 'GAUGE:', NULL, ''),
+('Stores', 'MapspanelViewMap', 1, 'LAYER', NULL, CONCAT('SQL=SELECT [Name], [SearchValue], [Latitude], [Longitude] FROM [MapspanelStores]', CHAR(10), 'COLOR=#0000FF')),
+('Start', 'MapspanelViewWeb', 1, 'URL', NULL, 'URL=http://example.org/start'),
+('Document', 'MapspanelViewPdf', 1, 'FILE', NULL, CONCAT('FILE=examples/Host/sample-mapspanel.pdf', CHAR(10), 'NAVIGATOR=1')),
+('Meter', 'MapspanelViewGauge', 1, 'GAUGE', NULL, 'SQL=SELECT 0 AS [MinValue], 10 AS [MaxValue]'),
+('Needle', 'MapspanelViewGauge', 2, 'NEEDLE', NULL, 'SQL=SELECT COUNT(*) AS [Value] FROM [MapspanelStores]');

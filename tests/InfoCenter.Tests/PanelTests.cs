@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using CefSharp.WinForms;
 using InfoCenter;
 using Telerik.WinControls.UI;
+using Telerik.WinControls.UI.Gauges;
 using Xunit;
 
 namespace InfoCenter.Tests
@@ -35,11 +36,11 @@ namespace InfoCenter.Tests
             return pdf;
         }
 
-        private static InfoCenterControlBase Open(Dashboard d)
+        private static InfoCenterControlBase Open(Dashboard d, string strID = "PanelTestMulti")
         {
-            InfoCenterControl.add_action_button(d.W, d.S(""), d.S(""), d.S("Multi"), d.S(""), d.S("PANEL:"), d.S("PanelTestMulti"));
+            InfoCenterControl.add_action_button(d.W, d.S(""), d.S(""), d.S("Multi"), d.S(""), d.S("PANEL:"), d.S(strID));
             InfoCenterControl.load_from_server(d.W);
-            var multi = d.Panel("PANEL:", "PanelTestMulti");
+            var multi = d.Panel("PANEL:", strID);
             Application.DoEvents();
             return multi;
         }
@@ -94,6 +95,35 @@ namespace InfoCenter.Tests
                 Application.DoEvents();
                 Assert.Equal("http://example.org/1", web.Address);
                 Assert.Equal(other, doc.DocumentPath);
+            }
+        }
+
+        [Fact]
+        public void ChildPanelsThatAreActionsAreConfiguredFromTheirActions()
+        {
+            string pdf = ViewerTests.Pdf();
+            Db.Exec("DROP TABLE IF EXISTS [Panel14Meter]");
+            Db.Exec("CREATE TABLE [Panel14Meter] ([Value] INT, [MinValue] INT, [MaxValue] INT, [Latitude] VARCHAR(20), [Longitude] VARCHAR(20))");
+            Db.Exec("INSERT INTO [Panel14Meter] VALUES (64, 0, 200, '48.1', '11.5')");
+            Db.Exec("DELETE FROM [IC_Actions] WHERE [Name] LIKE 'Panel14%'");
+            Db.Exec("DELETE FROM [IC_SubActions] WHERE [ActionName] LIKE 'Panel14%'");
+            Db.Exec("INSERT INTO [IC_Actions] ([Name], [ActionType], [Title]) VALUES ('Panel14Multi', 'PANEL:', 'Multi'), " +
+                    "('Panel14Web', 'WEB:', 'Web'), ('Panel14Doc', 'PDF:', 'Doc'), ('Panel14Map', 'MAPS:', 'Map'), ('Panel14Gauge', 'GAUGE:', 'Gauge')");
+            Db.Exec("INSERT INTO [IC_SubActions] ([Name], [ActionName], [Prio], [SubActionType], [Properties]) VALUES " +
+                    "('Panel14Web', 'Panel14Multi', 1, 'WEB:', ''), ('Panel14Doc', 'Panel14Multi', 2, 'PDF:', 'ORIENTATION=Horizontal'), " +
+                    "('Panel14Map', 'Panel14Multi', 3, 'MAPS:', ''), ('Panel14Gauge', 'Panel14Multi', 4, 'GAUGE:', ''), " +
+                    "('Page', 'Panel14Web', 1, 'URL', 'URL=http://example.org/14'), ('Document', 'Panel14Doc', 1, 'FILE', ?), " +
+                    "('Stores', 'Panel14Map', 1, 'LAYER', 'SQL=SELECT [Latitude], [Longitude] FROM [Panel14Meter]'), " +
+                    "('Meter', 'Panel14Gauge', 1, 'GAUGE', 'SQL=SELECT [MinValue], [MaxValue] FROM [Panel14Meter]'), " +
+                    "('Needle', 'Panel14Gauge', 2, 'NEEDLE', 'SQL=SELECT [Value] FROM [Panel14Meter]')", "FILE=" + pdf);
+            using (var d = new Dashboard())
+            {
+                var children = Children(Open(d, "Panel14Multi").DataControl);
+                Assert.Equal("http://example.org/14", ((ChromiumWebBrowser)children["Panel14Web"].DataControl).Address);
+                Assert.Equal(pdf, ((RadPdfViewer)children["Panel14Doc"].DataControl).DocumentPath);
+                Assert.Single(((RadMap)children["Panel14Map"].DataControl).Layers["STORES"].Overlays);
+                var gauge = children["Panel14Gauge"].Controls.OfType<RadRadialGauge>().Single();
+                Assert.Equal(64f, gauge.Items.OfType<RadialGaugeNeedle>().Single().Value);
             }
         }
     }

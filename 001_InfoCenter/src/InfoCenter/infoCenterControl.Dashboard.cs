@@ -954,7 +954,8 @@ namespace InfoCenter
 
         /// <summary>
         /// The action's properties go to the panel. Its panels (IC_SubActions) become the child
-        /// panels of a PanelControl, and the elements of any other panel.
+        /// panels of a PanelControl, and the elements of any other panel. A child panel whose name
+        /// is an action is configured from that action as well.
         /// </summary>
         private void configure_panel(InfoCenterControlBase panel, ICAction action)
         {
@@ -993,6 +994,9 @@ namespace InfoCenter
                 child.Title = string.IsNullOrEmpty(sub.Title) ? sub.Name : sub.Title;
                 child.Name = unique_panel_name(sub.Name);
                 child.set_ConnectionString("", m_strConnectionString);
+                var childAction = query_action(sub.Name, true);
+                if (childAction != null && childAction != action)
+                    configure_panel(child, childAction);
                 foreach (var property in properties)
                 {
                     // Layout and links between the panels belong to the multi-view.
