@@ -203,15 +203,19 @@ namespace InfoCenter.Tests
         }
 
         [Fact]
-        public void SavedSettingsWithAPivotChartOpenItBoundToThePivot()
+        public void SavedSettingsWithAPivotChartKeepOneChartWindowBoundToThePivotAtEachFill()
         {
             using (var d = new Dashboard())
             {
-                var pivot = Pivot(d, "PivotSavedChart", "PivotChart=\"1\" PivotChartSelectionOnly=\"0\"");
+                var pivot = Pivot(d, "PivotSavedChart", "PivotChart=\"PivotChart14\" PivotChartSelectionOnly=\"0\"");
+                Assert.Equal(0, InfoCenterControl.fill(d.W));
+                Assert.Same(pivot, d.CurrentPanel);
                 Assert.True(pivot.HasChart());
                 Assert.False(pivot.ChartSelectionOnly);
-                var chart = InfoCenterControlBase.Instances.OfType<ChartControl>().Last(c => c.InfoCenterActionID == "[PIVOTCHART]");
+                var window = Assert.Single(d.Form.Controls.Find("PivotChart14", true));
+                var chart = window.Controls.OfType<ChartControl>().Single();
                 Assert.Equal(new[] { "1", "2" }, ChartTests.View(chart).Series.Select(s => s.Name));
+                Assert.Equal(ByRegionAndMonth, Csv(d));
             }
         }
     }

@@ -306,6 +306,12 @@ namespace InfoCenter
 
                 //Chart
                 if (strUDC != "") {
+                    // The chart of an earlier load gives its window to the new one: the grid lets it go
+                    // first, so that its end does not drop the new chart.
+                    if (m_ChartControl != null) {
+                        m_ChartControl.HandleDestroyed -= ChartControl_HandleDestroyed;
+                        PivotGridView1.ChartDataProvider.ChartView = null;
+                    }
                     m_ChartControl = new ChartControl(infoCenterBase);
                     m_ChartControl.HandleDestroyed += ChartControl_HandleDestroyed;
                     m_ChartControl.InfoCenterActionID = "[PIVOTCHART]";

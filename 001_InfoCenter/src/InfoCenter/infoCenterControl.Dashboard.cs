@@ -1082,10 +1082,21 @@ namespace InfoCenter
 
         /// <summary>
         /// Hosts the panel in window, or in a new window: a document, or floating at bounds.
-        /// The panel becomes the current one.
+        /// The panel becomes the current one. A window named strWindowName that is open already (the
+        /// pivot's chart, made anew at each fill of the pivot) takes the panel in place of its old one,
+        /// and the current panel stays.
         /// </summary>
         private void show_panel(DockWindow window, string strTitle, InfoCenterControlBase panel, Rectangle? bounds, string strWindowName)
         {
+            DockWindow named = null;
+            if (window == null && !string.IsNullOrEmpty(strWindowName))
+                foreach (var open in m_Windows.Keys)
+                    if (open.Name == strWindowName)
+                        named = open;
+            var current = m_CurrentPanel;
+            if (named != null)
+                release_window(window = named);
+
             bool blNew = window == null;
             if (blNew)
                 window = new ToolWindow(strTitle);
@@ -1105,6 +1116,11 @@ namespace InfoCenter
                     radDock1.FloatWindow(window, bounds.Value);
                 else
                     radDock1.AddDocument(window);
+            }
+            if (named != null && current != null && !current.IsDisposed)
+            {
+                m_CurrentPanel = current;
+                return;
             }
             radDock1.ActiveWindow = window;
             m_CurrentPanel = panel;
