@@ -81,15 +81,14 @@ namespace Geocoder
             ctx.Response.Close();
         }
 
-        // Geocoder.exe <places file> [prefix, default http://127.0.0.1:8089/]: serves until stdin closes.
-        public static int Main(string[] args)
+        // Geocoder.exe <places file> [prefix, default http://127.0.0.1:8089/]: serves until it is stopped (killed),
+        // also when started in the background from a script, whose standard input is closed.
+        public static void Main(string[] args)
         {
             var service = new PlacesService(args[0], args.Length > 1 ? args[1] : "http://127.0.0.1:8089/");
             service.Start();
             Console.WriteLine("listening");
-            Console.In.ReadToEnd();
-            service.Stop();
-            return 0;
+            System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
         }
     }
 }

@@ -1,9 +1,11 @@
 using System;
 using System.Collections;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using InfoCenter;
 using Telerik.WinControls.UI;
@@ -12,10 +14,13 @@ using Xunit;
 
 namespace InfoCenter.Tests
 {
-    /// <summary>The Places service of Host.ini's Maps.PlacesTextSearchUrl (or the sample's, with the same places).</summary>
+    /// <summary>
+    /// The Places service of Host.ini's Maps.PlacesTextSearchUrl, started from a script as README says
+    /// (`mono Geocoder.exe places &`, its standard input closed); the searches below need it to serve on.
+    /// </summary>
     public sealed class PlacesFixture : IDisposable
     {
-        private readonly Geocoder.PlacesService m_Service;
+        private readonly Process m_Geocoder;
 
         public PlacesFixture()
         {
@@ -23,13 +28,22 @@ namespace InfoCenter.Tests
             File.WriteAllLines(file, new[] {
                 "Brandenburger Tor;Pariser Platz, 10117 Berlin, Germany;52.516275;13.377704",
                 "Marienplatz;Marienplatz, 80331 München, Germany;48.137154;11.576124" });
-            m_Service = new Geocoder.PlacesService(file, "http://127.0.0.1:8089/");
-            try { m_Service.Start(); }
-            catch (System.Net.HttpListenerException) { }
-            catch (System.Net.Sockets.SocketException) { }
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Geocoder.exe");
+            var script = Process.Start(new ProcessStartInfo("sh", "-c \"mono '" + exe + "' '" + file + "' >/dev/null & echo $!\"")
+                { UseShellExecute = false, RedirectStandardOutput = true });
+            m_Geocoder = Process.GetProcessById(int.Parse(script.StandardOutput.ReadLine()));
+            script.WaitForExit();
+            for (int i = 0; i < 50 && !Serving(); i++)
+                Thread.Sleep(200);
         }
 
-        public void Dispose() => m_Service.Stop();
+        private static bool Serving()
+        {
+            try { return new System.Net.WebClient().DownloadString("http://127.0.0.1:8089/maps/api/place/textsearch/json?query=x") != ""; }
+            catch (System.Net.WebException) { return false; }
+        }
+
+        public void Dispose() => m_Geocoder.Kill();
     }
 
     [Collection("UI")]
