@@ -954,7 +954,8 @@ namespace InfoCenter
 
         /// <summary>
         /// The action's properties go to the panel. Its panels (IC_SubActions) become the child
-        /// panels of a PanelControl, and the elements of any other panel.
+        /// panels of a PanelControl, and the elements of any other panel. A child panel whose name
+        /// is an action is configured from that action as well.
         /// </summary>
         private void configure_panel(InfoCenterControlBase panel, ICAction action)
         {
@@ -993,6 +994,9 @@ namespace InfoCenter
                 child.Title = string.IsNullOrEmpty(sub.Title) ? sub.Name : sub.Title;
                 child.Name = unique_panel_name(sub.Name);
                 child.set_ConnectionString("", m_strConnectionString);
+                var childAction = query_action(sub.Name, true);
+                if (childAction != null && childAction != action)
+                    configure_panel(child, childAction);
                 foreach (var property in properties)
                 {
                     // Layout and links between the panels belong to the multi-view.
@@ -1078,10 +1082,21 @@ namespace InfoCenter
 
         /// <summary>
         /// Hosts the panel in window, or in a new window: a document, or floating at bounds.
-        /// The panel becomes the current one.
+        /// The panel becomes the current one. A window named strWindowName that is open already (the
+        /// pivot's chart, made anew at each fill of the pivot) takes the panel in place of its old one,
+        /// and the current panel stays.
         /// </summary>
         private void show_panel(DockWindow window, string strTitle, InfoCenterControlBase panel, Rectangle? bounds, string strWindowName)
         {
+            DockWindow named = null;
+            if (window == null && !string.IsNullOrEmpty(strWindowName))
+                foreach (var open in m_Windows.Keys)
+                    if (open.Name == strWindowName)
+                        named = open;
+            var current = m_CurrentPanel;
+            if (named != null)
+                release_window(window = named);
+
             bool blNew = window == null;
             if (blNew)
                 window = new ToolWindow(strTitle);
@@ -1101,6 +1116,11 @@ namespace InfoCenter
                     radDock1.FloatWindow(window, bounds.Value);
                 else
                     radDock1.AddDocument(window);
+            }
+            if (named != null && current != null && !current.IsDisposed)
+            {
+                m_CurrentPanel = current;
+                return;
             }
             radDock1.ActiveWindow = window;
             m_CurrentPanel = panel;
