@@ -65,6 +65,9 @@ namespace Telerik.WinControls
             PaintElement(screenRadGraphics, angle, scale);
         }
 
+        /// <summary>Paints the element through PaintOverride, unrotated and unscaled, clipped to its bounds.</summary>
+        internal void Paint(Paint.IGraphics graphics) => PaintOverride(graphics, Bounds, 0f, new SizeF(1f, 1f), false);
+
         public virtual void Dispose()
         {
             IsDisposed = true;
@@ -312,6 +315,26 @@ namespace Telerik.WinControls.Paint
         object UnderlayGraphics { get; }
         void DrawLine(Color color, int x1, int y1, int x2, int y2);
         void FillRectangle(Rectangle rectangle, Color color);
+    }
+
+    /// <summary>IGraphics on a GDI+ Graphics.</summary>
+    public class RadGdiGraphics : IGraphics
+    {
+        private readonly Graphics graphics;
+
+        public RadGdiGraphics(Graphics graphics) { this.graphics = graphics; }
+
+        public object UnderlayGraphics => graphics;
+
+        public void DrawLine(Color color, int x1, int y1, int x2, int y2)
+        {
+            using (var pen = new Pen(color)) graphics.DrawLine(pen, x1, y1, x2, y2);
+        }
+
+        public void FillRectangle(Rectangle rectangle, Color color)
+        {
+            using (var brush = new SolidBrush(color)) graphics.FillRectangle(brush, rectangle);
+        }
     }
 }
 

@@ -1,4 +1,4 @@
-// Stand-in for Telerik RadGanttView: its element tree, timeline range and scale, timeline behaviour (cells and texts per range). Draws no chart.
+// Stand-in for Telerik RadGanttView: its element tree, timeline range and scale, timeline behaviour (cells and texts per range); the chart is drawn through its elements.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
+using Telerik.WinControls.Paint;
 
 namespace Telerik.WinControls.UI
 {
@@ -40,9 +41,39 @@ namespace Telerik.WinControls.UI
         public GanttViewGraphicalViewElement GraphicalViewElement { get; }
     }
 
-    public class GanttViewTimelineItemTopElement : LightVisualElement { }
+    /// <summary>The upper band of a timeline item: the behaviour's text for the item.</summary>
+    public class GanttViewTimelineItemTopElement : LightVisualElement
+    {
+        protected override void PaintElement(IGraphics graphics, float angle, SizeF scale)
+        {
+            var item = (GanttViewTimelineItemElement)Parent;
+            var band = item.BoundingRectangle;
+            band.Height /= 2;
+            var g = (Graphics)graphics.UnderlayGraphics;
+            g.DrawRectangle(Pens.Gray, band);
+            g.DrawString(item.GraphicalViewElement.TimelineBehavior.GetTimelineTopElementText(item.Data), Font ?? Control.DefaultFont, Brushes.Black, band.X + 2, band.Y + 2);
+        }
+    }
 
-    public class GanttViewTimelineItemBottomStackElement : LightVisualElement { }
+    /// <summary>The lower band of a timeline item: its cells, as many as the behaviour gives, with the behaviour's texts.</summary>
+    public class GanttViewTimelineItemBottomStackElement : LightVisualElement
+    {
+        protected override void PaintElement(IGraphics graphics, float angle, SizeF scale)
+        {
+            var item = (GanttViewTimelineItemElement)Parent;
+            var behavior = item.GraphicalViewElement.TimelineBehavior;
+            var r = item.BoundingRectangle;
+            int half = r.Height / 2;
+            int cells = Math.Max(1, behavior.GetTimelineCellInfoForItem(item.Data, item.GraphicalViewElement.TimelineRange).NumberOfcells);
+            var g = (Graphics)graphics.UnderlayGraphics;
+            for (int i = 0; i < cells; i++)
+            {
+                var cell = new RectangleF(r.X + r.Width * i / (float)cells, r.Y + half, r.Width / (float)cells, r.Height - half);
+                g.DrawRectangle(Pens.LightGray, cell.X, cell.Y, cell.Width, cell.Height);
+                g.DrawString(behavior.GetTimelineBottomElementText(item.Data, i), Font ?? Control.DefaultFont, Brushes.Black, cell);
+            }
+        }
+    }
 
     /// <summary>One timeline item: a top band and a stack of cells below it.</summary>
     public class GanttViewTimelineItemElement : LightVisualElement
@@ -149,10 +180,16 @@ namespace Telerik.WinControls.UI
         }
     }
 
-    /// <summary>The chart side of the Gantt view: timeline range, scale (time per pixel), behaviour and scroll bar.</summary>
+    /// <summary>
+    /// The chart side of the Gantt view: timeline range, scale (time per pixel), behaviour and scroll bar. It sits at
+    /// the origin of its own pane, right of the text view; a change of range or scale repaints the view.
+    /// </summary>
     public class GanttViewGraphicalViewElement : LightVisualElement
     {
         private BaseGanttViewTimelineBehavior behavior;
+        private TimeRange range = TimeRange.Week;
+        private DateTime start = DateTime.Today, end = DateTime.Today.AddDays(14);
+        private TimeSpan onePixelTime = TimeSpan.FromHours(1);
 
         public GanttViewGraphicalViewElement(RadGanttViewElement ganttView)
         {
@@ -162,10 +199,10 @@ namespace Telerik.WinControls.UI
         }
 
         public RadGanttViewElement GanttViewElement { get; }
-        public TimeRange TimelineRange { get; set; } = TimeRange.Week;
-        public DateTime TimelineStart { get; set; } = DateTime.Today;
-        public DateTime TimelineEnd { get; set; } = DateTime.Today.AddDays(14);
-        public TimeSpan OnePixelTime { get; set; } = TimeSpan.FromHours(1);
+        public TimeRange TimelineRange { get => range; set => Set(ref range, value); }
+        public DateTime TimelineStart { get => start; set => Set(ref start, value); }
+        public DateTime TimelineEnd { get => end; set => Set(ref end, value); }
+        public TimeSpan OnePixelTime { get => onePixelTime; set => Set(ref onePixelTime, value); }
         public RadScrollBarElement HorizontalScrollBarElement { get; } = new RadScrollBarElement();
         public GanttTimelineScroller TimelineScroller { get; }
 
@@ -175,8 +212,17 @@ namespace Telerik.WinControls.UI
             set { behavior = value; behavior.GraphicalViewElement = this; }
         }
 
+        private void Set<T>(ref T field, T value)
+        {
+            field = value;
+            GanttViewElement.Owner?.Invalidate();
+        }
+
         /// <summary>A point of the Gantt control in this element's coordinates.</summary>
-        public Point PointFromScreen(Point point) => new Point(point.X - Bounds.X, point.Y - Bounds.Y);
+        public Point PointFromScreen(Point point) => new Point(point.X - GanttViewElement.TextViewElement.Size.Width, point.Y);
+
+        /// <summary>The background; items and the timeline are painted over it.</summary>
+        protected override void PaintElement(IGraphics graphics, float angle, SizeF scale) => graphics.FillRectangle(new Rectangle(Point.Empty, Size), Color.White);
     }
 
     public class GanttViewTextViewElement : LightVisualElement { }
@@ -191,7 +237,15 @@ namespace Telerik.WinControls.UI
         public GanttViewDataItemCollection Items { get; } = new GanttViewDataItemCollection();
     }
 
-    public class GanttViewDataItemCollection : Collection<GanttViewDataItem> { }
+    /// <summary>Items; a change repaints the view that holds them.</summary>
+    public class GanttViewDataItemCollection : Collection<GanttViewDataItem>
+    {
+        internal Action Changed;
+
+        protected override void InsertItem(int index, GanttViewDataItem item) { base.InsertItem(index, item); Changed?.Invoke(); }
+
+        protected override void ClearItems() { base.ClearItems(); Changed?.Invoke(); }
+    }
 
     public class GanttViewTextViewColumn
     {
@@ -225,6 +279,8 @@ namespace Telerik.WinControls.UI
     {
         private GanttViewGraphicalViewElement graphical;
 
+        internal RadGanttView Owner { get; set; }
+
         public GanttViewGraphicalViewElement GraphicalViewElement => graphical ?? (graphical = CreateGraphicalViewElement(this));
         public GanttViewTextViewElement TextViewElement { get; } = new GanttViewTextViewElement();
         public List<GanttViewTextViewColumn> Columns { get; } = new List<GanttViewTextViewColumn>();
@@ -234,15 +290,33 @@ namespace Telerik.WinControls.UI
         protected virtual GanttViewGraphicalViewElement CreateGraphicalViewElement(RadGanttViewElement ganttView) => new GanttViewGraphicalViewElement(ganttView);
     }
 
-    /// <summary>The Gantt view: items as rows (text columns on the left, a bar on the timeline on the right), drawn plainly.</summary>
+    /// <summary>
+    /// The Gantt view: items as rows, text columns on the left; on the right the graphical view element paints the
+    /// chart's background, then each item's bar, then the timeline items (their top and bottom elements).
+    /// </summary>
     public class RadGanttView : RadControl
     {
         private RadGanttViewElement element;
         private readonly Dictionary<GanttViewDataItem, GanttViewBaseItemElement> itemElements = new Dictionary<GanttViewDataItem, GanttViewBaseItemElement>();
 
-        public RadGanttView() { DoubleBuffered = true; }
+        public RadGanttView()
+        {
+            DoubleBuffered = true;
+            Items.Changed = Invalidate;
+        }
 
-        public RadGanttViewElement GanttViewElement => element ?? (element = CreateGanttViewElement());
+        public RadGanttViewElement GanttViewElement
+        {
+            get
+            {
+                if (element == null)
+                {
+                    element = CreateGanttViewElement();
+                    element.Owner = this;
+                }
+                return element;
+            }
+        }
 
         public GanttViewDataItemCollection Items { get; } = new GanttViewDataItemCollection();
 
@@ -259,7 +333,7 @@ namespace Telerik.WinControls.UI
         {
             base.OnLayout(e);
             GanttViewElement.TextViewElement.Size = new Size(TextViewWidth, Height);
-            GanttViewElement.GraphicalViewElement.Bounds = new Rectangle(TextViewWidth, 0, Math.Max(0, Width - TextViewWidth), Height);
+            GanttViewElement.GraphicalViewElement.Bounds = new Rectangle(0, 0, Math.Max(0, Width - TextViewWidth), Height);
         }
 
         protected internal override RadElement GetElementAtPoint(Point point)
@@ -281,16 +355,12 @@ namespace Telerik.WinControls.UI
             var view = GanttViewElement;
             var graphical = view.GraphicalViewElement;
             var g = e.Graphics;
-            int x = 0;
+            int x = 0, y = view.HeaderHeight;
             foreach (var column in view.Columns)
             {
                 g.DrawString(column.HeaderText, Font, Brushes.Black, x + 2, view.HeaderHeight - Font.Height - 2);
                 x += column.Width;
             }
-            double secondsPerPixel = Math.Max(1, graphical.OnePixelTime.TotalSeconds);
-            int Pixel(DateTime t) => TextViewWidth + (int)((t - graphical.TimelineBehavior.AdjustedTimelineStart).TotalSeconds / secondsPerPixel) - graphical.HorizontalScrollBarElement.Value;
-            DrawTimeline(g, graphical, Pixel);
-            int y = view.HeaderHeight;
             foreach (var item in Rows(Items))
             {
                 x = 0;
@@ -300,38 +370,55 @@ namespace Telerik.WinControls.UI
                     g.DrawString(Convert.ToString(value, CultureInfo.CurrentCulture), Font, Brushes.Black, new RectangleF(x + 2, y + 4, column.Width - 4, view.ItemHeight - 4));
                     x += column.Width;
                 }
-                int left = Math.Max(TextViewWidth, Pixel(item.Start)), right = Pixel(item.End);
+                y += view.ItemHeight;
+            }
+
+            // The graphical view paints in its own coordinates, right of the text view.
+            var graphics = new RadGdiGraphics(g);
+            var area = new Rectangle(Point.Empty, graphical.Size);
+            g.TranslateTransform(TextViewWidth, 0);
+            g.SetClip(area);
+            graphical.Paint(graphics);
+            g.SetClip(area);
+            double secondsPerPixel = Math.Max(1, graphical.OnePixelTime.TotalSeconds);
+            int Pixel(DateTime t) => (int)((t - graphical.TimelineBehavior.AdjustedTimelineStart).TotalSeconds / secondsPerPixel) - graphical.HorizontalScrollBarElement.Value;
+            y = view.HeaderHeight;
+            foreach (var item in Rows(Items))
+            {
+                int left = Math.Max(0, Pixel(item.Start)), right = Pixel(item.End);
                 if (right > left)
                     g.FillRectangle(Brushes.SteelBlue, left, y + 5, right - left, view.ItemHeight - 10);
                 y += view.ItemHeight;
             }
+            PaintTimeline(graphics, graphical, Pixel);
+            g.ResetTransform();
+            g.ResetClip();
         }
 
-        /// <summary>The header: one timeline item per week, month, year or day of the range, with the behaviour's texts above and its cells below.</summary>
-        private void DrawTimeline(Graphics g, GanttViewGraphicalViewElement graphical, Func<DateTime, int> pixel)
+        /// <summary>
+        /// The header: one timeline item per week, month, year or day of the range, laid out side by side, each the
+        /// element TimelineItemElementCreating gives (or a plain one) with its top and bottom elements.
+        /// </summary>
+        private void PaintTimeline(IGraphics graphics, GanttViewGraphicalViewElement graphical, Func<DateTime, int> pixel)
         {
             var behavior = graphical.TimelineBehavior;
             var range = graphical.TimelineRange;
-            int half = GanttViewElement.HeaderHeight / 2;
+            int left = pixel(behavior.AdjustedTimelineStart);
             for (var start = behavior.AdjustedTimelineStart; start < behavior.AdjustedTimelineEnd;)
             {
                 var end = range == TimeRange.Week ? start.AddDays(7) : range == TimeRange.Month ? start.AddMonths(1) : range == TimeRange.Year ? start.AddYears(1) : start.AddDays(1);
-                var data = new GanttViewTimelineDataItem(start, end);
-                var e = new GanttViewTimelineItemElementCreatingEventArgs(data);
-                TimelineItemElementCreating?.Invoke(this, e);
-                int left = pixel(start), right = pixel(end);
-                if (right > TextViewWidth && left < Width)
+                int width = pixel(end) - pixel(start);
+                if (left + width > 0 && left < graphical.Size.Width)
                 {
-                    g.DrawRectangle(Pens.Gray, left, 0, right - left, half);
-                    g.DrawString(behavior.GetTimelineTopElementText(data), Font, Brushes.Black, left + 2, 2);
-                    int cells = Math.Max(1, behavior.GetTimelineCellInfoForItem(data, range).NumberOfcells);
-                    for (int i = 0; i < cells; i++)
-                    {
-                        int x = left + (right - left) * i / cells;
-                        g.DrawRectangle(Pens.LightGray, x, half, (right - left) / cells, half);
-                        g.DrawString(behavior.GetTimelineBottomElementText(data, i), Font, Brushes.Black, new RectangleF(x, half + 2, (right - left) / (float)cells, half));
-                    }
+                    var data = new GanttViewTimelineDataItem(start, end);
+                    var e = new GanttViewTimelineItemElementCreatingEventArgs(data);
+                    TimelineItemElementCreating?.Invoke(this, e);
+                    var itemElement = e.ItemElement ?? new GanttViewTimelineItemElement(data, graphical);
+                    itemElement.Bounds = new Rectangle(left, 0, width, GanttViewElement.HeaderHeight);
+                    foreach (var child in itemElement.Children)
+                        child.Paint(graphics);
                 }
+                left += width;
                 start = end;
             }
         }

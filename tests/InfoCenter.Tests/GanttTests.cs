@@ -55,6 +55,38 @@ namespace InfoCenter.Tests
         }
 
         [Fact]
+        public void ChartShowsSpecialDatesAndWeekendsAgainAfterAFillAndAZoom()
+        {
+            using (var d = new Dashboard())
+            {
+                RadGanttView gantt = Plan(d, "GanttPaint", "110");
+                GanttViewGraphicalViewElement timeline = gantt.GanttViewElement.GraphicalViewElement;
+                // The colour of the chart below its rows at noon of a day, as the view paints it.
+                Color Day(int nDay)
+                {
+                    var noon = new DateTime(2026, 3, nDay, 12, 0, 0);
+                    int x = gantt.GanttViewElement.TextViewElement.Size.Width + (int)((noon - timeline.TimelineBehavior.AdjustedTimelineStart).TotalSeconds / timeline.OnePixelTime.TotalSeconds);
+                    using (var image = new Bitmap(gantt.Width, gantt.Height))
+                    {
+                        gantt.DrawToBitmap(image, new Rectangle(Point.Empty, image.Size));
+                        return image.GetPixel(x, gantt.Height - 10);
+                    }
+                }
+                int nRepaints = 0;
+                gantt.Invalidated += (s, e) => nRepaints++;
+                Assert.Equal(0, InfoCenterControl.fill(d.W));
+                Assert.NotEqual(0, nRepaints);
+                Assert.Equal(new[] { Color.White, Color.LightCoral, Color.LightGray }.Select(c => c.ToArgb()), new[] { Day(10), Day(11), Day(14) }.Select(c => c.ToArgb()));
+
+                nRepaints = 0;
+                InfoCenterControl.set_element_property(d.W, d.S("ZOOM"), d.S("150"));
+                Assert.NotEqual(0, nRepaints);
+                Assert.Equal(TimeRange.Month, timeline.TimelineRange);
+                Assert.Equal(new[] { Color.White, Color.LightCoral, Color.LightGray }.Select(c => c.ToArgb()), new[] { Day(10), Day(12), Day(15) }.Select(c => c.ToArgb()));
+            }
+        }
+
+        [Fact]
         public void ScreenTipOfARestingMouseRunsTheImaOfItsLink()
         {
             string log = Environment.GetEnvironmentVariable("INFRAHOST_LOG") ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "infrahost.log");
