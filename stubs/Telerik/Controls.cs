@@ -655,9 +655,12 @@ namespace Telerik.WinControls.UI
     /// <summary>A pane of a RadSplitContainer; SizeInfo tells the container how long it is.</summary>
     public class SplitPanel : RadControl
     {
+        private bool collapsed;
+
         public SplitPanelSizeInfo SizeInfo { get; } = new SplitPanelSizeInfo();
 
-        public bool Collapsed { get; set; }
+        /// <summary>A collapsed panel gets no room; its container lays its panels out anew.</summary>
+        public bool Collapsed { get => collapsed; set { collapsed = value; Parent?.PerformLayout(); } }
 
         public new void BeginInit() { }
 

@@ -542,7 +542,7 @@ namespace Telerik.WinControls.UI
             Items.Add(reload);
         }
 
-        private static string Localized(string id)
+        internal static string Localized(string id)
         {
             var text = PivotGridLocalizationProvider.CurrentProvider?.GetLocalizedString(id);
             return string.IsNullOrEmpty(text) ? id : text;
@@ -958,7 +958,7 @@ namespace Telerik.WinControls.UI
         }
     }
 
-    /// <summary>The visual item of one field in the field list; it holds a drop-down button (private field "button").</summary>
+    /// <summary>The visual item of one field in the field list; it holds a drop-down button (private field "button") whose menu moves the field.</summary>
     public class PivotFieldListVisualItem : LightVisualElement
     {
         private CommandBarDropDownButton button;
@@ -974,17 +974,35 @@ namespace Telerik.WinControls.UI
             AddChild(button);
         }
 
-        internal void Build() => EnsureChildElements();
+        internal RadDropDownMenu Build()
+        {
+            EnsureChildElements();
+            return button.DropDownMenu;
+        }
     }
 
     /// <summary>
-    /// The field list of a pivot: the fields of its data source, and its row, column, value and filter fields,
-    /// each list shown by name.
+    /// The field list of a pivot: the fields of its data source, then its row, column and value fields, each
+    /// list shown by name. A right click on a field opens its menu: a field of the data source goes to Row
+    /// Labels, Column Labels or Values (a sum for numbers, else a count); a field of an area moves to another
+    /// area or leaves (Hide) through the drop-down menu of its visual item. The pivot is laid out anew at once.
     /// </summary>
     public class RadPivotFieldList : UserControl
     {
+        private const string Rows = "Row Labels", Columns = "Column Labels", Values = "Values";
         private RadPivotGrid pivot;
         private readonly ListBox fields = new ListBox { Dock = DockStyle.Fill, IntegralHeight = false };
+        private readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+        private RadDropDownMenu menu;
+
+        /// <summary>A line of the list: a field of the data source (Area null) or a field of an area (Item: its name or aggregate).</summary>
+        private class Entry
+        {
+            public string Text, Field, Area;
+            public object Item;
+            public RadDropDownMenu Menu;
+            public override string ToString() => Text;
+        }
 
         public RadPivotFieldList()
         {
@@ -992,6 +1010,7 @@ namespace Telerik.WinControls.UI
             ColumnLabelsControl = new RadListControl();
             ValuesControl = new RadListControl();
             ReportFiltersControl = new RadListControl();
+            fields.MouseDown += Fields_MouseDown;
             Controls.Add(fields);
         }
 
@@ -1020,37 +1039,85 @@ namespace Telerik.WinControls.UI
         {
             ViewModel = new FieldListViewModel();
             fields.Items.Clear();
+            types.Clear();
             if (pivot == null) return;
             var list = GridViewTemplate.ResolveList(pivot.DataSource, pivot.DataMember);
             var properties = list is ITypedList typed ? typed.GetItemProperties(null) : null;
             if (properties != null)
-                foreach (PropertyDescriptor property in properties) ViewModel.Fields.Add(property.Name);
-            FillList(RowLabelsControl, pivot.Layout.RowFields);
-            FillList(ColumnLabelsControl, pivot.Layout.ColumnFields);
-            FillList(ValuesControl, pivot.Layout.AggregateFields.Select(a => a.DisplayName));
+                foreach (PropertyDescriptor property in properties)
+                {
+                    ViewModel.Fields.Add(property.Name);
+                    types[property.Name] = property.PropertyType;
+                }
             FillList(ReportFiltersControl, pivot.Layout.FilterFields);
-            foreach (var field in ViewModel.Fields) fields.Items.Add(field);
+            foreach (var field in ViewModel.Fields) fields.Items.Add(new Entry { Text = field, Field = field });
             fields.Items.Add("");
-            AddSection("Rows", pivot.Layout.RowFields);
-            AddSection("Columns", pivot.Layout.ColumnFields);
-            AddSection("Values", pivot.Layout.AggregateFields.Select(a => a.DisplayName));
+            AddArea(Rows, RowLabelsControl, pivot.Layout.RowFields, f => f);
+            AddArea(Columns, ColumnLabelsControl, pivot.Layout.ColumnFields, f => f);
+            AddArea(Values, ValuesControl, pivot.Layout.AggregateFields, a => a.Name);
         }
 
-        private void AddSection(string title, IEnumerable<string> names)
+        private void AddArea<T>(string area, RadListControl control, List<T> items, Func<T, string> field)
         {
-            fields.Items.Add("[" + title + "]");
-            foreach (var name in names) fields.Items.Add("  " + name);
+            var menus = FillList(control, items.Select(i => i is PivotAggregateField a ? a.DisplayName : field(i)));
+            fields.Items.Add("[" + PivotGridContextMenu.Localized(area) + "]");
+            for (int i = 0; i < items.Count; i++)
+                fields.Items.Add(new Entry { Text = "  " + control.Items[i].Text, Field = field(items[i]), Area = area, Item = items[i], Menu = menus[i] });
         }
 
-        private void FillList(RadListControl control, IEnumerable<string> names)
+        /// <summary>The list control's items, each with the visual item CreatingVisualListItem gives; the menus of their drop-down buttons.</summary>
+        private List<RadDropDownMenu> FillList(RadListControl control, IEnumerable<string> names)
         {
+            var menus = new List<RadDropDownMenu>();
             control.Items.Clear();
             foreach (var name in names)
             {
                 control.Items.Add(new RadListDataItem(name));
                 var visual = control.OnCreatingVisualListItem(new PivotFieldListVisualItem(ViewModel)) as PivotFieldListVisualItem;
-                visual?.Build();
+                menus.Add(visual?.Build());
             }
+            return menus;
+        }
+
+        private void Fields_MouseDown(object sender, MouseEventArgs e)
+        {
+            int index = fields.IndexFromPoint(e.Location);
+            if (e.Button != MouseButtons.Right || index < 0 || !(fields.Items[index] is Entry entry)) return;
+            fields.SelectedIndex = index;
+            // A field of an area shows the texts' ids; its visual item's menu localizes them as it opens.
+            menu = entry.Menu ?? new RadDropDownMenu();
+            menu.Items.Clear();
+            foreach (var area in new[] { Rows, Columns, Values })
+                if (area != entry.Area) AddMenuItem(entry, area, area);
+            if (entry.Area != null) AddMenuItem(entry, "Hide", null);
+            menu.Show(fields, e.Location);
+        }
+
+        private void AddMenuItem(Entry entry, string text, string area)
+        {
+            var item = new RadMenuItem(entry.Menu == null ? PivotGridContextMenu.Localized(text) : text);
+            item.Click += (s, e) => Move(entry, area);
+            menu.Items.Add(item);
+        }
+
+        /// <summary>Takes the field out of its area and puts it into the other (none: it leaves the layout); a row or column field is in only one of the two.</summary>
+        private void Move(Entry entry, string area)
+        {
+            var layout = pivot.Layout;
+            if (entry.Item is PivotAggregateField aggregate) layout.AggregateFields.Remove(aggregate);
+            else if (entry.Area != null) (entry.Area == Rows ? layout.RowFields : layout.ColumnFields).Remove(entry.Field);
+            if (area == Values)
+            {
+                var code = Type.GetTypeCode(types.TryGetValue(entry.Field, out var type) ? Nullable.GetUnderlyingType(type) ?? type : typeof(string));
+                layout.AggregateFields.Add(new PivotAggregateField(entry.Field, code >= TypeCode.SByte && code <= TypeCode.Decimal ? "Sum" : "Count"));
+            }
+            else if (area != null)
+            {
+                layout.RowFields.Remove(entry.Field);
+                layout.ColumnFields.Remove(entry.Field);
+                (area == Rows ? layout.RowFields : layout.ColumnFields).Add(entry.Field);
+            }
+            pivot.ReloadData();
         }
     }
 }

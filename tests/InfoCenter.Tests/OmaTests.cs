@@ -242,16 +242,22 @@ namespace InfoCenter.Tests
             File.Delete(m_Grid.ExportFileName);
         }
 
-        [Fact]
-        public void PivotGridFillsFromSqlAndMessagesTheHostWindow()
+        private PivotGridWrapper* FillPivot(string strSql)
         {
             PivotGridWrapper* p = Module1.PivotGridQueryControlWrapper(Hwnd);
             Module1.PivotGridCreate(p);
             Module1.PivotGridSetParent(p, Hwnd);
             m_Form.Controls.Add(Control.FromHandle((IntPtr)Module1.PivotGridQueryHandle(p)));
             Module1.PivotGridSetConnectionString(p, S(Db.OleDbConnectionString));
-            Module1.PivotGridSetSqlCommand(p, S("SELECT [City], [Amount] FROM [OmaTestOrders]"));
+            Module1.PivotGridSetSqlCommand(p, S(strSql));
             Assert.Equal(0, Module1.PivotGridFill(p));
+            return p;
+        }
+
+        [Fact]
+        public void PivotGridFillsFromSqlAndMessagesTheHostWindow()
+        {
+            PivotGridWrapper* p = FillPivot("SELECT [City], [Amount] FROM [OmaTestOrders]");
             var pivot = (RadPivotGrid)typeof(PivotControl).GetField("PivotGridView1", BindingFlags.Instance | BindingFlags.NonPublic)
                 .GetValue(Control.FromHandle((IntPtr)Module1.PivotGridQueryHandle(p)));
             Assert.Equal(4, ((BindingSource)pivot.DataSource).Count);
@@ -262,6 +268,33 @@ namespace InfoCenter.Tests
             Module1.PivotGridSendMessage(p, nMsg, 7, 42);
             string strLog = Environment.GetEnvironmentVariable("INFRAHOST_LOG") ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "infrahost.log");
             Assert.Contains("MESSAGE 0x" + ((long)m_Form.Handle).ToString("x") + " " + nMsg + " 7 42", File.ReadAllLines(strLog));
+        }
+
+        [Fact]
+        public void PivotGridLaidOutFromItsFieldListExportsTheSums()
+        {
+            var pivot = (OmaPivotGrid)Control.FromHandle((IntPtr)Module1.PivotGridQueryHandle(FillPivot("SELECT [City], [Customer], [Amount] FROM [OmaTestOrders]")));
+            pivot.FieldListVisible = true;
+            var list = (RadPivotFieldList)pivot.Controls.Find("PivotFieldList1", true).Single();
+            var fields = list.Controls.OfType<ListBox>().Single();
+            // A right click on a line of the field list, then a click on an item of the menu it opens.
+            void Choose(string strLine, string strItem)
+            {
+                Rectangle line = fields.GetItemRectangle(fields.Items.Cast<object>().Select(i => i.ToString()).ToList().IndexOf(strLine));
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(fields, new object[] { new MouseEventArgs(MouseButtons.Right, 1, line.X + 2, line.Y + 2, 0) });
+                var menu = (RadDropDownMenu)typeof(RadPivotFieldList).GetField("menu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(list);
+                menu.Items.OfType<RadMenuItem>().Single(i => i.Text == strItem).PerformClick();
+            }
+            Choose("City", "Row Labels");
+            Choose("Customer", "Column Labels");
+            Choose("Amount", "Values");
+            Choose("  Customer", "Hide");
+
+            string strFile = TempFile.Named(".csv");
+            Telerik.WinControls.ScriptedDialogs.FileNames.Enqueue(strFile);
+            pivot.ExportCSV();
+            Assert.Equal(new[] { "City,Sum of Amount", "Berlin,420", "Hamburg,80.5", "Munich,45", "Grand Total,545.5" }, File.ReadAllLines(strFile).Select(l => l.Trim('\uFEFF')));
+            File.Delete(strFile);
         }
     }
 }
