@@ -58,6 +58,8 @@ namespace Telerik.WinControls.UI
             inner.Click += (s, e) => OnClick(e);
         }
 
+        protected override Size DefaultSize => new Size(110, 24);
+
         public RadButtonElement ButtonElement { get; } = new RadButtonElement();
 
         public DisplayStyle DisplayStyle { get; set; } = DisplayStyle.ImageAndText;
@@ -228,6 +230,10 @@ namespace Telerik.WinControls.UI
         public RadTextBoxControl()
         {
             textBox.TextChanged += (s, e) => { if (base.Text != textBox.Text) base.Text = textBox.Text; };
+            // The keys and the focus of the inner box are the control's own.
+            textBox.KeyDown += (s, e) => OnKeyDown(e);
+            textBox.KeyPress += (s, e) => OnKeyPress(e);
+            textBox.LostFocus += (s, e) => OnLostFocus(e);
             Controls.Add(textBox);
         }
 
@@ -426,6 +432,25 @@ namespace Telerik.WinControls.UI
         private string headerText = "";
 
         public string HeaderText { get => headerText; set { headerText = value ?? ""; Invalidate(); } }
+
+        /// <summary>Auto-sized, the box fits its children.</summary>
+        public override Size GetPreferredSize(Size proposedSize)
+        {
+            var size = Size.Empty;
+            foreach (Control child in Controls)
+            {
+                Size childSize = child.AutoSize ? child.GetPreferredSize(Size.Empty) : child.Size;
+                size = new Size(Math.Max(size.Width, child.Left + childSize.Width), Math.Max(size.Height, child.Top + childSize.Height));
+            }
+            return size + Padding.Size;
+        }
+
+        protected override void OnControlAdded(ControlEventArgs e)
+        {
+            base.OnControlAdded(e);
+            // A child that grows lets the parent give the box its new size.
+            e.Control.Layout += (s, a) => { if (AutoSize && GetPreferredSize(Size.Empty).Height != Height) Parent?.PerformLayout(); };
+        }
 
         protected override void OnPaint(PaintEventArgs e)
         {

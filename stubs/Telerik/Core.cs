@@ -140,6 +140,9 @@ namespace Telerik.WinControls
 
         public RootRadElement RootElement { get; }
 
+        /// <summary>Telerik's controls start at a usable size rather than WinForms' empty one.</summary>
+        protected override Size DefaultSize => new Size(100, 20);
+
         public virtual string ThemeClassName
         {
             get => themeClassName ?? GetType().FullName;

@@ -381,7 +381,27 @@ int DoMacros(const char *text, SCString *result)
         return 0;
     }
     record("MACRO %s", text);
-    SCStringAssign(result, text);
+    /* %NAME% stands for the global variable NAME where one is kept; any other text stays as it is. */
+    size_t len = 0, cap = strlen(text) + 1;
+    char *out = malloc(cap);
+    for (const char *p = text; *p; ) {
+        const char *end = *p == '%' ? strchr(p + 1, '%') : NULL;
+        GlbVar *v = NULL;
+        if (end && end > p + 1) {
+            char *name = strndup(p + 1, end - p - 1);
+            v = glbvar(name, 0);
+            free(name);
+        }
+        const char *piece = v ? v->value.pszData : p;
+        size_t n = v ? (size_t)v->value.nLength : 1;
+        if (len + n + 1 > cap)
+            out = realloc(out, cap = 2 * (len + n + 1));
+        memcpy(out + len, piece, n);
+        len += n;
+        p = v ? end + 1 : p + 1;
+    }
+    sc_set(result, out, (int)len);
+    free(out);
     return 0;
 }
 

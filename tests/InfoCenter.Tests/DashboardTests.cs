@@ -171,7 +171,9 @@ namespace InfoCenter.Tests
                 WhenOpen<SelectSavedDashboardForm>(f =>
                 {
                     Find<RadGridView>(f, "radGridViewDashboardList").Rows.Single(r => (string)r.Cells["Name"].Value == "DashTpl").IsSelected = true;
-                    Find<RadButton>(f, "radButtonSelect").PerformClick();
+                    var select = Find<RadButton>(f, "radButtonSelect");
+                    Assert.True(f.ClientRectangle.Contains(f.RectangleToClient(select.RectangleToScreen(select.ClientRectangle))));
+                    select.PerformClick();
                 });
                 Click(Dash.Settings(d, 0));
                 Assert.IsType<GridControl>(d.Control.query_data_control("DashTplGrid"));

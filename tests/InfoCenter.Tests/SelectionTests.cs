@@ -27,6 +27,80 @@ namespace InfoCenter.Tests
             return grid;
         }
 
+        private static void SubActions(string strAction, params string[] rows)
+        {
+            // name, type, properties for each
+            for (int i = 0; i < rows.Length; i += 3)
+                Db.Exec("INSERT INTO [IC_SubActions] ([Name], [ActionName], [Prio], [SubActionType], [Properties]) VALUES (?, ?, ?, ?, ?)", rows[i], strAction, i, rows[i + 1], rows[i + 2]);
+        }
+
+        private static InfoCenterControlBase Open(Dashboard d, string strType, string strAction)
+        {
+            InfoCenterControl.load_settings(d.W);
+            InfoCenterControl.add_action_button(d.W, d.S(""), d.S(""), d.S(strAction), d.S(""), d.S(strType), d.S(strAction));
+            InfoCenterControl.load_from_server(d.W);
+            return d.Panel(strType, strAction);
+        }
+
+        [Fact]
+        public void TypedFilterLinkAndActionValuesReachThePanelsSql()
+        {
+            Db.Sales("SelSqlSales");
+            Db.Exec("DROP TABLE IF EXISTS [SelSqlLog]");
+            Db.Exec("CREATE TABLE [SelSqlLog] ([Note] VARCHAR(50))");
+            Dash.Action("SelSql", "GRID:", "Sel", "SQL=SELECT [Region], [Product] FROM [SelSqlSales] WHERE '%REGION%' IN ('', [Region]) ORDER BY 1, 2\nLINKCONTROL=SelSqlNote");
+            SubActions("SelSql", "Region", "SELECTION", "SAVEVALUE=1", "SelSqlNote", "INPUT", "PRESET=%LINK:Product%",
+                       "SelSqlRun", "BUTTON", "SQL=INSERT INTO [SelSqlLog] VALUES ('%SelSqlNote%')");
+            using (var d = new Dashboard())
+            {
+                var grid = (GridControl)Open(d, "GRID:", "SelSql");
+                Assert.Equal(5, grid.GridView.Rows.Count);
+
+                // A value typed after the last save stays when the selection runs.
+                var input = grid.Selections["REGION"].Control1;
+                input.Text = "South";
+                grid.save_local_settings();
+                input.Text = "North";
+                grid.ProcessSelection();
+                Assert.Equal(2, grid.GridView.Rows.Count);
+                Assert.Equal("North", input.Text);
+
+                // The linked input follows the chosen row; the button's script gets its value.
+                grid.GridView.Rows[1].IsCurrent = true;
+                Assert.Equal("B", Find<RadTextBox>(grid, "SelSqlNote").Text);
+                Find<RadButton>(grid, "SelSqlRun").PerformClick();
+                Assert.Equal("B", Db.Scalar("SELECT [Note] FROM [SelSqlLog]"));
+            }
+        }
+
+        [Fact]
+        public void ChoosingAnotherRowOfALinkedGridChangesTheLinkedPanelsRows()
+        {
+            Db.Sales("SelLinkSales");
+            string strTarget = "SQL=SELECT [Product] FROM [SelLinkSales] WHERE [Region] = '%LINK:Region%'";
+            Dash.Action("SelLinkSrc", "GRID:", "Src", "SQL=SELECT DISTINCT [Region] FROM [SelLinkSales] ORDER BY 1\nLINKACTION=SelLinkDst");
+            Dash.Action("SelLinkDst", "GRID:", "Dst", strTarget);
+            Dash.Action("SelLinkMulti", "PANEL:", "Multi");
+            SubActions("SelLinkMulti", "SelLinkA", "GRID:", "SQL=SELECT DISTINCT [Region] FROM [SelLinkSales] ORDER BY 1\nLINKACTION=SelLinkB", "SelLinkB", "GRID:", strTarget);
+            using (var d = new Dashboard())
+            {
+                InfoCenterControl.add_action_button(d.W, d.S(""), d.S(""), d.S("Dst"), d.S(""), d.S("GRID:"), d.S("SelLinkDst"));
+                var source = (GridControl)Open(d, "GRID:", "SelLinkSrc");
+                source.ShowLinkAction("ACTION::SELLINKDST");
+                var target = (GridControl)d.CurrentPanel;
+                Assert.Equal(2, target.GridView.Rows.Count);
+                source.GridView.Rows[2].IsCurrent = true;
+                Assert.Equal(1, target.GridView.Rows.Count);
+
+                var multi = Open(d, "PANEL:", "SelLinkMulti");
+                var a = (GridControl)multi.Controls.Find("SelLinkA", true).Single();
+                var b = (GridControl)multi.Controls.Find("SelLinkB", true).Single();
+                Assert.Equal(2, b.GridView.Rows.Count);
+                a.GridView.Rows[2].IsCurrent = true;
+                Assert.Equal(1, b.GridView.Rows.Count);
+            }
+        }
+
         [Fact]
         public void TheSelectionAreaShowsFiltersWithPresetsAndItsButtonsWork()
         {

@@ -6,6 +6,7 @@ using System.Drawing;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml;
 using CustomLocalization;
@@ -422,12 +423,12 @@ namespace InfoCenter
 
             try
             {
+                // The saved filter values are loaded before the selection area is built with them.
                 if (blConfigured)
-                {
                     configure_panel(panel, action);
-                    panel.prepare_control();
-                }
                 panel.load_local_settings();
+                if (blConfigured)
+                    panel.prepare_control();
             }
             catch (Exception e)
             {
@@ -589,13 +590,23 @@ namespace InfoCenter
         }
 
         /// <summary>
-        /// SQL goes through the host's macro expansion before it runs.
+        /// SQL takes the link values with their quotes doubled, then goes through the host's macro expansion before it
+        /// runs.
         /// </summary>
         public string prepare_sqlscript(string strSQL)
         {
             if (string.IsNullOrEmpty(strSQL))
                 return strSQL;
-            return do_macros(strSQL);
+            return do_macros(expand_links(strSQL, "''"));
+        }
+
+        /// <summary>
+        /// %LINK:FIELD% is the field's value in the panel that the current link control is linked to.
+        /// </summary>
+        private string expand_links(string strText, string strQuote)
+        {
+            iLinkControl link = m_currentLinkControl;
+            return strText == null ? null : Regex.Replace(strText, "%LINK:([^%]+)%", m => link == null ? "" : link.ParentLinkValue(m.Groups[1].Value).Replace("'", strQuote));
         }
 
         /// <summary>
@@ -756,8 +767,12 @@ namespace InfoCenter
             return Host.IsFeatureLicensed(strFeatureCode) != 0;
         }
 
+        /// <summary>
+        /// Link values are filled in here, the rest is the host's.
+        /// </summary>
         public string do_macros(string strMacros)
         {
+            strMacros = expand_links(strMacros, "'");
             SCString result;
             Host.SCStringConstruct(&result);
             try
@@ -968,7 +983,8 @@ namespace InfoCenter
                     m_HelpPanels.Add(panel);
                 }
                 foreach (var property in resolve_properties(action.Dto.Properties))
-                    panel.set_property(property.Key, property.Value);
+                    if (!property.Key.ToUpper().StartsWith("LINKCONTROL"))
+                        panel.set_property(property.Key, property.Value);
             }
 
             var multiView = panel as PanelControl;
@@ -1004,12 +1020,18 @@ namespace InfoCenter
                 }
                 multiView.AddDataControl(child);
             }
+
+            // Action controls are linked once their sub-actions have added them.
+            if (action.Dto != null)
+                foreach (var property in resolve_properties(action.Dto.Properties))
+                    if (property.Key.ToUpper().StartsWith("LINKCONTROL"))
+                        panel.set_property(property.Key, property.Value);
         }
 
         /// <summary>
         /// A sub-action of type SELECTION is a filter of the panel's selection area (property TYPE, default
         /// STATICFILTER; the others are its selection properties); one of an action-control type is a control of its
-        /// action area (properties GROUPBOX and SQL); CANDRAGSCRIPT, CANDROPSCRIPT and DROPSCRIPT give the panel's
+        /// action area (properties GROUPBOX and SQL; the others are the control's own); CANDRAGSCRIPT, CANDROPSCRIPT and DROPSCRIPT give the panel's
         /// drag-and-drop scripts (property SQL); EXPORT is an export template (properties EXPORTSTRING,
         /// ROWDELIMITER, HEADER, FOOTER, FORMAT, FILENAME, SCRIPTNAME). Returns false for the panel's own elements.
         /// </summary>
@@ -1031,6 +1053,9 @@ namespace InfoCenter
                 properties.TryGetValue("GROUPBOX", out strGroupBox);
                 properties.TryGetValue("SQL", out strScript);
                 panel.add_Control(sub.Name, strType, string.IsNullOrEmpty(sub.Title) ? sub.Name : sub.Title, strGroupBox ?? "", m_strConnectionString, strScript ?? "");
+                foreach (var property in properties)
+                    if (property.Key.ToUpper() != "GROUPBOX" && property.Key.ToUpper() != "SQL")
+                        panel.set_actioncontrol_property(sub.Name, property.Key, property.Value);
                 return true;
             }
             Func<string, string> get = strKey => properties.TryGetValue(strKey, out strValue) ? strValue : "";

@@ -275,8 +275,19 @@ namespace InfoCenter
 			}
 		}
 
+		/// <summary>
+		/// Each selection's value stands in for %PLACEHOLDER% (a range's bounds for %PLACEHOLDER_MIN% and
+		/// %PLACEHOLDER_MAX%), quotes doubled; the panel is published as the current link control, whose link values
+		/// the base fills in.
+		/// </summary>
 		public virtual String prepare_sqlscript(String strSQL)
 		{
+			if (!String.IsNullOrEmpty(strSQL))
+				foreach (var selection in Selections.Values)
+					strSQL = strSQL.Replace("%" + selection.SQLPlaceholder + "_MIN%", SelFieldMinValue(selection.Name).Replace("'", "''"))
+						.Replace("%" + selection.SQLPlaceholder + "_MAX%", SelFieldMaxValue(selection.Name).Replace("'", "''"))
+						.Replace("%" + selection.SQLPlaceholder + "%", SelFieldValue(selection.Name).Replace("'", "''"));
+			infoCenterBase.m_currentLinkControl = this;
 			return infoCenterBase.prepare_sqlscript(strSQL);
 		}
 
@@ -1124,8 +1135,8 @@ namespace InfoCenter
 		{
 			foreach (var control in LinkControls)
 			{
-				// The current control is published on the base before each UpdatePreset,
-				// presumably for macros evaluated during it.
+				// The current control is published on the base before each UpdatePreset, for the
+				// link values in its preset.
 				infoCenterBase.m_currentLinkControl = control;
 				control.UpdatePreset();
 			}

@@ -189,9 +189,9 @@ namespace InfoCenter
 				if (filterNode.GetAttribute("Format") != (selection.Format ?? ""))
 					continue;
 
+				// Applied when the area is built, so a refresh keeps what the user typed.
 				selection.InitValue1 = filterNode.GetAttribute("Value1");
 				selection.InitValue2 = filterNode.GetAttribute("Value2");
-				SetSelectionValues(selection, selection.InitValue1, selection.InitValue2);
 			}
 
 			if (HasSelectionArea)
