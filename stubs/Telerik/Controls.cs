@@ -230,8 +230,16 @@ namespace Telerik.WinControls.UI
         public RadTextBoxControl()
         {
             textBox.TextChanged += (s, e) => { if (base.Text != textBox.Text) base.Text = textBox.Text; };
-            // The keys and the focus of the inner box are the control's own.
-            textBox.KeyDown += (s, e) => OnKeyDown(e);
+            // The keys and the focus of the inner box are the control's own. Tab is raised too; a handler that takes it
+            // (Handled) keeps it from moving the focus on its own.
+            textBox.PreviewKeyDown += (s, e) =>
+            {
+                if (e.KeyCode != Keys.Tab) return;
+                var args = new KeyEventArgs(e.KeyData);
+                OnKeyDown(args);
+                e.IsInputKey = args.Handled;
+            };
+            textBox.KeyDown += (s, e) => { if (e.KeyCode == Keys.Tab) e.Handled = true; else OnKeyDown(e); };
             textBox.KeyPress += (s, e) => OnKeyPress(e);
             textBox.LostFocus += (s, e) => OnLostFocus(e);
             Controls.Add(textBox);
