@@ -481,10 +481,7 @@ namespace InfoCenter
 
         public bool is_window_existing(string strName)
         {
-            foreach (var window in m_Windows.Keys)
-                if (window.Name == strName)
-                    return true;
-            return false;
+            return query_window(strName) != null;
         }
 
         public void remove_data_control(InfoCenterControlBase dataControl)
@@ -983,10 +980,11 @@ namespace InfoCenter
                     panel.set_HelpAction(action.Dto.HelpActionName, action.Dto.ActionType);
                     m_HelpPanels.Add(panel);
                 }
-                foreach (var property in resolve_properties(action.Dto.Properties))
-                    if (!property.Key.ToUpper().StartsWith("LINKCONTROL"))
-                        panel.set_property(property.Key, property.Value);
             }
+            var actionProperties = resolve_properties(action.Dto?.Properties);
+            foreach (var property in actionProperties)
+                if (!property.Key.ToUpper().StartsWith("LINKCONTROL"))
+                    panel.set_property(property.Key, property.Value);
 
             var multiView = panel as PanelControl;
             foreach (var sub in action.Panels)
@@ -1026,10 +1024,9 @@ namespace InfoCenter
             }
 
             // Action controls are linked once their sub-actions have added them.
-            if (action.Dto != null)
-                foreach (var property in resolve_properties(action.Dto.Properties))
-                    if (property.Key.ToUpper().StartsWith("LINKCONTROL"))
-                        panel.set_property(property.Key, property.Value);
+            foreach (var property in actionProperties)
+                if (property.Key.ToUpper().StartsWith("LINKCONTROL"))
+                    panel.set_property(property.Key, property.Value);
         }
 
         /// <summary>
@@ -1113,11 +1110,7 @@ namespace InfoCenter
         /// </summary>
         private void show_panel(DockWindow window, string strTitle, InfoCenterControlBase panel, Rectangle? bounds, string strWindowName)
         {
-            DockWindow named = null;
-            if (window == null && !string.IsNullOrEmpty(strWindowName))
-                foreach (var open in m_Windows.Keys)
-                    if (open.Name == strWindowName)
-                        named = open;
+            DockWindow named = window == null && !string.IsNullOrEmpty(strWindowName) ? query_window(strWindowName) : null;
             var current = m_CurrentPanel;
             if (named != null)
                 release_window(window = named);
@@ -1149,6 +1142,14 @@ namespace InfoCenter
             }
             radDock1.ActiveWindow = window;
             m_CurrentPanel = panel;
+        }
+
+        private DockWindow query_window(string strName)
+        {
+            foreach (var window in m_Windows.Keys)
+                if (window.Name == strName)
+                    return window;
+            return null;
         }
 
         private DockWindow query_window(InfoCenterControlBase panel)
