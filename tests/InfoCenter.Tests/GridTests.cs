@@ -118,7 +118,7 @@ namespace InfoCenter.Tests
         }
 
         [Fact]
-        public void CancelOfALongExportWritesNoFile()
+        public void CancelOfALongExportWritesNoFileAndOpensNoExcel()
         {
             Db.Exec("DROP TABLE IF EXISTS [GridLong]");
             Db.Exec("CREATE TABLE [GridLong] ([Region] VARCHAR(20), [Product] VARCHAR(20), [Amount] INT)");
@@ -126,31 +126,49 @@ namespace InfoCenter.Tests
             using (var d = new Dashboard())
             {
                 Grid(d, "GridLong", "GridLong");
+                // The user presses Cancel while the rows are being written; the export then ends.
+                void Cancel(Action export)
+                {
+                    var before = Application.OpenForms.OfType<ProgressForm>().ToList();
+                    var user = System.Threading.Tasks.Task.Run(() =>
+                    {
+                        for (int i = 0; i < 2000; i++, System.Threading.Thread.Sleep(5))
+                        {
+                            ProgressForm form = Application.OpenForms.OfType<ProgressForm>().FirstOrDefault(f => !before.Contains(f));
+                            if (form != null)
+                            {
+                                form.BeginInvoke((Action)(() => form.CancelButton.PerformClick()));
+                                return;
+                            }
+                        }
+                    });
+                    export();
+                    user.Wait();
+                    Assert.Contains("Export was aborted", ScriptedDialogs.Messages.Last());
+                    for (int i = 0; i < 500 && IsBusy(d.CurrentPanel); i++)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(10);
+                    }
+                }
+
                 string file = TempFile.Named(".xlsx");
                 ScriptedDialogs.FileNames.Enqueue(file);
-                // The user presses Cancel while the rows are being written.
-                var before = Application.OpenForms.OfType<ProgressForm>().ToList();
-                var user = System.Threading.Tasks.Task.Run(() =>
-                {
-                    for (int i = 0; i < 2000; i++, System.Threading.Thread.Sleep(5))
-                    {
-                        ProgressForm form = Application.OpenForms.OfType<ProgressForm>().FirstOrDefault(f => !before.Contains(f));
-                        if (form != null)
-                        {
-                            form.BeginInvoke((Action)(() => form.CancelButton.PerformClick()));
-                            return;
-                        }
-                    }
-                });
-                InfoCenterControl.current_panel_export_xlsx(d.W);
-                user.Wait();
-                Assert.Contains("Export was aborted", ScriptedDialogs.Messages.Last());
-                for (int i = 0; i < 500 && IsBusy(d.CurrentPanel); i++)
-                {
-                    Application.DoEvents();
-                    System.Threading.Thread.Sleep(10);
-                }
+                Cancel(() => InfoCenterControl.current_panel_export_xlsx(d.W));
                 Assert.False(File.Exists(file));
+
+                var output = new StringWriter();
+                TextWriter stdout = Console.Out;
+                Console.SetOut(output);
+                try
+                {
+                    Cancel(() => d.CurrentPanel.OpenXLSX());
+                }
+                finally
+                {
+                    Console.SetOut(stdout);
+                }
+                Assert.DoesNotContain("Excel:", output.ToString());
             }
         }
 

@@ -84,22 +84,30 @@ namespace InfoCenter
             // Cleared at the start of each run so an error text from an earlier export is not
             // reported again.
             this.ExportErrorMsg = "";
-            this.export_async((string)e.Argument);
-            // Cancellation is only checked after export_async returns, so e.Cancel is set even
-            // when the export ran to the end before the request arrived.
-            if (asyncExport.CancellationPending)
+            try
             {
-                e.Cancel = true;
+                this.export_async((string)e.Argument);
+                // Cancellation is only checked after export_async returns, so e.Cancel is set even
+                // when the export ran to the end before the request arrived.
+                if (asyncExport.CancellationPending)
+                {
+                    e.Cancel = true;
+                }
             }
-
-            // Set the event
-            asyncExportEnded.Set();
+            finally
+            {
+                // Set the event, also when export_async throws
+                asyncExportEnded.Set();
+            }
         }
         protected abstract void export_async(string strFileName);
 
         private void asyncExport_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // Results ignored
+            // Results ignored; an exception thrown by export_async is reported like an error
+            // text it set.
+            if (e.Error != null)
+                this.ExportErrorMsg = e.Error.GetType() + ": " + e.Error.Message;
             var args = new AsyncCompletedEventArgs(null, e.Cancelled, null);
             this.raise_AsyncExportCompleted(sender, args);
         }
@@ -228,8 +236,11 @@ namespace InfoCenter
 
         public void ProgressCompleted(object sender, AsyncCompletedEventArgs e)
         {
-            // Unsubscribes itself, so each OpenXLSX call opens Excel only once.
+            // Unsubscribes itself, so each OpenXLSX call opens Excel only once, and only when the
+            // export wrote the file.
             this.AsyncExportCompleted -= new AsyncCompletedEventHandler(ProgressCompleted);
+            if (e.Cancelled || !string.IsNullOrEmpty(this.ExportErrorMsg))
+                return;
             Microsoft.Office.Interop.Excel.Application xlApp = new Microsoft.Office.Interop.Excel.Application();
             xlApp.Visible = true;
             String strTargetFilePath = this.m_strOpenExcelTempFilePath;
@@ -260,8 +271,8 @@ namespace InfoCenter
                 this.exportFormat = Telerik.Documents.SpreadsheetStreaming.SpreadDocumentFormat.Xlsx;
 
                 ProgressForm form = new ProgressForm();
-                // These handlers are added on every call and never removed, so each new
-                // ProgressForm adds another subscriber.
+                // These handlers are added on every call and removed once the dialog has
+                // returned, so only the current ProgressForm is subscribed.
                 this.AsyncExportProgressChanged += new ProgressChangedEventHandler(form.ProgressChanged);
                 this.AsyncExportCompleted += new AsyncCompletedEventHandler(form.ProgressCompleted);
                 form.SetText(exportMessage);
@@ -289,6 +300,8 @@ namespace InfoCenter
                         RadMessageBox.Show(this, exportFinishedMessage, CustomLocalization.CommonLocalizationProvider.CurrentProvider.GetLocalizedString("Output"), MessageBoxButtons.OK, RadMessageIcon.Info);
                     }
                 }
+                this.AsyncExportProgressChanged -= new ProgressChangedEventHandler(form.ProgressChanged);
+                this.AsyncExportCompleted -= new AsyncCompletedEventHandler(form.ProgressCompleted);
             }
             catch (Exception exception)
             {
