@@ -526,7 +526,10 @@ namespace Telerik.WinControls.UI
                 Axes.Add(axis);
         }
 
-        public void SuspendUpdate() { }
+        // While updates are suspended the chart is not painted.
+        private int updateSuspended;
+        public void SuspendUpdate() { updateSuspended++; }
+        public void ResumeUpdate() { if (updateSuspended > 0) updateSuspended--; Invalidate(); }
 
         public void ExportToImage(Stream stream, Size size, ImageFormat format)
         {
@@ -572,7 +575,8 @@ namespace Telerik.WinControls.UI
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            Draw(e.Graphics, ClientRectangle);
+            if (updateSuspended == 0)
+                Draw(e.Graphics, ClientRectangle);
         }
 
         protected override void OnMouseUp(MouseEventArgs e)

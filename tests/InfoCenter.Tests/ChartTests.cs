@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -68,6 +69,12 @@ namespace InfoCenter.Tests
                 InfoCenterControl.fill(d.W);
                 var view = View(d.CurrentPanel);
                 Assert.Equal("NOSQL", view.Series.Single().Name);
+                // The chart still draws (its white background) after the failed series was dropped.
+                using (var bitmap = new Bitmap(view.Width, view.Height))
+                {
+                    view.DrawToBitmap(bitmap, new Rectangle(0, 0, view.Width, view.Height));
+                    Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(2, 2).ToArgb());
+                }
                 Assert.Equal(268435458, InfoCenterControl.bind_element(d.W, d.S("NoSql")));
                 string strLog = HostLog();
                 Assert.Contains("SYSLOG CHART 268435458 3", strLog);

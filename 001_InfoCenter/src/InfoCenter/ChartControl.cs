@@ -738,6 +738,8 @@ namespace InfoCenter
                 {
                     subkey = null;
                 }
+                if (subkey != null)
+                    subkey.Close();
 
                 
                 // The timer for this series is restarted only after a successful bind. A failed
@@ -755,7 +757,8 @@ namespace InfoCenter
                 
                 // On a failed query the series is removed from the chart and disposed. A later
                 // fill no longer sees it unless it is added again. Errors during this cleanup are
-                // ignored so the error code still reaches the caller.
+                // ignored so the error code still reaches the caller; the chart's updates are
+                // resumed after it either way.
                 try
                 {
                     chartControl1.SuspendUpdate();
@@ -768,6 +771,7 @@ namespace InfoCenter
                 catch (Exception)
                 {
                 }
+                chartControl1.ResumeUpdate();
 
                 
                 GC.KeepAlive(this);
