@@ -28,14 +28,14 @@ namespace InfoCenter.Tests
         /// A pivot panel the host opens and fills; its layout comes from the dashboard's saved settings of that action
         /// (as load_settings reads them from the settings file), with the DataControl node's extra attributes.
         /// </summary>
-        private static PivotControl Pivot(Dashboard d, string strID, string strAttributes = "")
+        private static PivotControl Pivot(Dashboard d, string strID, string strAttributes = "", string strSelectionMap = "", string strSql = Sql)
         {
             var xml = new XmlDocument();
-            xml.LoadXml("<InfoCenter><DataControls><DataControl InfoCenterActionID=\"" + strID + "\" " + strAttributes + ">" + Layout + "</DataControl></DataControls></InfoCenter>");
+            xml.LoadXml("<InfoCenter><DataControls><DataControl InfoCenterActionID=\"" + strID + "\" " + strAttributes + ">" + strSelectionMap + Layout + "</DataControl></DataControls></InfoCenter>");
             InfoCenterControlBase.load_datacontrol_settings(xml.DocumentElement);
             d.Panel("PIVOT:", strID);
             var pivot = (PivotControl)d.CurrentPanel;
-            InfoCenterControl.set_sqlcommand(d.W, d.S(Sql));
+            InfoCenterControl.set_sqlcommand(d.W, d.S(strSql));
             Assert.Equal(0, InfoCenterControl.fill(d.W));
             return pivot;
         }
@@ -216,6 +216,23 @@ namespace InfoCenter.Tests
                 var chart = window.Controls.OfType<ChartControl>().Single();
                 Assert.Equal(new[] { "1", "2" }, ChartTests.View(chart).Series.Select(s => s.Name));
                 Assert.Equal(ByRegionAndMonth, Csv(d));
+            }
+        }
+
+        [Fact]
+        public void SavedSelectionIsRestoredForTheChartAlsoForAGroupNameWithAnApostrophe()
+        {
+            Db.Exec("DROP TABLE IF EXISTS [PivotQuotes]");
+            Db.Exec("CREATE TABLE [PivotQuotes] ([Region] VARCHAR(20), [Product] VARCHAR(20), [Month] INT, [Amount] DECIMAL(10,2))");
+            Db.Exec("INSERT INTO [PivotQuotes] VALUES ('O''Brien','A',1,10),('North','A',1,20),('North','B',2,40)");
+            using (var d = new Dashboard())
+            {
+                Pivot(d, "PivotQuotes", "PivotChart=\"PivotChart15\" PivotChartSelectionOnly=\"1\"",
+                    "<SelectionMap><Column Name=\"1\"><Row Name=\"O'Brien\"/></Column></SelectionMap>", Sql.Replace("PivotSales", "PivotQuotes"));
+                var chart = d.Form.Controls.Find("PivotChart15", true).Single().Controls.OfType<ChartControl>().Single();
+                var series = ChartTests.View(chart).Series.Single();
+                Assert.Equal("1", series.Name);
+                Assert.Equal("O'Brien", ((CategoricalDataPoint)series.DataPoints.Single()).Category);
             }
         }
     }

@@ -988,7 +988,7 @@ namespace InfoCenter
                                 if (RowGroup.Group == null) {
                                     continue;
                                 }
-                                if (m_xmlSelectionMap.SelectSingleNode("SelectionMap/Column[@Name='" + ColumnGroup.Name.TrimEnd(new char[] { }) + "']/Row[@Name='" + RowGroup.Name.TrimEnd(new char[] { }) + "']") == null) {
+                                if (m_xmlSelectionMap.SelectSingleNode("SelectionMap/Column[@Name=" + XPathLiteral(ColumnGroup.Name.TrimEnd(new char[] { })) + "]/Row[@Name=" + XPathLiteral(RowGroup.Name.TrimEnd(new char[] { })) + "]") == null) {
                                     continue;
                                 }
                                 PivotGridView1.PivotGridElement.SelectCell(RowGroup, ColumnGroup, false, true);
@@ -1005,6 +1005,15 @@ namespace InfoCenter
                 }
                 GC.KeepAlive(this);
             }
+        }
+
+        /// <summary>
+        /// The text as an XPath string literal, so a group name with quotes in it matches as it
+        /// is: each apostrophe is joined in by concat(), which takes two or more arguments.
+        /// </summary>
+        private static string XPathLiteral(string strText)
+        {
+            return "concat('" + strText.Replace("'", "', \"'\", '") + "', '')";
         }
 
         public void PivotFieldList1_CreatingVisualListItem(object sender, CreatingVisualListItemEventArgs e)
