@@ -34,19 +34,25 @@ namespace TelerikExtensions
 
         public void RunExport(string fileName)
         {
-            // FileMode.Create overwrites an existing file. If RunExport(Stream) throws, Close is
-            // not reached and the file stays open.
+            // FileMode.Create overwrites an existing file. The file is closed also when
+            // RunExport(Stream) throws.
             FileStream fs = new FileStream(fileName, FileMode.Create);
-            this.RunExport(fs);
-            fs.Close();
+            try
+            {
+                this.RunExport(fs);
+            }
+            finally
+            {
+                fs.Close();
+            }
         }
 
         public void RunExport(Stream stream)
         {
 
 
-            // Every exception from document generation or HTML export is swallowed, so a failed
-            // export leaves the stream empty or partly written with no error reported.
+            // Every exception from document generation or HTML export reaches the caller, which
+            // reports the failed export.
             try
             {
                 var document = this.GenerateRadDocument();
@@ -61,7 +67,7 @@ namespace TelerikExtensions
             catch (Exception)
             {
 
-
+                throw;
             }
        }
 
