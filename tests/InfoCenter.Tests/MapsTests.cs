@@ -84,6 +84,31 @@ namespace InfoCenter.Tests
         }
 
         [Fact]
+        public void CoordinatesWithADotAreReadAlikeOnAGermanSystem()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                using (var d = new Dashboard())
+                {
+                    var panel = d.Panel("MAPS:", "MapsGerman");
+                    InfoCenterControl.add_element(d.W, d.S("Text"), d.S("LAYER"));
+                    InfoCenterControl.add_element(d.W, d.S("Number"), d.S("LAYER"));
+                    InfoCenterControl.set_element_property(d.W, d.S("Text"), d.S("SQL"), d.S("SELECT 'Lager' AS [Name], '52.5' AS [Latitude], '13.25' AS [Longitude]"));
+                    InfoCenterControl.set_element_property(d.W, d.S("Number"), d.S("SQL"), d.S("SELECT 'Depot' AS [Name], 50.25 AS [Latitude], 8.5 AS [Longitude]"));
+                    Assert.Equal(0, InfoCenterControl.fill(d.W));
+                    Assert.Equal(new PointG(52.5, 13.25), Assert.Single(Map(panel).Layers["TEXT"].Overlays).Location);
+                    Assert.Equal(new PointG(50.25, 8.5), Assert.Single(Map(panel).Layers["NUMBER"].Overlays).Location);
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void SearchBarMarksAPlaceAndTheRightClickMenuDeletesIt()
         {
             using (var d = new Dashboard())

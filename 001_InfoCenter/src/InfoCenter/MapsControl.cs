@@ -35,6 +35,7 @@ namespace InfoCenter
 		private RadMap map1;
 		private MapPin m_CurrentPin;
 		private MapLayer m_CurrentLayer;
+		private RadContextMenu m_PinMenu;
 		
 
 		public MapsControl(InfoCenterBase _base)
@@ -283,12 +284,15 @@ namespace InfoCenter
 							continue;
 
 						longitude = latitude = 0;
-						// These parses use the current culture and ignore failure, leaving 0; a
-						// value like "48.1" may then read differently on a German system than the
-						// en-US parse used for the search result.
-						Double.TryParse(lat, out latitude);
+						// Like the search result, a value like "48.1" is read with a dot as decimal
+						// separator on any system; one that does not read so (a number column the
+						// current culture wrote as "48,1") is read in the current culture. Failure
+						// leaves 0.
+						if (!Double.TryParse(lat, NumberStyles.Float, CultureInfo.InvariantCulture, out latitude))
+							Double.TryParse(lat, out latitude);
 						location.Latitude = latitude;
-						Double.TryParse(lon, out longitude);
+						if (!Double.TryParse(lon, NumberStyles.Float, CultureInfo.InvariantCulture, out longitude))
+							Double.TryParse(lon, out longitude);
 						location.Longitude = longitude;
 					}
 
@@ -469,6 +473,10 @@ namespace InfoCenter
             if (m_CurrentPin != null)
             {
 				RadContextMenu pop = new RadContextMenu();
+				// The menu of the previous right click is disposed when the next one is made.
+				if (m_PinMenu != null)
+					m_PinMenu.Dispose();
+				m_PinMenu = pop;
 				RadMenuItem menu;
 				
 				// Popup, wenn ein Icon angeklickt worden ist??
@@ -552,6 +560,8 @@ namespace InfoCenter
 		[HandleProcessCorruptedStateExceptions]
 		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
+			if (disposing && m_PinMenu != null)
+				m_PinMenu.Dispose();
 			base.Dispose(disposing);
 		}
 
