@@ -155,6 +155,7 @@ namespace Telerik.WinControls.UI.Gauges
         public double CenterOffsetY { get; set; }
 
         public void SuspendUpdate() { }
+        public void ResumeUpdate() { }
 
         /// <summary>Draws the scale arc, the arcs, the needles and the title plainly.</summary>
         protected override void OnPaint(PaintEventArgs e)

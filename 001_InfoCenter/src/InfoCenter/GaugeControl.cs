@@ -777,8 +777,11 @@ namespace InfoCenter
 
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                m_strErrorMsg = $"{ex.GetType()}: {ex.Message}";
+                m_nErrorCode = 268435458;
+                return m_nErrorCode;
             }
 
             GC.KeepAlive(this);
@@ -1019,6 +1022,7 @@ namespace InfoCenter
                 {
                     gauge1.SuspendUpdate();
                     m_pConnection.Close();
+                    gauge1.ResumeUpdate();
                 }
                 catch (Exception)
                 {
