@@ -116,8 +116,8 @@ namespace InfoCenter
 			strValue = infoCenterBase.do_macros(strValue);
 			CultureInfo culture = CultureInfo.CreateSpecificCulture("en-US");
 			strKey = strKey.ToUpper();
-			// Any exception from loading a document is swallowed. A bad path leaves the control as
-			// it was and still returns 0.
+			// An exception from loading a document is logged and its error code returned. A bad
+			// path leaves the control as it was.
 			try
 			{
 				if (strKey == "TITLE")
@@ -143,8 +143,12 @@ namespace InfoCenter
 					viewer1.EnableThumbnails = true;
 				}
 			}
-			catch (Exception)
+			catch (Exception exn)
 			{
+				m_strErrorMsg = exn.GetType().ToString() + ": " + exn.Message;
+				m_nErrorCode = 268435458;
+				infoCenterBase.SysLog(m_strErrorMsg, "PDFViewer", 268435458, 3);
+				return m_nErrorCode;
 			}
 			GC.KeepAlive(this);
 			return 0;
@@ -238,8 +242,8 @@ namespace InfoCenter
 		}
 
 		/// <summary>
-		/// Unloads before loading. If the load then fails, the error is swallowed and the viewer
-		/// stays empty.
+		/// Unloads before loading. If the load then fails, the error is logged and kept as the
+		/// control's error, and the viewer stays empty.
 		/// </summary>
 		public void DoLoadDocument(object sender, string file)
 		{
@@ -248,8 +252,11 @@ namespace InfoCenter
 				viewer1.UnloadDocument();
 				viewer1.LoadDocument(file);
 			}
-			catch (Exception)
+			catch (Exception exn)
 			{
+				m_strErrorMsg = exn.GetType().ToString() + ": " + exn.Message;
+				m_nErrorCode = 268435458;
+				infoCenterBase.SysLog(m_strErrorMsg, "PDFViewer", 268435458, 3);
 			}
 			GC.KeepAlive(this);
 		}
