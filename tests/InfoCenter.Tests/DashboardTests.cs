@@ -168,14 +168,34 @@ namespace InfoCenter.Tests
                 Assert.Contains("DashTplChart", (string)Db.Scalar("SELECT [Template] FROM [IC_Templates] WHERE [Name] = 'DashTpl' AND [UserOrGroup] = ? AND [Station] IS NULL", Environment.UserName));
 
                 InfoCenterControl.reset(d.W);
+                // No localization provider set: Select without a row keeps the dialog open with the English hint.
+                var selectTexts = CustomLocalization.SelectSavedDashboardFormLocalizationProvider.CurrentProvider;
+                var columnTexts = CustomLocalization.Ic_TemplatesLocalizationProvider.CurrentProvider;
+                CustomLocalization.SelectSavedDashboardFormLocalizationProvider.CurrentProvider = null;
+                CustomLocalization.Ic_TemplatesLocalizationProvider.CurrentProvider = null;
+                string strHint = null;
                 WhenOpen<SelectSavedDashboardForm>(f =>
                 {
-                    Find<RadGridView>(f, "radGridViewDashboardList").Rows.Single(r => (string)r.Cells["Name"].Value == "DashTpl").IsSelected = true;
+                    var list = Find<RadGridView>(f, "radGridViewDashboardList");
+                    list.SelectedRows.Single().IsSelected = false;
+                    ScriptedDialogs.Messages.Clear();
+                    Find<RadButton>(f, "radButtonSelect").PerformClick();
+                    strHint = ScriptedDialogs.Messages.Single();
+                    list.Rows.Single(r => (string)r.Cells["Name"].Value == "DashTpl").IsSelected = true;
                     var select = Find<RadButton>(f, "radButtonSelect");
                     Assert.True(f.ClientRectangle.Contains(f.RectangleToClient(select.RectangleToScreen(select.ClientRectangle))));
                     select.PerformClick();
                 });
-                Click(Dash.Settings(d, 0));
+                try
+                {
+                    Click(Dash.Settings(d, 0));
+                }
+                finally
+                {
+                    CustomLocalization.SelectSavedDashboardFormLocalizationProvider.CurrentProvider = selectTexts;
+                    CustomLocalization.Ic_TemplatesLocalizationProvider.CurrentProvider = columnTexts;
+                }
+                Assert.Equal("You must select the dashboard to load", strHint);
                 Assert.IsType<GridControl>(d.Control.query_data_control("DashTplGrid"));
                 Assert.IsType<ChartControl>(d.Control.query_data_control("DashTplChart"));
 

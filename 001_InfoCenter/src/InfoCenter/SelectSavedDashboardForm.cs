@@ -42,8 +42,16 @@ namespace InfoCenter
             DataSet dataSet = new DataSet();
             dataSet.Locale = System.Globalization.CultureInfo.CurrentCulture;
             // Fill opens the closed connection itself and closes it again afterwards.
-            adapter.Fill(dataSet);
-            adapter?.Dispose();
+            try
+            {
+                adapter.Fill(dataSet);
+            }
+            finally
+            {
+                adapter.SelectCommand.Connection.Dispose();
+                adapter.SelectCommand.Dispose();
+                adapter?.Dispose();
+            }
 
             // A single SELECT fills exactly one table. When no template matches, it is empty and
             // the grid shows no rows.
@@ -81,6 +89,9 @@ namespace InfoCenter
         /// <param name="table">The data table to localize</param>
         private void LocalizeTableColumns(DataTable table)
         {
+            // Without a provider, the captions stay the column names.
+            if (CustomLocalization.Ic_TemplatesLocalizationProvider.CurrentProvider == null)
+                return;
             foreach (DataColumn col in table.Columns)
                 col.Caption = CustomLocalization.Ic_TemplatesLocalizationProvider.CurrentProvider.GetLocalizedString(col.ColumnName);      //Localize column names
         }
@@ -202,7 +213,13 @@ namespace InfoCenter
             {
                 string caption = "Nothing selected";
                 string data = "You must select the dashboard to load";
-                Telerik.WinControls.RadMessageBox.Show(this, CustomLocalization.SelectSavedDashboardFormLocalizationProvider.CurrentProvider.GetLocalizedString(data), CustomLocalization.SelectSavedDashboardFormLocalizationProvider.CurrentProvider.GetLocalizedString(caption), MessageBoxButtons.OK, Telerik.WinControls.RadMessageIcon.Info);
+                // Without a provider, the English texts are shown.
+                if (CustomLocalization.SelectSavedDashboardFormLocalizationProvider.CurrentProvider != null)
+                {
+                    data = CustomLocalization.SelectSavedDashboardFormLocalizationProvider.CurrentProvider.GetLocalizedString(data);
+                    caption = CustomLocalization.SelectSavedDashboardFormLocalizationProvider.CurrentProvider.GetLocalizedString(caption);
+                }
+                Telerik.WinControls.RadMessageBox.Show(this, data, caption, MessageBoxButtons.OK, Telerik.WinControls.RadMessageIcon.Info);
             }
 
             else
