@@ -928,7 +928,7 @@ namespace InfoCenter
 
             try
             {
-                // Each query gets its own connection: the readers of the database classes stay open.
+                // Each query gets its own connection.
                 using (var connection = new OleDbConnection(strConnection))
                 {
                     connection.Open();

@@ -81,9 +81,9 @@ namespace InfoCenter.DatabaseClasses
                 }
                 transaction.Commit();
             }
-            catch (OleDbException exc)
+            catch (Exception exc)
             {
-                transaction.Rollback();
+                transaction?.Rollback();
                 throw exc;
             }
             return true;
@@ -133,9 +133,9 @@ namespace InfoCenter.DatabaseClasses
 
                 transaction.Commit();
             }
-            catch (OleDbException exc)
+            catch (Exception exc)
             {
-                transaction.Rollback();
+                transaction?.Rollback();
                 throw exc;
             }
 
@@ -207,6 +207,7 @@ namespace InfoCenter.DatabaseClasses
                     quoted = GetOopValue<string>(reader[0]);
                 }
             }
+            reader.Close();
             return quoted;
         }
 

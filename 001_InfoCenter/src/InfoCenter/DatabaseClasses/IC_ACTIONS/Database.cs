@@ -81,13 +81,15 @@ namespace InfoCenter.DatabaseClasses.IC_ACTIONS
 
             // The connection must be open. The read runs inside a transaction that is rolled back
             // afterwards, so nothing is kept.
-            DbTransaction tempTransaction = connection.BeginTransaction();
-            List<Dto> resultDtoList = GetDtos(DatabaseBase.GetPrimaryKeyReader(connection, tempTransaction, TABLE_NAME, primaryKeyDictionary));
-            if (null != resultDtoList && 1 == resultDtoList.Count)
+            using (DbTransaction tempTransaction = connection.BeginTransaction())
             {
-                primaryKeySelectResult = resultDtoList[0];
+                List<Dto> resultDtoList = GetDtos(DatabaseBase.GetPrimaryKeyReader(connection, tempTransaction, TABLE_NAME, primaryKeyDictionary));
+                if (null != resultDtoList && 1 == resultDtoList.Count)
+                {
+                    primaryKeySelectResult = resultDtoList[0];
+                }
+                tempTransaction.Rollback();
             }
-            tempTransaction.Rollback();
             return primaryKeySelectResult;
         }
 
@@ -200,36 +202,39 @@ namespace InfoCenter.DatabaseClasses.IC_ACTIONS
             Dto dto;
             List<Dto> dtoList = new List<Dto>();
             // With no rows the result is an empty list, never null.
-            if (dataReader.HasRows)
+            using (dataReader)
             {
-                while (dataReader.Read())
+                if (dataReader.HasRows)
                 {
-                    dto = new Dto();
-                    dto.Name = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Name]);
-                    // Direct casts: a DBNull in IsStandard or IsDisabled throws
-                    // InvalidCastException. String columns go through GetOopValue instead.
-                    dto.IsStandard = (bool)dataReader[ColumnNames.IsStandard];
-                    dto.IsDisabled = (bool)dataReader[ColumnNames.IsDisabled];
-                    dto.GroupName = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.GroupName]);
-                    dto.ButtonText = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.ButtonText]);
-                    dto.Title = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Title]);
-                    // Parsed from the value's text in the current culture, e.g. 5 becomes "5" and
-                    // then 5. DBNull gives "" and int.Parse then throws FormatException.
-                    dto.Prio = int.Parse(dataReader[ColumnNames.Prio].ToString());
-                    dto.ActionType = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.ActionType]);
-                    dto.Description = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Description]);
-                    dto.Properties = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Properties]);
-                    dto.DragAndDropFields = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.DragAndDropFields]);
-                    dto.DragAndDropInitialValues = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.DragAndDropInitialValues]);
-                    dto.HelpActionName = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.HelpActionName]);
-                    dto.Station = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Station]);
-                    dto.UserOrGroup = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.UserOrGroup]);
-                    dto.DeviceType = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.DeviceType]);
-                    dto.Version = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Version]);
-                    dtoList.Add(dto);
-                    if (!dataReader.HasRows)
+                    while (dataReader.Read())
                     {
-                        break;
+                        dto = new Dto();
+                        dto.Name = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Name]);
+                        // Direct casts: a DBNull in IsStandard or IsDisabled throws
+                        // InvalidCastException. String columns go through GetOopValue instead.
+                        dto.IsStandard = (bool)dataReader[ColumnNames.IsStandard];
+                        dto.IsDisabled = (bool)dataReader[ColumnNames.IsDisabled];
+                        dto.GroupName = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.GroupName]);
+                        dto.ButtonText = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.ButtonText]);
+                        dto.Title = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Title]);
+                        // Parsed from the value's text in the current culture, e.g. 5 becomes "5" and
+                        // then 5. DBNull gives "" and int.Parse then throws FormatException.
+                        dto.Prio = int.Parse(dataReader[ColumnNames.Prio].ToString());
+                        dto.ActionType = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.ActionType]);
+                        dto.Description = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Description]);
+                        dto.Properties = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Properties]);
+                        dto.DragAndDropFields = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.DragAndDropFields]);
+                        dto.DragAndDropInitialValues = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.DragAndDropInitialValues]);
+                        dto.HelpActionName = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.HelpActionName]);
+                        dto.Station = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Station]);
+                        dto.UserOrGroup = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.UserOrGroup]);
+                        dto.DeviceType = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.DeviceType]);
+                        dto.Version = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Version]);
+                        dtoList.Add(dto);
+                        if (!dataReader.HasRows)
+                        {
+                            break;
+                        }
                     }
                 }
             }

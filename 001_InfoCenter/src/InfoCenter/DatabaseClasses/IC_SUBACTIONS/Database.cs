@@ -78,13 +78,15 @@ namespace InfoCenter.DatabaseClasses.IC_SUBACTIONS
 
             // The connection must be open. The read runs inside a transaction that is rolled back
             // afterwards, so nothing is kept.
-            DbTransaction tempTransaction = connection.BeginTransaction();
-            List<Dto> resultDtoList = GetDtos(DatabaseBase.GetPrimaryKeyReader(connection, tempTransaction, TABLE_NAME, primaryKeyDictionary));
-            if (null != resultDtoList && 1 == resultDtoList.Count)
+            using (DbTransaction tempTransaction = connection.BeginTransaction())
             {
-                primaryKeySelectResult = resultDtoList[0];
+                List<Dto> resultDtoList = GetDtos(DatabaseBase.GetPrimaryKeyReader(connection, tempTransaction, TABLE_NAME, primaryKeyDictionary));
+                if (null != resultDtoList && 1 == resultDtoList.Count)
+                {
+                    primaryKeySelectResult = resultDtoList[0];
+                }
+                tempTransaction.Rollback();
             }
-            tempTransaction.Rollback();
             return primaryKeySelectResult;
         }
 
@@ -176,32 +178,35 @@ namespace InfoCenter.DatabaseClasses.IC_SUBACTIONS
             Dto dto;
             List<Dto> dtoList = new List<Dto>();
             // With no rows the result is an empty list, never null.
-            if (dataReader.HasRows)
+            using (dataReader)
             {
-                while (dataReader.Read())
+                if (dataReader.HasRows)
                 {
-                    dto = new Dto();
-                    dto.Name = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Name]);
-                    // Direct casts: a DBNull in IsStandard or IsDisabled throws
-                    // InvalidCastException.
-                    dto.IsStandard = (bool)dataReader[ColumnNames.IsStandard];
-                    dto.IsDisabled = (bool)dataReader[ColumnNames.IsDisabled];
-                    // Parsed from the value's text, e.g. 3 becomes "3" and then 3. DBNull gives ""
-                    // and int.Parse then throws FormatException.
-                    dto.Prio = int.Parse(dataReader[ColumnNames.Prio].ToString());
-                    dto.SubActionType = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.SubActionType]);
-                    dto.Title = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Title]);
-                    dto.Description = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Description]);
-                    dto.Properties = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Properties]);
-                    dto.ActionName = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.ActionName]);
-                    dto.Station = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Station]);
-                    dto.UserOrGroup = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.UserOrGroup]);
-                    dto.DeviceType = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.DeviceType]);
-                    dto.Version = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Version]);
-                    dtoList.Add(dto);
-                    if (!dataReader.HasRows)
+                    while (dataReader.Read())
                     {
-                        break;
+                        dto = new Dto();
+                        dto.Name = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Name]);
+                        // Direct casts: a DBNull in IsStandard or IsDisabled throws
+                        // InvalidCastException.
+                        dto.IsStandard = (bool)dataReader[ColumnNames.IsStandard];
+                        dto.IsDisabled = (bool)dataReader[ColumnNames.IsDisabled];
+                        // Parsed from the value's text, e.g. 3 becomes "3" and then 3. DBNull gives ""
+                        // and int.Parse then throws FormatException.
+                        dto.Prio = int.Parse(dataReader[ColumnNames.Prio].ToString());
+                        dto.SubActionType = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.SubActionType]);
+                        dto.Title = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Title]);
+                        dto.Description = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Description]);
+                        dto.Properties = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Properties]);
+                        dto.ActionName = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.ActionName]);
+                        dto.Station = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Station]);
+                        dto.UserOrGroup = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.UserOrGroup]);
+                        dto.DeviceType = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.DeviceType]);
+                        dto.Version = DatabaseBase.GetOopValue<string>(dataReader[ColumnNames.Version]);
+                        dtoList.Add(dto);
+                        if (!dataReader.HasRows)
+                        {
+                            break;
+                        }
                     }
                 }
             }
