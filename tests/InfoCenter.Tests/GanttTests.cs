@@ -93,6 +93,7 @@ namespace InfoCenter.Tests
             long nLogStart = File.Exists(log) ? new FileInfo(log).Length : 0;
             using (var d = new Dashboard())
             {
+                d.Form.Location = new Point(300, 200);
                 RadGanttView gantt = Plan(d, "GanttTip", "110");
                 // The mouse rests on the second row (Design) until the tip's timer asks for the tip.
                 var at = new Point(100, gantt.GanttViewElement.HeaderHeight + gantt.GanttViewElement.ItemHeight * 3 / 2);
@@ -119,6 +120,15 @@ namespace InfoCenter.Tests
                     recorded = new StreamReader(stream).ReadToEnd();
                 }
                 Assert.Contains("IMA GanttOpen", recorded);
+
+                // Leaving the tip for the chart keeps it, leaving it for elsewhere on the screen hides it.
+                Rectangle chart = gantt.RectangleToScreen(gantt.ClientRectangle);
+                Cursor.Position = new Point(chart.Right - 5, chart.Bottom - 5);
+                typeof(Control).GetMethod("OnMouseLeave", Any).Invoke(tip, new object[] { EventArgs.Empty });
+                Assert.True(tip.Visible);
+                Cursor.Position = new Point(chart.Left - 100, chart.Top - 100);
+                typeof(Control).GetMethod("OnMouseLeave", Any).Invoke(tip, new object[] { EventArgs.Empty });
+                Assert.False(tip.Visible);
             }
         }
     }

@@ -218,9 +218,9 @@ internal class GanttScreenTip : RadForm
     protected void screenTip_MouseLeave(object sender, EventArgs e)
     {
         Point mousePosition;
-        Rectangle rectangle = this.TipOwner.GanttView().Bounds;
-        // A 20 px margin around the Gantt view, so leaving the tip back toward the chart does not
-        // hide it.
+        Rectangle rectangle = this.TipOwner.RectangleToScreen(this.TipOwner.GanttView().Bounds);
+        // A 20 px margin around the Gantt view on the screen, so leaving the tip back toward the
+        // chart does not hide it.
         rectangle.Inflate(20, 20);
         {
             mousePosition = Control.MousePosition;
