@@ -159,9 +159,9 @@ internal class GanttViewTimelineBehavior : BaseGanttViewTimelineBehavior
         }
         if (timeRange == TimeRange.Month)
         {
-            // Cells per month is 30 divided by the day step; a step of 7 gives 4 cells, whatever
-            // the real month length.
-            return new GanttTimelineCellsInfo(30 / ((CustomGanttViewElement)base.GraphicalViewElement.GanttViewElement).TimeLineDayOffset);
+            // Cells per month is the month's length divided by the day step, rounded; a step of 7
+            // gives 4 cells, a step of 31 still one.
+            return new GanttTimelineCellsInfo((int)Math.Round((double)DateTime.DaysInMonth(item.Start.Year, item.Start.Month) / ((CustomGanttViewElement)base.GraphicalViewElement.GanttViewElement).TimeLineDayOffset));
         }
         return result;
     }
@@ -170,11 +170,11 @@ internal class GanttViewTimelineBehavior : BaseGanttViewTimelineBehavior
     {
         if (base.GraphicalViewElement.TimelineRange == TimeRange.Week)
         {
-            // ISO 8601 week number, shown as for example "KW 03 2024". The year comes from
-            // item.Start, which near the turn of the year can differ from the ISO week's year.
+            // ISO 8601 week number, shown as for example "KW 03 2024". The year is that of the
+            // week's Thursday, which near the turn of the year can differ from item.Start's year.
             int weekOfYear = Helpers.GetIso8601WeekOfYear(item.Start);
 
-            return string.Format(CultureInfo.CurrentUICulture, "KW {0:00} {1:yyyy}", weekOfYear, item.Start);
+            return string.Format(CultureInfo.CurrentUICulture, "KW {0:00} {1:yyyy}", weekOfYear, item.Start.AddDays(3 - ((int)item.Start.DayOfWeek + 6) % 7));
         }
         else if (base.GraphicalViewElement.TimelineRange == TimeRange.Day)
         {
