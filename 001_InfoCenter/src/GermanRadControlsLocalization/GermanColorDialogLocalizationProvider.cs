@@ -29,7 +29,7 @@ namespace GermanRadControlsLocalization
 			// The dialog's own labels, tabs and buttons. Only these entries carry German wording.
 			dict["ColorDialogAddCustomColorButton"] = "Farbe merken";
 			dict["ColorDialogBasicTab"] = "Standard";
-			dict["ColorDialogCancelButton"] = "Cancel";
+			dict["ColorDialogCancelButton"] = "Abbrechen";
 			dict["ColorDialogCaption"] = "Farben";
 			dict["ColorDialogCurrentColorLabel"] = "Aktuell";
 			dict["ColorDialogNewColorLabel"] = "Neu";

@@ -15,9 +15,9 @@ namespace GermanRadControlsLocalization
       {
          this.dict = new Dictionary<string, string>();
          this.dict["Abort"] = "Abbrechen";
-         // "Cancel" is given a different German word than "Abort", so the two buttons can be told
-         // apart.
-         this.dict["Cancel"] = "Löschen";
+         // "Cancel" takes the same German word as "Abort", as German message boxes show it; no
+         // message box has both buttons.
+         this.dict["Cancel"] = "Abbrechen";
          this.dict["Ignore"] = "Ignorieren";
          this.dict["No"] = "Nein";
          this.dict["OK"] = "OK";
