@@ -1,7 +1,9 @@
+using System;
 using System.Linq;
 using System.Reflection;
 using System.Xml;
 using InfoCenter;
+using Telerik.WinControls;
 using Telerik.WinControls.UI;
 using Xunit;
 
@@ -162,9 +164,10 @@ namespace InfoCenter.Tests
         {
             Db.Exec("DROP TABLE IF EXISTS [DashSelLog]");
             Db.Exec("CREATE TABLE [DashSelLog] ([Note] VARCHAR(50))");
+            GridControl grid;
             using (var d = new Dashboard())
             {
-                var grid = SalesGrid(d, "Region", "STATICFILTER", "PRESET", "West");
+                grid = SalesGrid(d, "Region", "STATICFILTER", "PRESET", "West");
                 string c = Db.OleDbConnectionString;
                 grid.add_Control("DashInput", "INPUT", "Note", "", c, "");
                 grid.add_Control("DashList", "DROPDOWN", "Region", "Box", c, "SELECT DISTINCT [Region] AS [Description] FROM [DashSelSales] ORDER BY 1");
@@ -190,6 +193,10 @@ namespace InfoCenter.Tests
                 Assert.Equal("pressed", Db.Scalar("SELECT [Note] FROM [DashSelLog]"));
                 Assert.Contains("Value1=\"West\"", d.Control.get_gv("GV_IC_selection_xml"));
             }
+
+            // The closed panel, with its selection and action areas, no longer follows theme changes.
+            var themeChanged = (Delegate)typeof(ThemeResolutionService).GetField("ApplicationThemeChanged", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Assert.DoesNotContain(grid, themeChanged?.GetInvocationList().Select(h => h.Target) ?? new object[0]);
         }
     }
 }

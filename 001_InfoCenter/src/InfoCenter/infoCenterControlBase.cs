@@ -2285,6 +2285,11 @@ namespace InfoCenter
 			SQLCommands.Clear();
 			SQLConnections.Clear();
 			Instances.Remove(this);
+			// The selection and the action area each added the theme handler once.
+			if (HasSelectionArea)
+				Telerik.WinControls.ThemeResolutionService.ApplicationThemeChanged -= SelectionPanel_ThemeNameChanged;
+			if (HasActionArea)
+				Telerik.WinControls.ThemeResolutionService.ApplicationThemeChanged -= SelectionPanel_ThemeNameChanged;
 		}
 
 		/// <summary>
