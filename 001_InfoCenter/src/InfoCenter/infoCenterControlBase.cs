@@ -198,7 +198,9 @@ namespace InfoCenter
 						nEnd = strValue.Length - 1;
 
 					strValue = strValue.Trim();
-					CommandTimeout = Convert.ToInt32(strValue);
+					int nTimeout;
+					if (int.TryParse(strValue, out nTimeout))
+						CommandTimeout = nTimeout;
 					// Removes key, value and the semicolon: e.g. "A=1;Command Timeout=60;B=2" with
 					// nStart 4, nEnd 2 cuts 4+2+17 = 23 characters' start, leaving "A=1;B=2".
 					connection = connection.Substring(0, nStart) + connection.Substring(nStart + nEnd + 17);
@@ -946,8 +948,7 @@ namespace InfoCenter
 						if (!String.IsNullOrEmpty(strIndex))
 							if (strSection == strClass + "." + strIndex + "." + strCurrent)
 							{
-								// Substring(0, 9) throws for entries shorter than nine characters.
-								if (String.Compare(strEntry.Substring(0, 9), "Prototyp(", true) == 0)
+								if (String.Compare(strEntry, 0, "Prototyp(", 0, 9, true) == 0)
 								{
 									if (i != 0)
 										continue;
@@ -969,7 +970,7 @@ namespace InfoCenter
 
 						if (strSection == strClass + "." + strCurrent)
 						{
-							if (String.Compare(strEntry.Substring(0, 9), "Prototyp(", true) == 0)
+							if (String.Compare(strEntry, 0, "Prototyp(", 0, 9, true) == 0)
 							{
 								if (i == 0)
 								{
@@ -988,7 +989,7 @@ namespace InfoCenter
 						}
 						else if (!String.IsNullOrEmpty(strIndex) && strSection == strIndex + "." + strCurrent)
 						{
-							if (String.Compare(strEntry.Substring(0, 9), "Prototyp(", true) == 0)
+							if (String.Compare(strEntry, 0, "Prototyp(", 0, 9, true) == 0)
 							{
 								if (i == 0)
 								{
@@ -1007,7 +1008,7 @@ namespace InfoCenter
 						}
 						else if (strSection == strCurrent)
 						{
-							if (String.Compare(strEntry.Substring(0, 9), "Prototyp(", true) == 0)
+							if (String.Compare(strEntry, 0, "Prototyp(", 0, 9, true) == 0)
 							{
 								if (i == 0)
 								{
@@ -1056,6 +1057,8 @@ namespace InfoCenter
 			}
 
 			int nSplit = strEntry.IndexOf(",");
+			if (nSplit < 0)
+				return;
 			if (String.IsNullOrEmpty(strSingle))
 				strSingle = strEntry.Substring(0, nSplit);
 
@@ -1224,7 +1227,7 @@ namespace InfoCenter
 
 		/// <summary>
 		/// Refreshes this panel's cached settings first, then copies the cached attributes and
-		/// child elements into the caller's node.
+		/// child nodes into the caller's node.
 		/// </summary>
 		public virtual void save_settings(XmlElement xmlNode)
 		{
@@ -1238,7 +1241,7 @@ namespace InfoCenter
 				foreach (XmlAttribute attribute in Settings[InfoCenterActionID].FirstChild.Attributes)
 					xmlNode.Attributes.Append((XmlAttribute) xmlNode.OwnerDocument.ImportNode(attribute, true));
 
-				foreach (XmlElement child in Settings[InfoCenterActionID].FirstChild)
+				foreach (XmlNode child in Settings[InfoCenterActionID].FirstChild)
 					xmlNode.AppendChild(xmlNode.OwnerDocument.ImportNode(child, true));
 			}
 			catch (Exception e)
@@ -2083,6 +2086,8 @@ namespace InfoCenter
 			Controls.Add(this.ControlBaseContainer);
 			((ISupportInitialize) (this.ControlBaseContainer)).EndInit();
 			this.ControlBaseContainer.ResumeLayout(false);
+			((ISupportInitialize) (this.ActionContainer)).EndInit();
+			this.ActionContainer.ResumeLayout(false);
 			this.m_DataControl.ResumeLayout();
 			this.ResumeLayout(true);
 		}
@@ -2542,7 +2547,7 @@ namespace InfoCenter
 
 		/// <summary>
 		/// Exports the selection to the base before running the script, then closes the connection;
-		/// an exception leaves it open.
+		/// a failed script is reported and refreshes nothing.
 		/// </summary>
 		protected void OnClickButtonActionButton(object sender, EventArgs e)
 		{
@@ -2552,12 +2557,23 @@ namespace InfoCenter
 
 			var scriptWithConnection = (ScriptWithConnection) button.Tag;
 
-			if (scriptWithConnection.Connection.State == ConnectionState.Closed)
-				scriptWithConnection.Connection.Open();
+			try
+			{
+				if (scriptWithConnection.Connection.State == ConnectionState.Closed)
+					scriptWithConnection.Connection.Open();
 
-			var cmd = scriptWithConnection.Connection.CreateCommand();
-			cmd.CommandText = prepare_sqlscript(scriptWithConnection.Script);
-			cmd.ExecuteNonQuery();
+				using (var cmd = scriptWithConnection.Connection.CreateCommand())
+				{
+					cmd.CommandText = prepare_sqlscript(scriptWithConnection.Script);
+					cmd.ExecuteNonQuery();
+				}
+			}
+			catch (Exception ex)
+			{
+				scriptWithConnection.Connection.Close();
+				ProcessException(ex, CustomLocalization.CommonLocalizationProvider.CurrentProvider.GetLocalizedString("Error occured on action!"), 0x10000003);
+				return;
+			}
 			scriptWithConnection.Connection.Close();
 
 			refresh_data_after_button_press();
@@ -2730,26 +2746,33 @@ namespace InfoCenter
 			String result;
 
 			var cmd = scriptWithConnection.Connection.CreateCommand();
-			cmd.CommandText = prepare_sqlscript(scriptWithConnection.Script);
-			var read = cmd.ExecuteReader();
+			try
+			{
+				cmd.CommandText = prepare_sqlscript(scriptWithConnection.Script);
+				using (var read = cmd.ExecuteReader())
+				{
+					read.Read();
 
-			read.Read();
+					object resultOne = read[0];
 
-			object resultOne = read[0];
+					if (read.FieldCount > 1)
+						result = read[1].ToString();
+					else
+						result = null;
 
-			if (read.FieldCount > 1)
-				result = read[1].ToString();
-			else
-				result = null;
+					reason = result;
 
-			reason = result;
+					var trueValue = "1";
 
-			var trueValue = "1";
+					bool res = (resultOne.ToString() == trueValue);
 
-			bool res = (resultOne.ToString() == trueValue);
-
-			scriptWithConnection.Connection.Close();
-			return res;
+					return res;
+				}
+			}
+			finally
+			{
+				scriptWithConnection.Connection.Close();
+			}
 		}
 
 		protected virtual int query_selection_values__custom(ref XmlDocument xmlDoc, XmlElement xmlParentElement)
