@@ -1022,11 +1022,11 @@ namespace InfoCenter
                 {
                     gauge1.SuspendUpdate();
                     m_pConnection.Close();
-                    gauge1.ResumeUpdate();
                 }
                 catch (Exception)
                 {
                 }
+                gauge1.ResumeUpdate();
 
                 return m_nErrorCode;
             }
